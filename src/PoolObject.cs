@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Hidden from the Add Component menu, at most one per GameObject.
+/// </summary>
+[AddComponentMenu("")]
+[DisallowMultipleComponent]
+public class PoolObject : MonoBehaviour
+{
+	public string poolName;
+	public bool isPooled;
+}
