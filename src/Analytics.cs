@@ -228,7 +228,7 @@ public class Analytics
         DevToDev.Analytics.CustomEvent ("tutorial", param);
     }
 
-    public void LogCasino(string gameType, bool win, int betAmountChips, double moneyBet)
+    public void LogCasino(string gameType, bool win, int betAmountChips, double moneyBet = 0)
     {
         CustomEventParams param = new CustomEventParams();
         param.AddParam("gametype", gameType);

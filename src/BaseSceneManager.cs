@@ -314,7 +314,7 @@ public abstract class BaseSceneManager<T> : MonoBehaviour where T : MonoBehaviou
 
     /// <summary>
     /// Blocks header buttons while a game on the active screen is mid-round; for Crash, anything
-    /// other than the Start state blocks.
+    /// other than the Idle state blocks.
     /// </summary>
     protected bool CanClick()
     {
@@ -338,7 +338,7 @@ public abstract class BaseSceneManager<T> : MonoBehaviour where T : MonoBehaviou
 
         if (mainMenu.ActiveButton.Type == ScreenManager.ScreenType.Crash)
         {
-            if (CrashScreen.gameState != CrashScreen.GameState.Start)
+            if (CrashScreen.gameState != CrashScreen.GameState.Idle)
             {
                 return false;
             }
@@ -346,7 +346,7 @@ public abstract class BaseSceneManager<T> : MonoBehaviour where T : MonoBehaviou
 
         if (mainMenu.ActiveButton.Type == ScreenManager.ScreenType.Gamblimg)
         {
-            if (SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Start && SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Result)
+            if (SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Idle && SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Result)
             {
                 return false;
             }

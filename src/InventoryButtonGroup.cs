@@ -15,7 +15,7 @@ public class InventoryButtonGroup : MonoBehaviour
 
     private IButtonGroupHandler parentObj;
 
-    public void Init(IButtonGroupHandler parentObj, string btn1, string btn2, string btn3)
+    public void Init(IButtonGroupHandler parentObj, string btn1 = "", string btn2 = "", string btn3 = "")
     {
         this.parentObj = parentObj;
 

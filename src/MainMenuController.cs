@@ -87,14 +87,14 @@ public class MainMenuController : MonoBehaviour
                 return;
             }
         }
-        if (activeButton.Type == ScreenManager.ScreenType.Crash && CrashScreen.gameState != CrashScreen.GameState.Ended)
+        if (activeButton.Type == ScreenManager.ScreenType.Crash && CrashScreen.gameState != CrashScreen.GameState.Idle)
         {
             return;
         }
         // This one screen type covers two games, and either one still playing blocks leaving it.
         if(activeButton.Type == ScreenManager.ScreenType.Gamblimg)
         {
-            if(SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.StartNoWin && SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Result)
+            if(SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Idle && SkinsJackpotScreen.currentState != SkinsJackpotScreen.GameState.Result)
             {
                 return;
             }

@@ -270,7 +270,7 @@ public class PlayerInventory
     /// count may be negative to take cases away; the entry is removed once it reaches zero or
     /// below. An unknown id is added with count as it stands, even when count is zero or negative.
     /// </summary>
-    public void ChangeCaseCount(int id, int count, bool showDialog, bool broadcast = true)
+    public void ChangeCaseCount(int id, int count, bool showDialog = true, bool broadcast = true)
     {
         int caseCount = 0;
         if (cases.TryGetValue(id, out caseCount))
@@ -300,7 +300,7 @@ public class PlayerInventory
     /// <summary>
     /// Broadcasts before sorting, so listeners that read Weapons right away see the list unsorted.
     /// </summary>
-    public void AddWeapon(Item w, bool showDialog)
+    public void AddWeapon(Item w, bool showDialog = true)
     {
         weapons.Add(w);
         EventManager.Broadcast(EVENT.INV_SKINS);
@@ -330,7 +330,7 @@ public class PlayerInventory
         EventManager.Broadcast(EVENT.INV_SKINS);
     }
 
-    public void AddWeapons(Item[] w, bool showDialog)
+    public void AddWeapons(Item[] w, bool showDialog = true)
     {
         for (int i = 0; i < w.Length; i++)
         {
@@ -443,7 +443,7 @@ public class PlayerInventory
     public List<Item> FilterItemsBy(List<Item> items, PinTemplateQuest.PinTemplateQuestRestriction.Type filterType, int filterValue)
     {
         List<Item> resultItems = new List<Item>();
-        if (filterType == PinTemplateQuest.PinTemplateQuestRestriction.Type.Skin)
+        if (filterType == PinTemplateQuest.PinTemplateQuestRestriction.Type.ID)
         {
             for (int i = 0; i < items.Count; i++)
             {

@@ -13,6 +13,11 @@ public class PlayerStats
 
 	private int version;
 
+    public static class Type
+    {
+        public const int ClickerCase = StatisticTypes.ClickerCase;
+    }
+
     public PlayerStats(SimpleJSON.JSONNode data, int version)
     {
 		this.version = version;

@@ -225,7 +225,7 @@ public class PriceDetailPopup : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-    public void Hide(Action callback)
+    public void Hide(Action callback = null)
     {
         // The callback runs only after the shrink animation finishes. It may be null.
         rect.DOScale(0, 0.2f).SetEase(Ease.InBack).OnComplete(()=>

@@ -97,9 +97,9 @@ public class ScreenManager : MonoBehaviour
 
     public void OnUpdate()
     {
-        // The new screen is shown once the old one's hide animation has reached the Disabled
+        // The new screen is shown once the old one's hide animation has reached the Inactive
         // state.
-        if (bChange && currScreen.CurrState == BaseScreen.State.Disabled)
+        if (bChange && currScreen.CurrState == BaseScreen.State.Inactive)
         {
             currScreen.Disable();
             currScreen = newScreen;

@@ -11,6 +11,7 @@ using UnityEngine.UI;
 public class Stat
 {
     public enum Type { Number, Money, Chips }
+    public const int VideosWatched = StatisticTypes.AdsWatched;
     private int order;
     private float value;
     private Type type;

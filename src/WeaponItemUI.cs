@@ -124,8 +124,8 @@ public class WeaponItemUI : MonoBehaviour {
 		textPrice.text = Util.GetFormattedCoins(minPrice) + " - " + Util.GetFormattedCoins(maxPrice);
 	}
 
-	public void SetSelected(bool selected) {
-		isSelected = selected;
+	public void SetSelected(bool isSelect) {
+		isSelected = isSelect;
 		imgCheck.enabled = isSelected;
 	}
 

@@ -1,0 +1,173 @@
+// Stand-in for Firebase Realtime Database: one JSON tree kept in persistentDataPath/firebase-db.json, read and written per call.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+namespace Firebase.Database
+{
+    public sealed class FirebaseDatabase
+    {
+        public static FirebaseDatabase DefaultInstance { get; } = new FirebaseDatabase();
+
+        public DatabaseReference GetReference(string path)
+        {
+            return new DatabaseReference(Split(path));
+        }
+
+        internal static string[] Split(string path)
+        {
+            return (path ?? string.Empty).Split('/', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        private static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "firebase-db.json"); }
+        }
+
+        internal static JsonNode Load()
+        {
+            return File.Exists(FilePath) ? JsonNode.Parse(File.ReadAllText(FilePath)) : null;
+        }
+
+        internal static void Save(JsonNode root)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllText(FilePath, root == null ? "null" : root.ToJsonString());
+        }
+
+        internal static JsonNode Find(JsonNode node, string[] path)
+        {
+            foreach (string key in path)
+            {
+                node = node is JsonObject obj && obj.TryGetPropertyValue(key, out JsonNode child) ? child : null;
+                if (node == null)
+                    return null;
+            }
+            return node;
+        }
+
+        // Puts value (null removes) at path and returns the new root; missing or leaf parents become objects.
+        internal static JsonNode Put(JsonNode root, string[] path, JsonNode value)
+        {
+            if (path.Length == 0)
+                return value;
+
+            JsonObject top = root as JsonObject ?? new JsonObject();
+            JsonObject parent = top;
+            for (int i = 0; i < path.Length - 1; i++)
+            {
+                if (!(parent[path[i]] is JsonObject child))
+                {
+                    child = new JsonObject();
+                    parent[path[i]] = child;
+                }
+                parent = child;
+            }
+
+            string last = path[path.Length - 1];
+            if (value == null)
+                parent.Remove(last);
+            else
+                parent[last] = value;
+            return top;
+        }
+    }
+
+    public sealed class DatabaseReference
+    {
+        private readonly string[] path;
+
+        internal DatabaseReference(string[] path)
+        {
+            this.path = path;
+        }
+
+        public SyncTask<DataSnapshot> GetValueAsync()
+        {
+            return new SyncTask<DataSnapshot>(() => new DataSnapshot(FirebaseDatabase.Find(FirebaseDatabase.Load(), path)));
+        }
+
+        public SyncTask SetValueAsync(object value)
+        {
+            return Write(() => JsonSerializer.SerializeToNode(value));
+        }
+
+        public SyncTask SetRawJsonValueAsync(string json)
+        {
+            return Write(() => JsonNode.Parse(json));
+        }
+
+        private SyncTask Write(Func<JsonNode> value)
+        {
+            return new SyncTask(() => FirebaseDatabase.Save(FirebaseDatabase.Put(FirebaseDatabase.Load(), path, value())));
+        }
+    }
+
+    public sealed class DataSnapshot
+    {
+        private readonly JsonNode node;
+
+        internal DataSnapshot(JsonNode node)
+        {
+            this.node = node;
+        }
+
+        // Leaves give string, long, double or bool; objects a Dictionary<string, object>; arrays a List<object>.
+        public object Value
+        {
+            get { return ToValue(node); }
+        }
+
+        public bool HasChild(string path)
+        {
+            return FirebaseDatabase.Find(node, FirebaseDatabase.Split(path)) != null;
+        }
+
+        public DataSnapshot Child(string path)
+        {
+            return new DataSnapshot(FirebaseDatabase.Find(node, FirebaseDatabase.Split(path)));
+        }
+
+        public string GetRawJsonValue()
+        {
+            return node == null ? null : node.ToJsonString();
+        }
+
+        private static object ToValue(JsonNode n)
+        {
+            if (n == null)
+                return null;
+
+            if (n is JsonObject obj)
+            {
+                var dict = new Dictionary<string, object>();
+                foreach (KeyValuePair<string, JsonNode> pair in obj)
+                    dict[pair.Key] = ToValue(pair.Value);
+                return dict;
+            }
+
+            if (n is JsonArray array)
+            {
+                var list = new List<object>();
+                foreach (JsonNode item in array)
+                    list.Add(ToValue(item));
+                return list;
+            }
+
+            switch (n.GetValueKind())
+            {
+                case JsonValueKind.String:
+                    return n.GetValue<string>();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return n.AsValue().TryGetValue(out long whole) ? whole : (object)n.GetValue<double>();
+            }
+        }
+    }
+}
