@@ -39,12 +39,12 @@ public static class DeviceNotifications
     public static void Cancel(int id)
     {
         int removed = scheduled.RemoveAll(n => n.Id == id);
-        Console.Out.WriteLine("[Notification] cancelled #" + id + " (" + removed + " pending)");
+        Console.Out.WriteLine("[Notification] cancelled #" + id + " (" + removed + " removed)");
     }
 
     public static void CancelAll()
     {
-        Console.Out.WriteLine("[Notification] cancelled all (" + scheduled.Count + " pending)");
+        Console.Out.WriteLine("[Notification] cancelled all (" + scheduled.Count + " removed)");
         scheduled.Clear();
     }
 }

@@ -47,19 +47,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-
-        public event Action<AsyncOperation> completed;
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -27,9 +27,6 @@ namespace UnityEngine
         // The host builds a scene's roots by name; while it runs, no Awake/OnEnable is sent.
         public static Func<string, IEnumerable<GameObject>> SceneTable;
 
-        // Name of the scene loaded last.
-        public static string ActiveSceneName { get; private set; } = "";
-
         internal static bool Building { get; private set; }
 
         // ---- frames ----
@@ -38,7 +35,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = Step;
-            Time.unscaledDeltaTime = Step;
             Time.time += Step;
             Time.realtimeSinceStartup += Step;
 
@@ -49,7 +45,7 @@ namespace UnityEngine
                 pendingScene = null;
                 pendingSceneOps.Clear();
                 LoadSceneNow(scene);
-                ops.ForEach(op => op.Complete());
+                ops.ForEach(op => op.isDone = true);
             }
 
             foreach (Behaviour b in Behaviours())
@@ -181,7 +177,6 @@ namespace UnityEngine
             pendingScene = null;
             pendingSceneOps.Clear();
             Building = false;
-            ActiveSceneName = "";
             Time.Reset();
             Input.Reset();
             Guard(OnReset);
@@ -409,7 +404,6 @@ namespace UnityEngine
                 }
             }
             HashSet<GameObject> before = new HashSet<GameObject>(roots);
-            ActiveSceneName = name;
             Building = true;
             try
             {

@@ -92,6 +92,14 @@ namespace UnityEngine
             {
                 return rectTransform;
             }
+            // Like Unity, the components the type requires come first.
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (!require.m_Type0.IsAbstract && GetComponent(require.m_Type0) == null)
+                {
+                    AddComponent(require.m_Type0);
+                }
+            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (!Engine.Building && activeInHierarchy && c is Behaviour b)

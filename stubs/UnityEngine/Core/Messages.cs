@@ -92,10 +92,5 @@ namespace UnityEngine
             }
             return found;
         }
-
-        internal static bool Has(Behaviour target, string name)
-        {
-            return Lookup(target.GetType(), name).Length > 0;
-        }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
 
@@ -14,7 +13,6 @@ namespace UnityEngine
         {
             time = 0f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
         }

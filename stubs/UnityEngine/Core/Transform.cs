@@ -8,7 +8,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
         private Vector3 localPos;
-        private Vector3 localEuler;
         private Quaternion localRot = Quaternion.identity;
         private Vector3 scale = Vector3.one;
 
@@ -145,16 +144,14 @@ namespace UnityEngine
             set
             {
                 localRot = value;
-                localEuler = value.eulerAngles;
             }
         }
 
         public Vector3 localEulerAngles
         {
-            get { return localEuler; }
+            get { return localRot.eulerAngles; }
             set
             {
-                localEuler = value;
                 localRot = Quaternion.Euler(value);
             }
         }
@@ -176,18 +173,7 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get { return parentTransform != null ? rotation.eulerAngles : localEuler; }
-            set
-            {
-                if (parentTransform != null)
-                {
-                    rotation = Quaternion.Euler(value);
-                }
-                else
-                {
-                    localEulerAngles = value;
-                }
-            }
+            get { return rotation.eulerAngles; }
         }
 
         public Vector3 localScale
@@ -219,7 +205,6 @@ namespace UnityEngine
         internal virtual void CopyPlacement(Transform from)
         {
             localPos = from.localPos;
-            localEuler = from.localEuler;
             localRot = from.localRot;
             scale = from.scale;
         }
