@@ -11,7 +11,8 @@ namespace Host
     // The host's typed commands (see DESIGN.md): tap, type, wait, key, screen, quit.
     public class Commands
     {
-        public bool Quit { get; private set; }
+        // The game has quit (the quit command, or back at the root screen).
+        public bool Quit => Application.HasQuit;
 
         // Starts the time server replacement, hands the scene table to the engine and loads "start".
         public static Commands Boot()
@@ -58,7 +59,6 @@ namespace Host
                         break;
                     case "quit":
                         Application.Quit();
-                        Quit = true;
                         break;
                     default:
                         Console.WriteLine("unknown command: " + words[0]);

@@ -23,7 +23,8 @@ public static class TimeServer
         }
     }
 
-    // Starts listening at the root of Url's host and port; a second call while running does nothing.
+    // Starts listening at the root of Url's host and port; a second call while running does nothing,
+    // and a port already in use is logged and left to whoever holds it.
     public static void Start()
     {
         if (listener != null)
@@ -34,7 +35,17 @@ public static class TimeServer
         var uri = new Uri(Url);
         var server = new HttpListener();
         server.Prefixes.Add(uri.Scheme + "://" + uri.Host + ":" + uri.Port + "/");
-        server.Start();
+        try
+        {
+            server.Start();
+        }
+        catch (HttpListenerException e)
+        {
+            // Another run on this machine may already serve the port; the game then asks that one.
+            Console.Out.WriteLine("[TimeServer] not started at " + Url + ": " + e.Message);
+            server.Close();
+            return;
+        }
         listener = server;
 
         thread = new Thread(() => Serve(server)) { IsBackground = true, Name = "TimeServer" };

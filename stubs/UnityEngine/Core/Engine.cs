@@ -164,13 +164,14 @@ namespace UnityEngine
             }
         }
 
-        // Empties the world without sending any message; the scene table stays.
+        // Empties the world as the app closing does; the scene table stays.
         public static void Reset()
         {
             Coroutines.Clear();
+            // Like the app closing: every object gets OnDisable and OnDestroy.
             foreach (GameObject root in roots.ToArray())
             {
-                MarkDestroyed(root);
+                DestroyNow(root);
             }
             roots.Clear();
             pendingDestroys.Clear();
