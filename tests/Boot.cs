@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,7 +17,26 @@ namespace Tests
         public static Commands Start(string profile = null)
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", profile ?? NewProfile());
+            Engine.Reset();
+            ClearGameStatics();
             return Commands.Boot();
+        }
+
+        // A new start is a new process on a phone: the game's static event registries (EventManager's
+        // table, static events) start empty instead of holding the handlers of the last boot.
+        private static void ClearGameStatics()
+        {
+            foreach (Type type in typeof(EventManager).Assembly.GetTypes())
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
+            ((IDictionary)typeof(EventManager).GetField("eventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         }
 
         public static string NewProfile()

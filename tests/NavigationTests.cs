@@ -32,7 +32,6 @@ namespace Tests
             Host.Commands commands = Boot.ToGame(profile);
             commands.Tap("GDPRDialog", "OnPositiveClicked");
             commands.Run("quit");
-            Engine.Reset();
             commands = Boot.ToGame(profile);
 
             MainMenuController menu = GameSceneManager.Instance.mainMenu;

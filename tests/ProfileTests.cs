@@ -21,7 +21,6 @@ namespace Tests
             float money = data.MoneyValue;
             commands.Run("quit");
 
-            Engine.Reset();
             Boot.ToGame(profile);
             data = PlayerData.Instance;
             Assert.Equal(money, data.MoneyValue, 3);
