@@ -123,7 +123,7 @@ namespace Host
                 Set(c, "values", new[] { 1, 5, 10 });
             },
             [typeof(UpgradesScreen)] = c => SideMenu(c, 4),
-            [typeof(QuestsScreen)] = c => Arr(c, "items", 3),
+            [typeof(QuestsScreen)] = c => Each(Arr(c, "items", 3), (item, i) => Set(item, "slot", i + 1)), // slots are 1-based
             [typeof(SettingsScreen)] = c =>
             {
                 // Tabs: 0 settings, 1 profile, 2 cloud save, 3 rate, 4 promo code, 5 languages.

@@ -31,7 +31,7 @@ public class BotActive : MonoBehaviour
 
         if (!isUnlocked)
         {
-            textLocked.text = feature.GetTitle() + " " + I2.Loc.LocalizationManager.GetTranslation("Basic.Rank") + " " + feature.unlockLevel;
+            textLocked.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Basic.UnlockAt"), I2.Loc.LocalizationManager.GetTranslation("Rank." + feature.unlockLevel));
             return;
         }
 

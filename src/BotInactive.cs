@@ -20,7 +20,7 @@ public class BotInactive : MonoBehaviour
 
         if (!isUnlocked)
         {
-            textLocked.text = feature.GetTitle() + " " + I2.Loc.LocalizationManager.GetTranslation("Basic.Rank") + " " + feature.unlockLevel;
+            textLocked.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Basic.UnlockAt"), I2.Loc.LocalizationManager.GetTranslation("Rank." + feature.unlockLevel));
             return;
         }
 
