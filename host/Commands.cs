@@ -17,7 +17,6 @@ namespace Host
         // Starts the time server replacement, hands the scene table to the engine and loads "start".
         public static Commands Boot()
         {
-            Engine.Reset();
             Engine.SceneTable = Scenes.Build;
             TimeServer.Start();
             UnityEngine.SceneManagement.SceneManager.LoadScene("start");

@@ -96,19 +96,6 @@ namespace Host
             throw new MissingFieldException(target.GetType().Name, field);
         }
 
-        public static T Get<T>(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    return (T)info.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         // Blank sprites, as many as the code indexes.
         public static Sprite[] Sprites(string name, int count)
         {
