@@ -50,8 +50,17 @@ namespace Host
                         Engine.RunFrames((int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / Engine.Step));
                         break;
                     case "key":
-                        Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
-                        Engine.Settle();
+                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+                        Input.PressKey(key);
+                        // A tap on the screen (Mouse0) is one frame: the game moves on only in the player's waits.
+                        if (key == KeyCode.Mouse0)
+                        {
+                            Engine.Frame();
+                        }
+                        else
+                        {
+                            Engine.Settle();
+                        }
                         break;
                     case "screen":
                         Console.WriteLine(Screen());

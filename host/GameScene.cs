@@ -170,6 +170,7 @@ namespace Host
             },
             [typeof(MoveItemsDialog)] = c => Arr(c, "textsCategories", 5, Arr(c, "goCategories", 5)),
             [typeof(PinChallengeDialog)] = c => Arr(c, "rewardsUI", 3), // one slot per reward kind
+            [typeof(FlappyResultDialog)] = c => Group(c, "goMoney", "textButtonVideo"),
             [typeof(RankDialog)] = c => Set(c, "rectProgressXP", ((Image)Add(c.gameObject, "rectProgressXP", 1, typeof(Image))).rectTransform),
             [typeof(ProfileDialog)] = c =>
             {

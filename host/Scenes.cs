@@ -19,6 +19,8 @@ namespace Host
                     return Start();
                 case "game":
                     return Game();
+                case "flappy":
+                    return Flappy();
                 default:
                     throw new ArgumentException("no scene " + name);
             }

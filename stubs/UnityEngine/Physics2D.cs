@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D physics (Physics2D, Rigidbody2D, Collider2D, BoxCollider2D, Collision2D):
 // each frame bodies fall with gravity and move by their velocity, then box colliders are overlap
 // tested; a pair that starts touching (one side with a body) gets OnTriggerEnter2D when either is a
-// trigger, else OnCollisionEnter2D, on both objects. There is no collision response.
+// trigger, else OnCollisionEnter2D, on both objects. The only collision response: a body that touches a
+// solid (non-trigger) collider rests there, its velocity zero.
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -65,7 +66,11 @@ namespace UnityEngine
             float dt = Time.deltaTime;
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
-                if (body.gameObject.activeInHierarchy)
+                if (Resting(body))
+                {
+                    body.velocity = Vector2.zero;
+                }
+                else if (body.gameObject.activeInHierarchy)
                 {
                     body.velocity += gravity * (body.gravityScale * dt);
                     body.transform.position += (Vector3)(body.velocity * dt);
@@ -93,6 +98,12 @@ namespace UnityEngine
                 }
             }
             touching = now;
+        }
+
+        private static bool Resting(Rigidbody2D body)
+        {
+            return touching.Any(pair => !pair.Item1.isTrigger && !pair.Item2.isTrigger
+                && (pair.Item1.GetComponentInParent<Rigidbody2D>() == body || pair.Item2.GetComponentInParent<Rigidbody2D>() == body));
         }
 
         private static bool Overlap(Bounds a, Bounds b)

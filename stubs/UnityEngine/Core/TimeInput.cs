@@ -21,7 +21,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27
+        Escape = 27,
+        Mouse0 = 323
     }
 
     public enum SendMessageOptions
@@ -46,7 +47,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && mouseDown;
+            return button == 0 && (mouseDown || keysDown.Contains(KeyCode.Mouse0));
         }
 
         // Host hook: the key reads as pressed during the next frame.
