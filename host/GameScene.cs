@@ -171,6 +171,9 @@ namespace Host
             [typeof(MoveItemsDialog)] = c => Arr(c, "textsCategories", 5, Arr(c, "goCategories", 5)),
             [typeof(PinChallengeDialog)] = c => Arr(c, "rewardsUI", 3), // one slot per reward kind
             [typeof(FlappyResultDialog)] = c => Group(c, "goMoney", "textButtonVideo"),
+            [typeof(GameResultDialog)] = c => Group(c, "goVideo", "textVideo"),
+            [typeof(Bomb)] = c => Arr(c, "buttons", 10), // the keys 0 to 9
+            [typeof(TimerBar)] = c => Arr(c, "imgs", 10),
             [typeof(RankDialog)] = c => Set(c, "rectProgressXP", ((Image)Add(c.gameObject, "rectProgressXP", 1, typeof(Image))).rectTransform),
             [typeof(ProfileDialog)] = c =>
             {

@@ -21,6 +21,8 @@ namespace Host
                     return Game();
                 case "flappy":
                     return Flappy();
+                case "defuse":
+                    return Defuse();
                 default:
                     throw new ArgumentException("no scene " + name);
             }

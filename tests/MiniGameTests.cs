@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Host;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -133,6 +134,115 @@ namespace Tests
             commands.Run("key Escape");
             Assert.False(FlappySceneManager.Instance.DialogManager.IsActivated);
             commands.Run("key Escape");
+            Assert.True(GameSceneManager.Instance);
+        }
+            private static Commands Defuse(int boosts = 0)
+        {
+            Commands commands = Open(2, 20000, data => data.Boosts.ChangeDefuse(boosts));
+            Assert.True(DefuseSceneManager.Instance);
+            return commands;
+        }
+
+        private static string Code() => UnityEngine.Object.FindObjectOfType<Paper>().transform.Find("text").GetComponent<TextMeshProUGUI>().text;
+
+        private static string Keypad() => UnityEngine.Object.FindObjectOfType<Bomb>().transform.Find("textTitle").GetComponent<TextMeshProUGUI>().text;
+
+        // Waits out the start delay and the paper, then keys in the code.
+        private static void Solve(Commands commands)
+        {
+            commands.Run("wait 4");
+            foreach (char key in Code())
+            {
+                commands.Tap("Bomb", "OnKeyClicked", key.ToString());
+            }
+        }
+
+        // A level: the paper shows the code, the keypad stays locked until the paper has gone, then
+        // reveals the code key by key; solving scores the time left per digit and counts the stats;
+        // the claim pays points / 200, twice with the boost.
+        [Fact]
+        public void DefuseLevelSolvedScoresAndClaimPays()
+        {
+            Commands commands = Defuse(1);
+            commands.Run("wait 1.5");
+            string code = Code();
+            Assert.Equal(4, code.Length);
+            Assert.Contains(code, Commands.Screen());
+            commands.Tap("Bomb", "OnKeyClicked", code.Substring(0, 1));
+            Assert.Equal("****", Keypad());
+            commands.Run("wait 2.5");
+            commands.Tap("Bomb", "OnKeyClicked", code.Substring(0, 1));
+            Assert.Equal(code.Substring(0, 1) + "***", Keypad());
+            foreach (char key in code.Substring(1))
+            {
+                commands.Tap("Bomb", "OnKeyClicked", key.ToString());
+            }
+            Assert.Equal(code, Keypad());
+
+            float points = 100 * (10.5f - 1 / 3f - UnityEngine.Object.FindObjectOfType<Bomb>().GetSolvedTime()) / 4;
+            Assert.Equal(Dialog.Type.GameResult, DefuseSceneManager.Instance.DialogManager.activeDialogType);
+            Assert.Contains(points.ToString("N0"), Commands.Screen());
+            Assert.Equal(1, Stats(110));
+            Assert.Equal(1, Stats(111));
+            float money = PlayerData.Instance.MoneyValue;
+            commands.Tap("GameResultDialog", "OnMenuClicked");
+            Assert.Equal(money + 2 * points / 200, PlayerData.Instance.MoneyValue, 3);
+            Assert.False(PlayerData.Instance.Boosts.IsAvailableDefuse());
+            commands.Tap("GameResultDialog", "OnMenuClicked");
+            Assert.True(GameSceneManager.Instance);
+        }
+
+        // Levels: the code grows a digit every third level and the time shrinks by a third of a
+        // second a level; a wrong key or the timer fails the level, and try again starts at level 1;
+        // after a failure past level 1 the video pays the total.
+        [Fact]
+        public void DefuseLevelsGrowFailAndVideoPays()
+        {
+            Commands commands = Defuse();
+            commands.Run("wait 4");
+            commands.Tap("Bomb", "OnKeyClicked", ((Code()[0] - '0' + 1) % 10).ToString());
+            Assert.Contains("Level failed", Commands.Screen());
+            commands.Tap("GameResultDialog", "OnNextClicked");
+            Assert.Contains("Level 1", Commands.Screen());
+
+            Solve(commands);
+            commands.Tap("GameResultDialog", "OnNextClicked");
+            Solve(commands);
+            commands.Tap("GameResultDialog", "OnNextClicked");
+            Assert.Contains("Level 3", Commands.Screen());
+            Assert.Equal(5, Code().Length);
+            commands.Run("wait 4");
+            commands.Run("wait 6");
+            Assert.False(DefuseSceneManager.Instance.DialogManager.IsActivated);
+            commands.Run("wait 4");
+            Assert.Contains("Level failed", Commands.Screen());
+            Assert.Equal(9.5f, UnityEngine.Object.FindObjectOfType<Bomb>().GetSolvedTime(), 1);
+            Assert.Equal(3, Stats(111));
+
+            float money = PlayerData.Instance.MoneyValue;
+            string screen = Commands.Screen();
+            commands.Tap("GameResultDialog", "OnVideoClicked");
+            Assert.Contains("Claim " + Util.GetFormattedMoney(PlayerData.Instance.MoneyValue - money), screen);
+            Assert.True(PlayerData.Instance.MoneyValue > money);
+            Assert.Equal(1, Stats(Stat.VideosWatched));
+        }
+
+        // Back during a level ends it with 0 points; the total so far stays, and menu leaves.
+        [Fact]
+        public void DefuseBackEndsTheLevelWithNoPoints()
+        {
+            Commands commands = Defuse();
+            Solve(commands);
+            string total = Commands.Screen().Split(Environment.NewLine).First(line => line.StartsWith("1 / ")).Split(" / ").Last();
+            commands.Tap("GameResultDialog", "OnNextClicked");
+            commands.Run("wait 4");
+            commands.Run("key Escape");
+            string screen = Commands.Screen();
+            Assert.Contains("Level failed", screen);
+            Assert.Contains("2 / " + Code() + " / - / 0", screen);
+            Assert.Contains(total, screen);
+            Assert.Equal(1, Stats(110));
+            commands.Tap("GameResultDialog", "OnMenuClicked");
             Assert.True(GameSceneManager.Instance);
         }
     }
