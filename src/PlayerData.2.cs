@@ -85,7 +85,7 @@ public class PlayerUpgrades
     {
         for (int i = 0; i < data.Count; ++i)
         {
-            upgrades[data[i]["n"]].currLevel = data[i]["v"].AsInt;
+            upgrades[data[i]["n"]].SetLevel(data[i]["v"].AsInt);
         }
     }
     

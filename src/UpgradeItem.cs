@@ -46,6 +46,15 @@ public class UpgradeItem{
         }
     }
 
+    /// <summary>
+    /// A level restored from elsewhere (the cloud save); like Upgrade, it is written at the next Save.
+    /// </summary>
+    public void SetLevel(int level)
+    {
+        this.currLevel = level;
+        isDirty = true;
+    }
+
     public float GetCurrentValue()
     {
         // Indexes values by level, so values needs an entry for level 0 and for every level up to
@@ -91,7 +100,7 @@ public class UpgradeItem{
     }
 
     /// <summary>
-    /// Writes only after an Upgrade since construction; isDirty is never cleared here, so later
+    /// Writes only after an Upgrade or SetLevel since construction; isDirty is never cleared here, so later
     /// calls write again.
     /// </summary>
     public void Save()

@@ -18,6 +18,7 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason
     {
         UserCancelled,
+        PaymentDeclined,
         DuplicateTransaction
     }
 

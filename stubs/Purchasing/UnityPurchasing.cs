@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP's store: Initialize hands the built products to the listener; a purchase answers unpaid (UserCancelled) unless a test has armed the next one.
+// Stand-in for Unity IAP's store: Initialize hands the built products to the listener; a purchase answers unpaid (PaymentDeclined) unless a test has armed the next one.
 using System;
 using System.Collections.Generic;
 
@@ -109,7 +109,7 @@ namespace UnityEngine.Purchasing
                 if (!StandardPurchasingModule.TakeNextSucceeding(product.definition.id))
                 {
                     Debug.Log("[Purchasing] " + product.definition.id + ": not paid");
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
 
