@@ -161,14 +161,16 @@ namespace Tests
             Assert.Equal(1, PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_PERCLICK).currLevel);
         }
 
-        // A save blocks saving for 3 hours and loading for 6, each telling the time left; once a
-        // deadline has passed the action goes ahead.
+        // A load with nothing saved fails; a save blocks saving for 3 hours and loading for 6, each
+        // telling the time left; once a deadline has passed the action goes ahead.
         [Fact]
         public void CloudCooldownsBlockUntilTheirDeadline()
         {
             Commands commands = Settings(Boot.NewProfile(), 2);
             Assert.Contains("Log in to use cloud saves", Commands.Screen());
             commands.Tap("CloudSaveUI", "OnFacebookLoginPressed");
+            commands.Tap("CloudSaveUI", "OnLoadPressed");
+            Assert.Contains("Loading failed", Commands.Screen());
             commands.Tap("CloudSaveUI", "OnSavePressed");
             commands.Tap("CloudSaveUI", "OnSavePressed");
             Assert.Contains("Next save in 02:59:", Commands.Screen());

@@ -131,9 +131,10 @@ namespace Firebase.Database
             return new DataSnapshot(FirebaseDatabase.Find(node, FirebaseDatabase.Split(path)));
         }
 
+        // An empty location is the JSON null, as the database writes it.
         public string GetRawJsonValue()
         {
-            return node == null ? null : node.ToJsonString();
+            return node == null ? "null" : node.ToJsonString();
         }
 
         private static object ToValue(JsonNode n)
