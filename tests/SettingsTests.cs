@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal(30, Application.targetFrameRate);
             string screen = Commands.Screen();
             Assert.Contains("Sign out", screen);
-            Assert.Contains("Ads on", screen);
+            Assert.Contains("Allow personalised ads", screen);
             commands.Run("quit");
 
             Settings(profile, 0);
