@@ -59,6 +59,7 @@ public class ApplyStickersDialog : Dialog, IWeaponContainer {
         scroll.contentController = this;
         scroll.totalCount = items.Count;
         scroll.enabled = true;
+        scroll.RefillCells();
     }
 
     /// <summary>
@@ -79,6 +80,7 @@ public class ApplyStickersDialog : Dialog, IWeaponContainer {
     
     public void InitItem(int index, WeaponItemUI weapon) {
         weapon.Init(Singleton<DatabaseManager>.Instance.GetSticker(items[index].id), items[index]);
+        weapon.SetSelected(selectedStickers.Contains(items[index]));
     }
 
     public void OnItemClicked(bool isSelected, Item weapon, WeaponItemUI weaponItemUI) {

@@ -30,12 +30,11 @@ public class InventoryScreen : BaseScreen
         
         sideMenu.OnButtonClick(currIdx);
 
-        // On reopening, a skin category other than 0 falls into the else branch and opens
-        // trade-up; only 0 and 6 restore their own page.
-        if (currIdx == 0)
+        // On reopening, the remembered page is restored as OnSideMenuBtnClicked opens it.
+        if (currIdx < 6)
         {
             currSubScr = skinsScreen;
-            skinsScreen.Show(0);
+            skinsScreen.Show(currIdx);
             casesScreen.Hide();
             tradeUpScreen.Hide();
         }
