@@ -218,7 +218,12 @@ namespace Tests
             Assert.Contains(Util.GetWeaponWearShort(weapon.floatVal), screen);
             Assert.Contains(T("Button.Sell.Format", Util.GetFormattedMoney(Value(weapon))), screen);
             Assert.Contains(T("CaseDetail.StickerTitle", 1, 4), screen);
+            System.IO.TextWriter console = Console.Out;
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            Console.SetOut(log);
             commands.Tap("CaseOpenResultDialog", "OnShareClicked");
+            Console.SetOut(console);
+            Assert.Contains("[NatShare] shared an image", log.ToString());
             int coins = PlayerData.Instance.CoinsValue;
             commands.Tap("CaseOpenResultDialog", "OnChangeCoinsClicked");
             Assert.Equal(coins + (int)(Value(weapon) * 100.0), PlayerData.Instance.CoinsValue);
