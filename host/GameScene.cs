@@ -155,6 +155,8 @@ namespace Host
             },
             [typeof(BuyWeaponDialog)] = c => Arr(c, "items", 5),
             [typeof(CaseDetailDialog)] = c => Arr(c, "navigationKeys", 2),
+            // The popup's first header is the weapon one: the code rewrites it only when the kind changes.
+            [typeof(PriceDetailPopup)] = c => Set(c, "textPanelHeader", With((TMPro.TextMeshProUGUI)Add(c.gameObject, "textPanelHeader", 1, typeof(TMPro.TextMeshProUGUI)), "m_text", "wear\nFN\nMW\nFT\nWW\nBS")),
             [typeof(CaseOpenResultDialog)] = c =>
             {
                 Arr(c, "imgStickers", 4);

@@ -213,7 +213,7 @@ public class CaseOpenDialog : Dialog
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[k].rarity, 1f);
                     }
-                    else if (Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[k].id).weaponType < 43)
+                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[k].id).weaponType))
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCD, 1f);
                         Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenAnyKnife, 1f);
@@ -313,7 +313,7 @@ public class CaseOpenDialog : Dialog
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[l].rarity, 1f);
                     }
-                    else if (Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[l].id).weaponType < 43)
+                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[l].id).weaponType))
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCD, 1f);
                         Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenAnyKnife, 1f);
