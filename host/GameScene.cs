@@ -123,6 +123,14 @@ namespace Host
                 Set(c, "values", new[] { 1, 5, 10 });
             },
             [typeof(UpgradesScreen)] = c => SideMenu(c, 4),
+            [typeof(MainMenuButton)] = c =>
+            {
+                // The lucky wheel's menu button carries the wheel icon that spins now and then.
+                if (((MainMenuButton)c).Type == ScreenManager.ScreenType.Ads)
+                {
+                    Add(c.gameObject, "wheelIcon", 1, typeof(WheelIconAnimator));
+                }
+            },
             [typeof(QuestsScreen)] = c => Each(Arr(c, "items", 3), (item, i) => Set(item, "slot", i + 1)), // slots are 1-based
             [typeof(SettingsScreen)] = c =>
             {
