@@ -178,12 +178,19 @@ namespace Host
             },
             [typeof(MoveItemsDialog)] = c => Arr(c, "textsCategories", 5, Arr(c, "goCategories", 5)),
             [typeof(PinChallengeDialog)] = c => Arr(c, "rewardsUI", 3), // one slot per reward kind
+            [typeof(DailyRewardUI)] = c =>
+            {
+                // The claim label sits on the claim button and hides with it.
+                Button claim = (Button)Add(c.gameObject, "btnClaim", 1, typeof(Image), typeof(Button));
+                Set(c, "btnClaim", claim);
+                Set(c, "textClaim", Add(claim.gameObject, "textClaim", 1, typeof(TmProFontSetter)));
+            },
             [typeof(RankDialog)] = c => Set(c, "rectProgressXP", ((Image)Add(c.gameObject, "rectProgressXP", 1, typeof(Image))).rectTransform),
             [typeof(ProfileDialog)] = c =>
             {
                 // The edit and stats windows, each holding what the code shows in it.
                 GameObject edit = Group(c, "goWindowEdit", "inputPlayerName", "textHair", "btnMale", "btnMaleText", "btnFemale", "btnFemaleText",
-                    "textTorso", "textLips", "textGlasses", "textColorTitle", "goVideoIcon");
+                    "textTorso", "textLips", "textGlasses", "textColorTitle", "goVideoIcon", "textTitle");
                 Arr(c, "imgColors", 8, Group(c, "goColors"));
                 Arr(c, "textColorSelectBtns", 4, Arr(c, "imgColorSelectBtns", 4, edit));
                 ScrollContent(c, Group(c, "goWindowStats", "textStatsTitle"));

@@ -494,7 +494,7 @@ public class ProfileDialog : Dialog
 
     public void OnTopPlayersClicked()
     {
-        Singleton<SceneManager>.Instance.GameServices.ShowLeaderboardUI("LEADERBOARD_ID");
+        Singleton<SceneManager>.Instance.GameServices.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
     }
     protected override void OnBackPressedInternal()
     {

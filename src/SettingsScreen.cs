@@ -270,7 +270,7 @@ public class SettingsScreen : BaseScreen
             {
                 if (succ)
                 {
-                    Singleton<SceneManager>.Instance.GameServices.ReportScoreToLedearboard(Singleton<PlayerData>.Instance.Xp.Value, "LEADERBOARD_ID_PLACEHOLDER");
+                    Singleton<SceneManager>.Instance.GameServices.ReportScoreToLedearboard(Singleton<PlayerData>.Instance.Xp.Value, "YOUR_LEADERBOARD_ID");
                     textBtnGPGS.text = LocalizationManager.GetTranslation("GPGS.Logout");
                 }
             });
