@@ -123,6 +123,14 @@ namespace Host
                 Set(c, "values", new[] { 1, 5, 10 });
             },
             [typeof(UpgradesScreen)] = c => SideMenu(c, 4),
+            [typeof(MainMenuButton)] = c =>
+            {
+                // The lucky wheel's menu button carries the wheel icon that spins now and then.
+                if (((MainMenuButton)c).Type == ScreenManager.ScreenType.Ads)
+                {
+                    Add(c.gameObject, "wheelIcon", 1, typeof(WheelIconAnimator));
+                }
+            },
             [typeof(QuestsScreen)] = c => Each(Arr(c, "items", 3), (item, i) => Set(item, "slot", i + 1)), // slots are 1-based
             [typeof(SettingsScreen)] = c =>
             {
@@ -176,12 +184,19 @@ namespace Host
             [typeof(GameResultDialog)] = c => Group(c, "goVideo", "textVideo"),
             [typeof(Bomb)] = c => Arr(c, "buttons", 10), // the keys 0 to 9
             [typeof(TimerBar)] = c => Arr(c, "imgs", 10),
+            [typeof(DailyRewardUI)] = c =>
+            {
+                // The claim label sits on the claim button and hides with it.
+                Button claim = (Button)Add(c.gameObject, "btnClaim", 1, typeof(Image), typeof(Button));
+                Set(c, "btnClaim", claim);
+                Set(c, "textClaim", Add(claim.gameObject, "textClaim", 1, typeof(TmProFontSetter)));
+            },
             [typeof(RankDialog)] = c => Set(c, "rectProgressXP", ((Image)Add(c.gameObject, "rectProgressXP", 1, typeof(Image))).rectTransform),
             [typeof(ProfileDialog)] = c =>
             {
                 // The edit and stats windows, each holding what the code shows in it.
                 GameObject edit = Group(c, "goWindowEdit", "inputPlayerName", "textHair", "btnMale", "btnMaleText", "btnFemale", "btnFemaleText",
-                    "textTorso", "textLips", "textGlasses", "textColorTitle", "goVideoIcon");
+                    "textTorso", "textLips", "textGlasses", "textColorTitle", "goVideoIcon", "textTitle");
                 Arr(c, "imgColors", 8, Group(c, "goColors"));
                 Arr(c, "textColorSelectBtns", 4, Arr(c, "imgColorSelectBtns", 4, edit));
                 ScrollContent(c, Group(c, "goWindowStats", "textStatsTitle"));
