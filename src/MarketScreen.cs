@@ -61,7 +61,8 @@ public class MarketScreen : BaseScreen
 
         sideMenu.OnButtonClick(index);
         SetContentCase(index);
-        currIdx = index;
+        // The tab shown: the Offer tab that could not open has already switched back.
+        currIdx = sideMenu.ActiveIdx;
     }
     
     public void OnControlItemClick(int index)

@@ -6,7 +6,7 @@ namespace Tests
     public class ServerTimeTests
     {
         // The request runs on the network in real time, while frames run as fast as they can.
-        private static void AnswerArrives(ServerTime.State before)
+        internal static void AnswerArrives(ServerTime.State before)
         {
             for (int i = 0; i < 250 && ServerTime.Instance.CurrentState == before; i++)
             {
@@ -25,6 +25,7 @@ namespace Tests
             Assert.Equal(ServerTime.State.Okay, ServerTime.Instance.CurrentState);
             Assert.InRange(ServerTime.Instance.ServerTimeSeconds, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 
+            string url = Environment.GetEnvironmentVariable("SERVER_TIME_URL");
             Environment.SetEnvironmentVariable("SERVER_TIME_URL", "http://127.0.0.1:9/");
             try
             {
@@ -34,7 +35,7 @@ namespace Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("SERVER_TIME_URL", null);
+                Environment.SetEnvironmentVariable("SERVER_TIME_URL", url);
             }
         }
     }
