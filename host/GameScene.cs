@@ -141,6 +141,12 @@ namespace Host
                 }
             }),
             [typeof(AchievementsScreen)] = c => SideMenu(c, 3),
+            [typeof(ChallengeItemUI)] = c =>
+            {
+                // The button's label and the lock's text show and hide with them.
+                Group(c, "goBtnOpen", "textBtnOpen");
+                Group(c, "goLock", "textLock");
+            },
             [typeof(ShopDialog)] = c => SideMenu(c, 4),
             [typeof(SkinsJackpotScreen)] = c =>
             {

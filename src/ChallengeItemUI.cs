@@ -175,21 +175,22 @@ public class ChallengeItemUI : MonoBehaviour
                 }
                 else if (data.rewards[i].rewardType == PinTemplate.RewardType.Skin)
                 {
+                    // The one flag means StatTrak or souvenir, whichever the weapon offers.
+                    WeaponTemplate template = Singleton<DatabaseManager>.Instance.GetWeapon(data.rewards[i].rewardValue);
+                    bool isStatrak = data.rewards[i].rewardExtraIsSTSouv && template.statrak;
+                    bool isSouvenir = data.rewards[i].rewardExtraIsSTSouv && template.souvenier;
                     if (data.rewards[i].rewardCount == 1)
                     {
-                        // The same flag is passed for both the StatTrak and the souvenir
-                        // parameters.
                         WeaponItem weap = WeaponGenerator.Generate(
-                            Singleton<DatabaseManager>.Instance.GetWeapon(data.rewards[i].rewardValue),
-                            data.rewards[i].rewardExtraIsSTSouv,
-                            data.rewards[i].rewardExtraIsSTSouv,
+                            template,
+                            isStatrak,
+                            isSouvenir,
                             WeaponGenerator.GetRandomFloatByIndex(data.rewards[i].rewardExtraFloatIDX));
 
                         Singleton<PlayerData>.Instance.Inventory.AddWeapon(weap);
                     }
                     else
                     {
-                        WeaponTemplate template = Singleton<DatabaseManager>.Instance.GetWeapon(data.rewards[i].rewardValue);
                         // Multiple copies are generated one by one, each with its own random float
                         // from the same wear index, and then added in one batch.
                         Item[] items = new Item[data.rewards[i].rewardCount];
@@ -197,8 +198,8 @@ public class ChallengeItemUI : MonoBehaviour
                         {
                             WeaponItem weap = WeaponGenerator.Generate(
                                 template,
-                                data.rewards[i].rewardExtraIsSTSouv,
-                                data.rewards[i].rewardExtraIsSTSouv,
+                                isStatrak,
+                                isSouvenir,
                                 WeaponGenerator.GetRandomFloatByIndex(data.rewards[i].rewardExtraFloatIDX));
                             items[a] = weap;
                         }

@@ -189,14 +189,14 @@ public static class Util
     }
 
     /// <summary>
-    /// Name of a reward skin: isSouvenir marks the souvenir version (the reward is generated with
-    /// it as both the StatTrak and the souvenir flag, and souvenir wins), and wearIdx is the wear
-    /// grade, written short or in full. Skins without wear get no grade.
+    /// Name of a reward skin: isSouvenir marks the souvenir version where the skin has one (the
+    /// reward's flag means StatTrak on the others), and wearIdx is the wear grade, written short or
+    /// in full. Skins without wear get no grade.
     /// </summary>
     public static string GetWeaponNameByParams(WeaponTemplate template, bool isSouvenir, int wearIdx, bool shortWear = false)
     {
         string name = ItemTypeString.ToString((ItemType)template.weaponType) + " | " + template.skinNames[currLangIdx];
-        if (isSouvenir)
+        if (isSouvenir && template.souvenier)
         {
             name = "Souvenir | " + name;
         }
