@@ -6,7 +6,7 @@ namespace Tests
     public class ServerTimeTests
     {
         // The request runs on the network in real time, while frames run as fast as they can.
-        private static void AnswerArrives(ServerTime.State before)
+        internal static void AnswerArrives(ServerTime.State before)
         {
             for (int i = 0; i < 250 && ServerTime.Instance.CurrentState == before; i++)
             {
