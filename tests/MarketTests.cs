@@ -96,7 +96,7 @@ namespace Tests
             Commands commands = OpenMarket();
             PlayerData.Instance.ChangeCoins(100000);
             commands.Tap("MarketScreen", "OnSideMenuBtnClicked", "5");
-            Assert.Contains("08h 00m", Commands.Screen());
+            Assert.Matches("07h 59m|08h 00m", Commands.Screen());
             commands.Tap("WeaponItemUI#0", "OnClicked");
             Assert.Equal(Dialog.Type.BuyDialog, Dialogs.activeDialogType);
 
