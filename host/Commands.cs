@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Host
 {
-    // The host's typed commands (see DESIGN.md): tap, type, wait, key, screen, quit.
+    // The host's typed commands (see DESIGN.md): tap, type, wait, key, screen, quit, pause, resume.
     public class Commands
     {
         // The game has quit (the quit command, or back at the root screen).
@@ -18,6 +18,8 @@ namespace Host
         public static Commands Boot()
         {
             Engine.SceneTable = Scenes.Build;
+            // The floating texts are decoration: a tap does not wait for them to rise and fade.
+            DG.Tweening.DOTween.Unawaited = target => target is Component c && c.GetComponentInParent<ClicksTextController>() != null;
             TimeServer.Start();
             UnityEngine.SceneManagement.SceneManager.LoadScene("start");
             Engine.Settle();
@@ -58,6 +60,17 @@ namespace Host
                         break;
                     case "quit":
                         Application.Quit();
+                        break;
+                    case "pause":
+                        // The phone's home button: the app loses focus and pauses (the game saves).
+                        Engine.SendToAll("OnApplicationFocus", false);
+                        Engine.SendToAll("OnApplicationPause", true);
+                        Engine.Settle();
+                        break;
+                    case "resume":
+                        Engine.SendToAll("OnApplicationPause", false);
+                        Engine.SendToAll("OnApplicationFocus", true);
+                        Engine.Settle();
                         break;
                     default:
                         Console.WriteLine("unknown command: " + words[0]);

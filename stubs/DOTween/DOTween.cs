@@ -10,6 +10,10 @@ namespace DG.Tweening
         private static readonly List<Tween> tweens = new List<Tween>();
         private static readonly Func<bool> busyCheck = IsBusy;
 
+        // Set by the host: the targets of tweens that nothing waits for (decoration), which Settle
+        // leaves running.
+        public static Func<object, bool> Unawaited;
+
         static DOTween()
         {
             Engine.Tick += Update;
@@ -61,12 +65,12 @@ namespace DG.Tweening
             tweens.RemoveAll(t => !t.alive);
         }
 
-        // Settle waits for every tween that will end by itself.
+        // Settle waits for every tween that will end by itself, but for decoration.
         private static bool IsBusy()
         {
             foreach (Tween t in tweens)
             {
-                if (t.alive && !t.InfiniteLoops)
+                if (t.alive && !t.InfiniteLoops && !(Unawaited != null && Unawaited(t.target)))
                 {
                     return true;
                 }
