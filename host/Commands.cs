@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -89,16 +90,16 @@ namespace Host
             string[] parts = target.Split('#');
             int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
             System.Type type = FindType(parts[0]);
-            Component component = Active(type).ElementAtOrDefault(index);
-            if (component == null)
-            {
-                throw new InvalidOperationException("no active " + target);
-            }
             MethodInfo info = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);
             if (info == null)
             {
                 throw new InvalidOperationException("no method " + method + " with " + args.Length + " arguments on " + type.Name);
+            }
+            Component component = Active(type).Where(c => !Covered(Wired(c, method) ?? c)).ElementAtOrDefault(index);
+            if (component == null)
+            {
+                throw new InvalidOperationException("no active " + target + " that a tap reaches");
             }
             ParameterInfo[] parameters = info.GetParameters();
             object[] values = new object[args.Length];
@@ -106,8 +107,42 @@ namespace Host
             {
                 values[i] = Convert(args[i], parameters[i].ParameterType);
             }
-            info.Invoke(component, values);
+            Button button = args.Length == 0 ? Wired(component, method) : null;
+            if (button != null)
+            {
+                // The button wired to the method: listeners added at run time (a tutorial's) hear the click too.
+                button.Press();
+            }
+            else
+            {
+                info.Invoke(component, values);
+            }
             Engine.Settle();
+        }
+
+        // The active button whose click calls the component's method, if the scene wires one.
+        private static Button Wired(Component component, string method)
+        {
+            return Active(typeof(Button)).Cast<Button>().FirstOrDefault(b => b.onClick.Calls(component, method));
+        }
+
+        // The raycaster's part: while the tutorial's overlay is shown, it takes every tap but those on
+        // the tutorial's own parts and on the target it lifts above it (a canvas of its own, sorted above).
+        private static bool Covered(Component c)
+        {
+            if (!Active(typeof(TutorialUI)).Any(ui => ui.GetComponent<Canvas>().enabled) || c.GetComponentInParent<TutorialUI>() != null)
+            {
+                return false;
+            }
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                Canvas canvas = t.GetComponent<Canvas>();
+                if (canvas != null && canvas.overrideSorting && canvas.sortingOrder > 0)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         // The keyboard: sets the text of the n-th active input field.
@@ -181,7 +216,8 @@ namespace Host
         {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                System.Type type = assembly.GetType(name);
+                // The UI's own parts go by their short names (tap Button Press).
+                System.Type type = assembly.GetType(name) ?? assembly.GetType("UnityEngine.UI." + name);
                 if (type != null && typeof(Component).IsAssignableFrom(type))
                 {
                     return type;

@@ -80,14 +80,29 @@ namespace Host
         private static readonly Dictionary<Type, Action<Component>> GameSetups = new Dictionary<Type, Action<Component>>
         {
             [typeof(ResourcesManager)] = c => Array.ForEach(GameSprites, s => Set(c, s.Field, Sprites(s.Field, s.Count))),
-            [typeof(TutorialManager)] = c => Set(c, "tutorials", Tutorials()),
             [typeof(TutorialUI)] = c =>
             {
                 Set(c, "canvas", c.gameObject.AddComponent<Canvas>());
                 Set(c, "scaler", c.gameObject.AddComponent<CanvasScaler>());
                 Set(c, "raycaster", c.gameObject.AddComponent<GraphicRaycaster>());
+                // The text bubble holds its text and the button that moves the tutorial on.
+                GameObject dialog = (GameObject)Add(c.gameObject, "rectDialog", 1);
+                Set(c, "rectDialog", dialog.GetComponent<RectTransform>());
+                Set(c, "dialogText", Add(dialog, "dialogText", 1, typeof(TmProFontSetter)));
+                Set(c, "dialogButton", Add(dialog, "dialogButton", 1, Parts(typeof(Button))));
             },
-            [typeof(GamesScreen)] = c => Each(Arr(c, "items", 3), (item, i) => Set(item, "type", (GamesItem.Type)i)),
+            [typeof(GamesScreen)] = c => Each(Arr(c, "items", 3), (item, i) =>
+            {
+                Set(item, "type", (GamesItem.Type)i);
+                item.gameObject.AddComponent<Button>().onClick.AddListener(((GamesItem)item).OnButtonClicked);
+            }),
+            [typeof(ClickerScreen)] = c =>
+            {
+                // The money to tap is a button.
+                Button money = (Button)Add(c.gameObject, "moneyImg", 1, Parts(typeof(Button)));
+                money.onClick.AddListener(((ClickerScreen)c).OnClickMoney);
+                Set(c, "moneyImg", money.GetComponent<RectTransform>());
+            },
             [typeof(InventoryScreen)] = c =>
             {
                 Set(c, "skinsScreen", CanvasChild(c.gameObject, typeof(SkinsSubScreen), typeof(GraphicRaycaster)));
@@ -211,25 +226,34 @@ namespace Host
             }).ToArray());
             Child(canvas, "ClicksTextController", typeof(ClicksTextController));
             Furnish(canvas);
+            Set(manager.GetComponent<TutorialManager>(), "tutorials", Tutorials());
             return new[] { canvas, templates };
         }
 
-        // The tutorials MainMenuController starts in this scene, each a dialog the player taps away.
+        // The tutorials MainMenuController starts in this scene: each opens with a dialog the player taps
+        // away; the clicker's then points at the clicker in Games and has its money tapped five times.
         private static List<Tutorial> Tutorials()
         {
-            return new[] { TutorialManager.TutorialType.Clicker, TutorialManager.TutorialType.Upgrades, TutorialManager.TutorialType.Inventory }
-                .Select(type => new Tutorial
-                {
-                    type = type,
-                    steps = new List<TutorialStep>
-                    {
-                        new TutorialStep
-                        {
-                            type = TutorialStep.Type.Dialog,
-                            dialogData = new TutorialDialogData { textKey = "Tutorial." + type, size = new Vector2(800, 300) },
-                        },
-                    },
-                }).ToList();
+            GamesScreen games = UnityEngine.Object.FindObjectOfType<GamesScreen>();
+            ClickerScreen clicker = UnityEngine.Object.FindObjectOfType<ClickerScreen>();
+            List<Tutorial> tutorials = new[] { TutorialManager.TutorialType.Clicker, TutorialManager.TutorialType.Upgrades, TutorialManager.TutorialType.Inventory }
+                .Select(type => new Tutorial { type = type, steps = new List<TutorialStep> { Say("Tutorial." + type) } }).ToList();
+            tutorials[0].steps.Add(new TutorialStep
+            {
+                type = TutorialStep.Type.Click,
+                arrowData = new TutorialArrowData { targetObject = ((GamesItem[])FieldOf(games, "items").GetValue(games))[0].gameObject },
+            });
+            tutorials[0].steps.Add(new TutorialStep
+            {
+                type = TutorialStep.Type.Multiclick,
+                multiclickData = new TutorialMultiClickData { targetObject = ((RectTransform)FieldOf(clicker, "moneyImg").GetValue(clicker)).gameObject, targetClickCount = 4 },
+            });
+            return tutorials;
+        }
+
+        private static TutorialStep Say(string textKey)
+        {
+            return new TutorialStep { type = TutorialStep.Type.Dialog, dialogData = new TutorialDialogData { textKey = textKey, size = new Vector2(800, 300) } };
         }
 
         // ---- furnishing: the scene objects' own parts ----

@@ -85,12 +85,12 @@ public class TutorialManager : MonoBehaviour{
         if(currMulticlickCount < currentTutorial.steps[currentTutorialStep].multiclickData.targetClickCount) {
             currMulticlickCount++;
         }else{
-            Destroy(currentTutorial.steps[currentTutorialStep].arrowData.targetObject.GetComponent<GraphicRaycaster>());
-            Destroy(currentTutorial.steps[currentTutorialStep].arrowData.targetObject.GetComponent<Canvas>());
+            Destroy(currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<GraphicRaycaster>());
+            Destroy(currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<Canvas>());
             if (buttonAdded)
-                Destroy(currentTutorial.steps[currentTutorialStep].arrowData.targetObject.GetComponent<Button>());
+                Destroy(currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<Button>());
             else
-                currentTutorial.steps[currentTutorialStep].arrowData.targetObject.GetComponent<UnityEngine.UI.Button>().onClick.RemoveListener(OnMulticlickButton);
+                currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<UnityEngine.UI.Button>().onClick.RemoveListener(OnMulticlickButton);
             NextStep();
         }
     }
@@ -151,7 +151,7 @@ public class TutorialManager : MonoBehaviour{
     private void StartTutorialClick() {
         tutorialUI.ToggleArrow(true);
 
-        tutorialUI.HideDialog();
+        StartCoroutine(tutorialUI.HideDialog());
 
         TutorialArrowData data = currentTutorial.steps[currentTutorialStep].arrowData;
 
@@ -192,7 +192,7 @@ public class TutorialManager : MonoBehaviour{
 
     private void StartTutorialMultiClick() {
         tutorialUI.ToggleArrow(false);
-        tutorialUI.HideDialog();
+        StartCoroutine(tutorialUI.HideDialog());
         TutorialMultiClickData data = currentTutorial.steps[currentTutorialStep].multiclickData;
         // A Canvas left by a preceding Click step on the same object is reused, not added twice.
         if (data.targetObject.GetComponent<Canvas>() == null)

@@ -26,6 +26,12 @@ namespace UnityEngine.Events
             listeners.Clear();
         }
 
+        // For the host: whether a listener is the method of that object (the scene's wiring).
+        public bool Calls(object target, string method)
+        {
+            return listeners.Exists(call => call.Target == target && call.Method.Name == method);
+        }
+
         /// <summary>
         /// Calls the listeners registered when the call starts; a listener may add or remove
         /// listeners while it runs.

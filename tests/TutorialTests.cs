@@ -1,0 +1,85 @@
+using System;
+using System.Reflection;
+using I2.Loc;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class TutorialTests
+    {
+        // A first start with the consent answered.
+        private static Host.Commands FirstStart()
+        {
+            Host.Commands commands = Boot.ToGame();
+            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            return commands;
+        }
+
+        private static TutorialUI Overlay => UnityEngine.Object.FindObjectOfType<TutorialUI>();
+
+        private static bool Shown => Overlay != null && Overlay.GetComponent<Canvas>().enabled;
+
+        // Clicker: the dialog, then the lifted clicker in Games with the arrow, then five taps on the
+        // money; recorded, and not started again.
+        [Fact]
+        public void ClickerTutorialRunsOnItsTargetsAndDoesNotStartAgain()
+        {
+            Host.Commands commands = FirstStart();
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games");
+            Assert.Contains(LocalizationManager.GetTranslation("Tutorial.Clicker"), Host.Commands.Screen());
+            commands.Tap("Button", "Press");
+            Assert.DoesNotContain(LocalizationManager.GetTranslation("Tutorial.Clicker"), Host.Commands.Screen());
+            GamesItem clicker = UnityEngine.Object.FindObjectOfType<GamesItem>();
+            Assert.True(clicker.GetComponent<Canvas>().overrideSorting);
+            Assert.True(((UnityEngine.UI.Image)typeof(TutorialUI).GetField("imgArrow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Overlay)).enabled);
+
+            commands.Tap("GamesItem#0", "OnButtonClicked");
+            Assert.Null(clicker.GetComponent<Canvas>());
+            for (int tap = 0; tap < 5; tap++)
+            {
+                Assert.True(Shown);
+                commands.Tap("ClickerScreen", "OnClickMoney");
+            }
+            Assert.False(Shown);
+            Assert.True(PlayerData.Instance.Tutorial.TutorialClickerCompleted.Value);
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games");
+            Assert.False(Shown);
+        }
+
+        // Upgrades and Inventory: a dialog on the first visit, tapped away, recorded, not started again.
+        [Theory]
+        [InlineData(ScreenManager.ScreenType.Upgrades, TutorialManager.TutorialType.Upgrades)]
+        [InlineData(ScreenManager.ScreenType.Inventory, TutorialManager.TutorialType.Inventory)]
+        public void DialogTutorialRunsOnFirstVisitOnly(ScreenManager.ScreenType screen, TutorialManager.TutorialType type)
+        {
+            Host.Commands commands = FirstStart();
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
+            Assert.Contains(LocalizationManager.GetTranslation("Tutorial." + type), Host.Commands.Screen());
+            commands.Tap("Button", "Press");
+            Assert.False(Shown);
+            Assert.False(BaseSceneManager<GameSceneManager>.Instance.TutorialManager.IsActiveTutorial);
+            Assert.True(type == TutorialManager.TutorialType.Upgrades
+                ? PlayerData.Instance.Tutorial.TutorialUpgradesCompleted.Value : PlayerData.Instance.Tutorial.TutorialInventoryCompleted.Value);
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
+            Assert.False(Shown);
+        }
+
+        // While a tutorial runs, back does nothing and the menu under the overlay takes no tap.
+        [Fact]
+        public void BackAndMenuDoNothingDuringTutorial()
+        {
+            Host.Commands commands = FirstStart();
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Upgrades");
+            commands.Run("key Escape");
+            Assert.False(commands.Quit);
+            Assert.Throws<InvalidOperationException>(() => commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games"));
+            Assert.Equal(ScreenManager.ScreenType.Upgrades, GameSceneManager.Instance.mainMenu.ActiveButton.Type);
+            Assert.True(Shown);
+        }
+    }
+}
