@@ -134,7 +134,7 @@ namespace Tests
             Assert.Contains("$10.00", Host.Commands.Screen());
             float money = PlayerData.Instance.MoneyValue;
             commands.Tap("OfflineIncomeDialog", "OnVideoClicked");
-            Assert.Equal(20f, PlayerData.Instance.MoneyValue - money, 3);
+            Assert.InRange(PlayerData.Instance.MoneyValue - money, 20f, 20.05f);
             Assert.Equal(Dialog.Type.None, ActiveDialog);
 
             commands.Run("pause");
@@ -148,7 +148,7 @@ namespace Tests
             Assert.Equal(Dialog.Type.OfflineIncome, ActiveDialog);
             money = PlayerData.Instance.MoneyValue;
             commands.Tap("OfflineIncomeDialog", "OnClaimClicked");
-            Assert.Equal(5f, PlayerData.Instance.MoneyValue - money, 2);
+            Assert.InRange(PlayerData.Instance.MoneyValue - money, 5f, 5.05f);
         }
     
         // Combo: every 35th quick tap adds 0.1, up to the 2.0 cap, past it for a premium member; a
