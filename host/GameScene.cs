@@ -114,8 +114,13 @@ namespace Host
                 // Row 0 is all skins, rows 1 to 5 the five categories, 6 the cases and 7 trade-up.
                 Arr(c, "texts", 8, Arr(c, "buttons", 8));
                 Set(c, "types", Enumerable.Range(0, 8).Select(i => i >= 1 && i <= 5 ? SideMenuRollText.Type.Sub : SideMenuRollText.Type.Big).ToArray());
+                // Each row is a button of the inventory.
+                InventoryScreen inventory = c.GetComponentInParent<InventoryScreen>();
+                Each((Array)FieldOf(c, "buttons").GetValue(c), (row, i) => row.gameObject.AddComponent<Button>().onClick.AddListener(() => inventory.OnSideMenuBtnClicked(i)));
             },
             [typeof(CasesSubScreen)] = c => Cells(c, typeof(CaseItemUI)),
+            [typeof(CaseItemUI)] = c => c.gameObject.AddComponent<Button>().onClick.AddListener(((CaseItemUI)c).OnClicked),
+            [typeof(MarketItemUI)] = c => ((Button)Add(c.gameObject, "Button", 1, Parts(typeof(Button)))).onClick.AddListener(((MarketItemUI)c).OnButtonClicked),
             [typeof(SkinsSubScreen)] = c => Cells(c, typeof(WeaponItemUI)),
             [typeof(TradeupSubScreen)] = c => Cells(c, typeof(WeaponItemUI)),
             [typeof(ApplyStickersDialog)] = c => Cells(c, typeof(WeaponItemUI)),
@@ -175,6 +180,13 @@ namespace Host
                 Arr(c, "imgStickers", 4);
                 Arr(c, "textStickersPlus", 4);
             },
+            [typeof(CaseOpenDialog)] = c =>
+            {
+                // The roll button.
+                Button roll = (Button)Add(c.gameObject, "imgButton", 1, Parts(typeof(Button)));
+                roll.onClick.AddListener(((CaseOpenDialog)c).OnRollClicked);
+                Set(c, "imgButton", roll.GetComponent<Image>());
+            },
             [typeof(CaseOpenCountControl)] = c => Arr(c, "textNumbers", 5, Arr(c, "imgBg", 5)),
             [typeof(InventoryFilterDialog)] = c =>
             {
@@ -231,24 +243,39 @@ namespace Host
         }
 
         // The tutorials MainMenuController starts in this scene: each opens with a dialog the player taps
-        // away; the clicker's then points at the clicker in Games and has its money tapped five times.
+        // away; the clicker's then points at the clicker in Games and has its money tapped five times;
+        // the case-open one has the first case in the Market bought (step 1), goes to Inventory › Cases,
+        // opens the case from its cell (step 5) and rolls it in the dialog (step 6).
         private static List<Tutorial> Tutorials()
         {
-            GamesScreen games = UnityEngine.Object.FindObjectOfType<GamesScreen>();
-            ClickerScreen clicker = UnityEngine.Object.FindObjectOfType<ClickerScreen>();
-            List<Tutorial> tutorials = new[] { TutorialManager.TutorialType.Clicker, TutorialManager.TutorialType.Upgrades, TutorialManager.TutorialType.Inventory }
+            T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
+            object Field(Component c, string field) => FieldOf(c, field).GetValue(c);
+            GameObject Menu(ScreenManager.ScreenType type) => ((MainMenuButton[])Field(Find<MainMenuController>(), "buttons")).First(b => b.Type == type).gameObject;
+            List<Tutorial> tutorials = new[] { TutorialManager.TutorialType.Clicker, TutorialManager.TutorialType.Upgrades, TutorialManager.TutorialType.Inventory, TutorialManager.TutorialType.CaseOpen }
                 .Select(type => new Tutorial { type = type, steps = new List<TutorialStep> { Say("Tutorial." + type) } }).ToList();
-            tutorials[0].steps.Add(new TutorialStep
-            {
-                type = TutorialStep.Type.Click,
-                arrowData = new TutorialArrowData { targetObject = ((GamesItem[])FieldOf(games, "items").GetValue(games))[0].gameObject },
-            });
+            tutorials[0].steps.Add(Click(((GamesItem[])Field(Find<GamesScreen>(), "items"))[0].gameObject));
             tutorials[0].steps.Add(new TutorialStep
             {
                 type = TutorialStep.Type.Multiclick,
-                multiclickData = new TutorialMultiClickData { targetObject = ((RectTransform)FieldOf(clicker, "moneyImg").GetValue(clicker)).gameObject, targetClickCount = 4 },
+                multiclickData = new TutorialMultiClickData { targetObject = ((RectTransform)Field(Find<ClickerScreen>(), "moneyImg")).gameObject, targetClickCount = 4 },
+            });
+            LoopVerticalScrollRect cases = (LoopVerticalScrollRect)Field(Find<CasesSubScreen>(), "scroll");
+            cases.content = ((GameObject)Add(cases.gameObject, "content", 1)).GetComponent<RectTransform>();
+            tutorials[3].steps.AddRange(new[]
+            {
+                Click(((RectTransform)Field(Find<MarketScreen>(), "contentParent")).gameObject, TutorialStep.Type.Custom),
+                Say("Tutorial.CaseOpen.Open"),
+                Click(Menu(ScreenManager.ScreenType.Inventory)),
+                Click(((Image[])Field(Find<SideMenuRollText>(), "buttons"))[6].gameObject),
+                Click(cases.content.gameObject, TutorialStep.Type.Custom),
+                Click(((Image)Field(Find<CaseOpenDialog>(), "imgButton")).gameObject, TutorialStep.Type.Custom),
             });
             return tutorials;
+        }
+
+        private static TutorialStep Click(GameObject target, TutorialStep.Type type = TutorialStep.Type.Click)
+        {
+            return new TutorialStep { type = type, arrowData = new TutorialArrowData { targetObject = target } };
         }
 
         private static TutorialStep Say(string textKey)

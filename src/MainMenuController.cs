@@ -116,11 +116,14 @@ public class MainMenuController : MonoBehaviour
             caller.SetSelected(true);
             activeButton = caller;
 
-            // Each call only fires for its own screen, so at most one of these three can start a
-            // tutorial per press.
+            // Each call only fires for its own screen, so at most one of these can start a tutorial
+            // per press.
             StartTutorial(caller, ScreenManager.ScreenType.Games, TutorialManager.TutorialType.Clicker, Singleton<PlayerData>.Instance.Tutorial.TutorialClickerCompleted);
             StartTutorial(caller, ScreenManager.ScreenType.Upgrades, TutorialManager.TutorialType.Upgrades, Singleton<PlayerData>.Instance.Tutorial.TutorialUpgradesCompleted);
             StartTutorial(caller, ScreenManager.ScreenType.Inventory, TutorialManager.TutorialType.Inventory, Singleton<PlayerData>.Instance.Tutorial.TutorialInventoryCompleted);
+            // The case-open tutorial's steps point into the Market's list, which exists once the
+            // Market is shown.
+            StartTutorial(caller, ScreenManager.ScreenType.Market, TutorialManager.TutorialType.CaseOpen, Singleton<PlayerData>.Instance.Tutorial.TutorialOpenCaseCompleted);
         }
     }
     private void StartTutorial(MainMenuButton caller, ScreenManager.ScreenType scrType, TutorialManager.TutorialType tutType, BoolSave tutorial)

@@ -44,7 +44,7 @@ namespace Tests
             }
             Assert.False(Shown);
             Assert.True(PlayerData.Instance.Tutorial.TutorialClickerCompleted.Value);
-            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Quests");
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games");
             Assert.False(Shown);
         }
@@ -56,7 +56,7 @@ namespace Tests
         public void DialogTutorialRunsOnFirstVisitOnly(ScreenManager.ScreenType screen, TutorialManager.TutorialType type)
         {
             Host.Commands commands = FirstStart();
-            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Quests");
             commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
             Assert.Contains(LocalizationManager.GetTranslation("Tutorial." + type), Host.Commands.Screen());
             commands.Tap("Button", "Press");
@@ -64,7 +64,7 @@ namespace Tests
             Assert.False(BaseSceneManager<GameSceneManager>.Instance.TutorialManager.IsActiveTutorial);
             Assert.True(type == TutorialManager.TutorialType.Upgrades
                 ? PlayerData.Instance.Tutorial.TutorialUpgradesCompleted.Value : PlayerData.Instance.Tutorial.TutorialInventoryCompleted.Value);
-            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Quests");
             commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
             Assert.False(Shown);
         }
@@ -80,6 +80,30 @@ namespace Tests
             Assert.Throws<InvalidOperationException>(() => commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games"));
             Assert.Equal(ScreenManager.ScreenType.Upgrades, GameSceneManager.Instance.mainMenu.ActiveButton.Type);
             Assert.True(Shown);
+        }
+
+        // Case open, on the first Market visit: buy the first case (no case of cases while it runs), go
+        // to Inventory › Cases, open the case from its cell and roll it in the dialog.
+        [Fact]
+        public void CaseOpenTutorialBuysOpensAndRollsACase()
+        {
+            Host.Commands commands = FirstStart();
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            Assert.Contains(LocalizationManager.GetTranslation("Tutorial.CaseOpen"), Host.Commands.Screen());
+            Assert.DoesNotContain(DatabaseManager.Instance.GetCasesSortedByUnlLevel().Find(c => c.caseType == CaseType.CaseOfCases).names[0], Host.Commands.Screen());
+            commands.Tap("Button", "Press");
+            commands.Tap("MarketItemUI#0", "OnButtonClicked");
+            Assert.Single(PlayerData.Instance.Inventory.Cases);
+            commands.Tap("Button", "Press");
+            commands.Tap("Button", "Press");
+            Assert.Equal(ScreenManager.ScreenType.Inventory, GameSceneManager.Instance.mainMenu.ActiveButton.Type);
+            commands.Tap("Button", "Press");
+            commands.Tap("CaseItemUI#0", "OnClicked");
+            Assert.Equal(Dialog.Type.CaseOpen, GameSceneManager.Instance.DialogManager.activeDialogType);
+            Assert.True(Shown);
+            commands.Tap("CaseOpenDialog", "OnRollClicked");
+            Assert.False(Shown);
+            Assert.True(PlayerData.Instance.Tutorial.TutorialOpenCaseCompleted.Value);
         }
     }
 }

@@ -5,6 +5,7 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }

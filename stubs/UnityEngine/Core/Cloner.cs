@@ -152,6 +152,10 @@ namespace UnityEngine
                 foreach (object item in (IList)value)
                 {
                     object element = CloneValue(item, map);
+                    if (item is Delegate && element == null)
+                    {
+                        continue; // a listener on an object outside the copied tree
+                    }
                     list.Add(element == Keep ? item : element);
                 }
                 return list;
