@@ -7,6 +7,7 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    [System.Serializable]
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
@@ -26,6 +27,12 @@ namespace UnityEngine.Events
             listeners.Clear();
         }
 
+        // For the host: whether a listener is the method of that object (the scene's wiring).
+        public bool Calls(object target, string method)
+        {
+            return listeners.Exists(call => call.Target == target && call.Method.Name == method);
+        }
+
         /// <summary>
         /// Calls the listeners registered when the call starts; a listener may add or remove
         /// listeners while it runs.
@@ -39,6 +46,7 @@ namespace UnityEngine.Events
         }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
