@@ -10,13 +10,15 @@ namespace Tests
 {
     public class MarketTests
     {
-        // Boots (waiting for the time server's answer), accepts the ad consent and opens the market.
+        // Boots (waiting for the time server's answer), accepts the ad consent and opens the market
+        // as a player who has done the case-open tutorial.
         private static Commands OpenMarket(string profile = null)
         {
             Commands commands = Boot.ToGame(profile);
             ServerTimeTests.AnswerArrives(ServerTime.State.None);
             commands.Tap("GDPRDialog", "OnPositiveClicked");
             commands.Tap("GDPRDialog", "OnPositiveClicked");
+            PlayerData.Instance.Tutorial.TutorialOpenCaseCompleted.Set(true);
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
             return commands;
         }
@@ -169,6 +171,7 @@ namespace Tests
             Assert.Equal(0, tabs.ActiveIdx);
 
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Inventory");
+            commands.Tap("Button", "Press"); // the inventory tutorial's dialog
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
             Assert.False(Dialogs.IsActivated);
             Assert.Equal(0, tabs.ActiveIdx);

@@ -13,7 +13,17 @@ namespace Tests
             commands.Tap("GDPRDialog", "OnPositiveClicked");
             commands.Tap("GDPRDialog", "OnPositiveClicked");
             commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
+            PassTutorialDialog(commands);
             return commands;
+        }
+
+        // A first visit's tutorial (Upgrades, Inventory) is one dialog the player taps away.
+        private static void PassTutorialDialog(Host.Commands commands)
+        {
+            if (GameSceneManager.Instance.TutorialManager.IsActiveTutorial)
+            {
+                commands.Tap("Button", "Press");
+            }
         }
 
         // The back key closes the reward dialogs, one at a time.
@@ -98,6 +108,7 @@ namespace Tests
             Assert.Equal(1, data.Stats.GetStat(Stats.Type.adsWatched).Value);
 
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Inventory");
+            PassTutorialDialog(commands);
             data.Quests.CheckProgress(quest.Type, quest.Value - 1);
             Assert.False(quest.IsCompleted());
             data.Quests.CheckProgress(quest.Type, 5);
