@@ -43,6 +43,9 @@ namespace Host
                     case "tap":
                         Tap(words[1], words[2], words.Skip(3).ToArray());
                         break;
+                    case "press":
+                        Press(words[1], words[2], words.Skip(3).ToArray());
+                        break;
                     case "type":
                         Type(words.Skip(1).ToArray());
                         break;
@@ -70,8 +73,22 @@ namespace Host
             }
         }
 
-        // The scene's button wiring: the public method on the n-th active component of the type.
+        // The scene's button wiring: the public method on the n-th active component of the type,
+        // then frames until tweens and coroutines have settled.
         public void Tap(string target, string method, params string[] args)
+        {
+            Call(target, method, args);
+            Engine.Settle();
+        }
+
+        // The same button pressed while a round runs on: the call, then one frame.
+        public void Press(string target, string method, params string[] args)
+        {
+            Call(target, method, args);
+            Engine.Frame();
+        }
+
+        private static void Call(string target, string method, string[] args)
         {
             string[] parts = target.Split('#');
             int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
@@ -94,7 +111,6 @@ namespace Host
                 values[i] = Convert(args[i], parameters[i].ParameterType);
             }
             info.Invoke(component, values);
-            Engine.Settle();
         }
 
         // The keyboard: sets the text of the n-th active input field.

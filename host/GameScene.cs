@@ -71,6 +71,7 @@ namespace Host
             ("sprCardsBigBg", 7), ("sprCountCaseOpen", 2), ("sprToggleButton", 2), ("sprItemHighlights", 7),
             ("sprDailyGifts", 3), ("sprHeads", 2), ("sprLips", 6), ("sprGlasses", 3), ("sprHairs", 6),
             ("sprTorso", 4), ("sprShopItems", 13),
+            ("sprRoulettePopup", 2),
             ("sprMenuButtonsStandard", (int)ScreenManager.ScreenType.CaseBattle + 1),
             ("sprMenuButtonsSelected", (int)ScreenManager.ScreenType.CaseBattle + 1),
         };
@@ -186,10 +187,18 @@ namespace Host
 
         private static IEnumerable<GameObject> Game()
         {
+            return SceneOf(typeof(GameSceneManager), GameScreens, GameDialogs, MenuTypes, typeof(ClicksTextController));
+        }
+
+        // A scene of screens: its scene manager with the screen manager, menu and tutorials, the
+        // header, the screens, the dialogs, the menu's buttons and then the other objects given.
+        private static IEnumerable<GameObject> SceneOf(Type managerClass, (ScreenManager.ScreenType Type, Type Class)[] screens,
+            (Dialog.Type Type, Type Class)[] dialogList, ScreenManager.ScreenType[] menuTypes, params Type[] others)
+        {
             GameObject canvas = new GameObject("Canvas");
             templates = new GameObject("[templates]");
             templates.SetActive(false);
-            GameSceneManager manager = Child(canvas, "GameSceneManager", typeof(GameSceneManager), typeof(ScreenManager), typeof(MainMenuController), typeof(TutorialManager)).GetComponent<GameSceneManager>();
+            Component manager = Child(canvas, managerClass.Name, managerClass, typeof(ScreenManager), typeof(MainMenuController), typeof(TutorialManager)).GetComponent(managerClass);
             Set(manager, "mainCanvas", canvas.AddComponent<Canvas>());
             Set(manager, "mainCanvasScaler", canvas.AddComponent<CanvasScaler>());
             Set(manager, "mainGraphicsRaycaster", canvas.AddComponent<GraphicRaycaster>());
@@ -197,19 +206,19 @@ namespace Host
             {
                 Child(canvas, header.Name, header);
             }
-            Set(manager.GetComponent<ScreenManager>(), "screens", GameScreens
+            Set(manager.GetComponent<ScreenManager>(), "screens", screens
                 .Select(s => With(CanvasChild(canvas, s.Class), "scrType", s.Type)).Cast<BaseScreen>().ToArray());
             DialogManager dialogs = (DialogManager)CanvasChild(canvas, typeof(DialogManager));
-            Set(dialogs, "dialogs", GameDialogs.Select(d => With(CanvasChild(dialogs.gameObject, d.Class), "currType", d.Type)).Cast<Dialog>().ToArray());
+            Set(dialogs, "dialogs", dialogList.Select(d => With(CanvasChild(dialogs.gameObject, d.Class), "currType", d.Type)).Cast<Dialog>().ToArray());
             MainMenuController menu = manager.GetComponent<MainMenuController>();
-            Set(menu, "buttons", MenuTypes.Select(type =>
+            Set(menu, "buttons", menuTypes.Select(type =>
             {
                 GameObject go = Child(menu.gameObject, "Menu" + type, typeof(MainMenuButton), typeof(Button));
                 MainMenuButton button = With(go.GetComponent<MainMenuButton>(), "type", type);
                 go.GetComponent<Button>().onClick.AddListener(() => menu.OnButtonPressed(button));
                 return button;
             }).ToArray());
-            Child(canvas, "ClicksTextController", typeof(ClicksTextController));
+            Array.ForEach(others, other => Child(canvas, other.Name, other));
             Furnish(canvas);
             return new[] { canvas, templates };
         }

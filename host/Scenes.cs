@@ -19,6 +19,8 @@ namespace Host
                     return Start();
                 case "game":
                     return Game();
+                case "casino":
+                    return Casino();
                 default:
                     throw new ArgumentException("no scene " + name);
             }

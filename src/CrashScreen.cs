@@ -416,27 +416,7 @@ public class CrashScreen : BaseScreen
                 // The win message, though, shows the current value.
                 if (currentCrashVal >= autoCashout)
                 {
-                    wasCashout = true;
-
-                    PlayerData.Instance.ChangeCoins((int)(betValue * autoCashout), true);
-
-                    PlayerData.Instance.Stats.ChangeValue(315, 1);
-
-                    PlayerData.Instance.Stats.ChangeValue(317, betValue * autoCashout - betValue);
-
-                    SceneManager.Instance.Analytics.LogCasino("Crash", true, (int)(betValue * autoCashout));
-
-                    decimal maxValue = Convert.ToDecimal(currentCrashVal);
-                    maxValue = Math.Round(maxValue, 2);
-
-                    string winMsg = ((int)(betValue * maxValue)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
-
-                    textInfo.text = string.Format(LocalizationManager.GetTranslation("Jackpot.Win"), winMsg);
-                    textBigButton.text = LocalizationManager.GetTranslation("Crash.Win");
-
-                    Util.SetButtonColor(Util.COLOR_BUTTON_GREEN, textBigButton.TextMeshPro, imgBigButton);
-
-                    gameState = GameState.Skip;
+                    AutoCashout();
                 }
                 else if (currentCrashVal >= 1.01f)
                 {
@@ -492,6 +472,13 @@ public class CrashScreen : BaseScreen
             yield return waitSeconds;
         }
 
+        // One step can jump from under the auto cash-out past the crash point; the multiplier still
+        // passed the auto cash-out before the crash, so it pays as above.
+        if (!wasCashout && crashValue >= autoCashout)
+        {
+            AutoCashout();
+        }
+
         // The final value is snapped to the exact crash point, because the last step can overshoot
         // it.
         currentCrashVal = crashValue;
@@ -523,6 +510,31 @@ public class CrashScreen : BaseScreen
         gameState = GameState.GameOver;
 
         ResetBets();
+    }
+
+    private void AutoCashout()
+    {
+        wasCashout = true;
+
+        PlayerData.Instance.ChangeCoins((int)(betValue * autoCashout), true);
+
+        PlayerData.Instance.Stats.ChangeValue(315, 1);
+
+        PlayerData.Instance.Stats.ChangeValue(317, betValue * autoCashout - betValue);
+
+        SceneManager.Instance.Analytics.LogCasino("Crash", true, (int)(betValue * autoCashout));
+
+        decimal maxValue = Convert.ToDecimal(currentCrashVal);
+        maxValue = Math.Round(maxValue, 2);
+
+        string winMsg = ((int)(betValue * maxValue)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
+
+        textInfo.text = string.Format(LocalizationManager.GetTranslation("Jackpot.Win"), winMsg);
+        textBigButton.text = LocalizationManager.GetTranslation("Crash.Win");
+
+        Util.SetButtonColor(Util.COLOR_BUTTON_GREEN, textBigButton.TextMeshPro, imgBigButton);
+
+        gameState = GameState.Skip;
     }
 
     private void ResetBigButton()

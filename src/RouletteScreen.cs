@@ -169,6 +169,7 @@ public class RouletteScreen : BaseScreen
         {
             SceneManager.Instance.Analytics.LogCasino("Roulette", false, currentBet);
             PlayerData.Instance.ChangeCoins(-currentBet, false);
+            PlayerData.Instance.Stats.ChangeValue(304, currentBet);
             // After a loss the bet is lowered to the remaining balance, so the next spin cannot
             // stake more than the player holds.
             if (currentBet > PlayerData.Instance.CoinsValue)
@@ -176,7 +177,6 @@ public class RouletteScreen : BaseScreen
                 currentBet = PlayerData.Instance.CoinsValue;
                 SetText();
             }
-            PlayerData.Instance.Stats.ChangeValue(304, currentBet);
         }
 
         PlayerData.Instance.Quests.CheckProgress(QuestTemplate.Type.RouletteSpins, 1);
