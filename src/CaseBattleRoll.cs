@@ -24,6 +24,19 @@ public class CaseBattleRoll : MonoBehaviour
     private bool deciderRoll;
     private CaseBattleScreen parentScreen;
 
+    /// <summary>
+    /// The reels are counted only while the battle view is shown.
+    /// </summary>
+    private void OnEnable()
+    {
+        CaseRollUI.OnRollFinished += OnRollFinished;
+    }
+
+    private void OnDisable()
+    {
+        CaseRollUI.OnRollFinished -= OnRollFinished;
+    }
+
     public void Init(CaseBattleCase data,CaseBattleScreen parentScreen)
     {
         this.parentScreen = parentScreen;
@@ -31,8 +44,6 @@ public class CaseBattleRoll : MonoBehaviour
         rollsDone = 0;
         isRolling = false;
         deciderRoll = false;
-        // The handler is subscribed on every Init and is never removed in this class.
-        CaseRollUI.OnRollFinished += OnRollFinished;
         Util.SetButtonColor(Util.COLOR_BUTTON_GREEN,textButton.TextMeshPro,imgButton);
         textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Roll") + " 1/" + data.count;
         playerUIs[0].Init(Singleton<PlayerData>.Instance.PlayerAvatar,Singleton<PlayerData>.Instance.PlayerAvatar.playerName);
@@ -90,7 +101,7 @@ public class CaseBattleRoll : MonoBehaviour
             return;
 
         // Leaving is allowed only once all rounds are played and there is no pending tie.
-        if(rollsDone == data.count && !deciderRoll)
+        if(rollsDone >= data.count && !deciderRoll)
         {
             EndGame();
         }
@@ -101,7 +112,7 @@ public class CaseBattleRoll : MonoBehaviour
         if (isRolling)
             return;
 
-        if (rollsDone == data.count && !deciderRoll)
+        if (rollsDone >= data.count && !deciderRoll)
         {
             EndGame();
         }

@@ -8,8 +8,9 @@ namespace Tests
 {
     public class CasinoTests
     {
-        // A profile as the game saves it after playing up to the rank (its XP), with money and chips.
-        public static string Profile(int rank, float money, int chips)
+        // A profile as the game saves it after playing up to the rank (its XP), with money, chips and
+        // skins of up to $10 as a case would drop them.
+        public static string Profile(int rank, float money, int chips, int skins = 0)
         {
             string profile = Boot.NewProfile();
             Host.Commands commands = Boot.ToGame(profile);
@@ -17,6 +18,11 @@ namespace Tests
             PlayerData.Instance.Xp.Add((int)RankController.XP_VALUES[rank - 1]);
             PlayerData.Instance.ChangeMoney(money);
             PlayerData.Instance.ChangeCoins(chips);
+            for (int i = 0; i < skins; i++)
+            {
+                WeaponItem skin = WeaponGenerator.Generate(DatabaseManager.Instance.GetRandomWeaponTemplate(false, false, 0, 10), false, false, 0, 10);
+                PlayerData.Instance.Inventory.AddWeapon(skin, false);
+            }
             commands.Run("quit");
             return profile;
         }
@@ -208,6 +214,147 @@ namespace Tests
             Assert.Equal(chips - 1000, Data.CoinsValue);
             Assert.Contains("You lost 1,000", Host.Commands.Screen());
             Assert.Equal(new[] { 3f, 2f, 1f }, new[] { Stat(314), Stat(315), Stat(316) });
+        }
+
+        // A rank 17 player with skins opens the Gambling screen's card: 0 Skins Jackpot, 2 Case Battle.
+        private static Host.Commands ToGamblingCard(int card, int skins = 0)
+        {
+            Host.Commands commands = Boot.ToGame(Profile(17, 1000, 0, skins));
+            commands.Tap("OfflineIncomeDialog", "OnClaimClicked");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Gamblimg");
+            commands.Tap("CasinoItemUI#" + card, "OnButtonClicked");
+            return commands;
+        }
+
+        private static int Skins() => Data.Inventory.GetItems(false, false, 0, float.MaxValue).Count;
+
+        // The picked skins are the bet; bots fill the pot to 50 items; the drawn winner takes the
+        // bots' items or loses the bet, which a rewarded video can give back; stop ends a round
+        // before the draw; stats 310-312.
+        [Fact]
+        public void SkinsJackpotPaysTheDrawnWinnerAndTheVideoGivesLostSkinsBack()
+        {
+            Host.Commands commands = ToGamblingCard(0, 40);
+            Assert.Equal(BaseScreen.State.Active, UnityEngine.Object.FindObjectOfType<SkinsJackpotScreen>().CurrState);
+            commands.Tap("SkinsJackpotScreen", "OnBigButtonClicked");
+            commands.Tap("WeaponItemUI#0", "OnClicked");
+            commands.Run("press JackpotSelectDialog OnBetPressed");
+            commands.Run("wait 3");
+            Assert.Equal(SkinsJackpotScreen.GameState.AddingItems, SkinsJackpotScreen.currentState);
+            commands.Tap("SkinsJackpotScreen", "OnBigButtonClicked");
+            Assert.Equal(SkinsJackpotScreen.GameState.Idle, SkinsJackpotScreen.currentState);
+            Assert.Equal(40, Skins());
+
+            JackpotRoll roll = UnityEngine.Object.FindObjectOfType<JackpotRoll>();
+            bool won = false, refunded = false;
+            for (int round = 1; !(won && refunded) && round < 30; round++)
+            {
+                int skins = Skins(), bet = Math.Min(15, skins);
+                float botItems = Stat(311), lostItems = Stat(312);
+                commands.Tap("SkinsJackpotScreen", "OnBigButtonClicked");
+                for (int i = 0; i < bet; i++)
+                {
+                    commands.Tap("WeaponItemUI#" + i, "OnClicked");
+                }
+                commands.Tap("JackpotSelectDialog", "OnBetPressed");
+                Assert.Equal(round, Stat(310));
+                if (roll.WinningPlayer == 0)
+                {
+                    Assert.Equal(50 - bet, Stat(311) - botItems);
+                    Assert.Equal(skins + 50 - bet, Skins());
+                    commands.Tap("SkinsJackpotScreen", "OnBigButtonClicked");
+                    Assert.Equal(Dialog.Type.MultipleNewItem, GameSceneManager.Instance.DialogManager.activeDialogType);
+                    commands.Tap("MultipleNewItemsDialog", "OnOkPressed");
+                    won = true;
+                }
+                else
+                {
+                    Assert.Equal(bet, Stat(312) - lostItems);
+                    Assert.Equal(skins - bet, Skins());
+                    if (Host.Commands.Screen().Contains("Watch a video to get them back"))
+                    {
+                        commands.Tap("SkinsJackpotScreen", "OnVideoButtonPressed");
+                        Assert.Equal(skins, Skins());
+                        commands.Tap("MultipleNewItemsDialog", "OnOkPressed");
+                        refunded = true;
+                    }
+                    else
+                    {
+                        commands.Tap("SkinsJackpotScreen", "OnBigButtonClicked");
+                    }
+                }
+                Assert.Equal(SkinsJackpotScreen.GameState.Idle, SkinsJackpotScreen.currentState);
+            }
+            Assert.True(won && refunded);
+        }
+
+        // Seeds the next round so that the battle's case draws the two sides' items at prices that
+        // compare as asked (0 equal, 1 the player's higher, -1 lower).
+        private static void SeedRound(int caseId, int compare)
+        {
+            CaseTemplate template = DatabaseManager.Instance.GetCase(caseId);
+            int seed = Enumerable.Range(1, 10000).First(s =>
+            {
+                UnityEngine.Random.InitState(s);
+                WeaponItem[] pair = new CaseOpen(template, false).GenerateReward(2);
+                return pair[0].price.CompareTo(pair[1].price) == compare;
+            });
+            UnityEngine.Random.InitState(seed);
+        }
+
+        // The first listed battle (3 rounds of case 38 for $10): equal totals ask for a deciding
+        // round, after which the battle ends and the winner takes both sides' items; back waits for
+        // the end; a second battle counts each reel once; a loss costs the entry; stats 318-321.
+        [Fact]
+        public void CaseBattleDecidesATieAndTheWinnerTakesAllItems()
+        {
+            Host.Commands commands = ToGamblingCard(2);
+            float money = Data.MoneyValue;
+            commands.Tap("CaseBattleSelect", "OnStartClicked");
+            Assert.Equal(money - 10, Data.MoneyValue, 3);
+            commands.Run("key Escape");
+            Assert.Equal(CaseBattleScreen.BattleState.Play, CaseBattleScreen.currState);
+            List<CaseBattlePlayerUI> sides = Host.Commands.Active(typeof(CaseBattlePlayerUI)).Cast<CaseBattlePlayerUI>().ToList();
+            for (int round = 0; round < 3; round++)
+            {
+                SeedRound(38, 0);
+                commands.Tap("CaseBattleRoll", "OnRollClicked");
+            }
+            Assert.Contains("Deciding roll", Host.Commands.Screen());
+            commands.Run("key Escape");
+            SeedRound(38, 1);
+            commands.Tap("CaseBattleRoll", "OnRollClicked");
+            Assert.Contains("You won", Host.Commands.Screen());
+            double total = sides.Sum(side => side.Rewards.Sum(item => item.price));
+            commands.Tap("CaseBattleRoll", "OnRollClicked");
+            Assert.Equal(CaseBattleScreen.BattleState.Menu, CaseBattleScreen.currState);
+            Assert.Equal(8, Skins());
+            Assert.Equal(Dialog.Type.MultipleNewItem, GameSceneManager.Instance.DialogManager.activeDialogType);
+            commands.Tap("MultipleNewItemsDialog", "OnOkPressed");
+
+            commands.Tap("CaseBattleSelect", "OnStartClicked");
+            int reels = 0;
+            Action<CaseRollUI> count = reel => reels++;
+            CaseRollUI.OnRollFinished += count;
+            SeedRound(38, -1);
+            commands.Run("press CaseBattleRoll OnRollClicked");
+            while (reels == 0)
+            {
+                Engine.Frame();
+            }
+            Assert.True(CaseBattleRoll.isRolling);
+            CaseRollUI.OnRollFinished -= count;
+            Engine.Settle();
+            for (int round = 1; round < 3; round++)
+            {
+                SeedRound(38, -1);
+                commands.Tap("CaseBattleRoll", "OnRollClicked");
+            }
+            Assert.Contains("You lost", Host.Commands.Screen());
+            commands.Tap("CaseBattleRoll", "OnRollClicked");
+            Assert.Equal(8, Skins());
+            Assert.Equal(new[] { 2f, 1f, 1f }, new[] { 318, 319, 320 }.Select(Stat));
+            Assert.Equal(total - 10, Stat(321), 2);
         }
     }
 }
