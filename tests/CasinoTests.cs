@@ -53,7 +53,7 @@ namespace Tests
             commands.Tap("CasinoItemUI#1", "OnButtonClicked");
             Assert.True(GameSceneManager.Instance);
 
-            ToCasino(2);
+            commands = ToCasino(2);
             Assert.Equal(2, PlayerPrefs.GetInt("kksnoitm"));
             Assert.Equal(BaseScreen.State.Active, UnityEngine.Object.FindObjectOfType<CrashScreen>().CurrState);
             Assert.Equal(ScreenManager.ScreenType.Crash, CasinoSceneManager.Instance.mainMenu.ActiveButton.Type);
@@ -98,6 +98,7 @@ namespace Tests
             Host.Commands commands = ToCasino(1, 20000);
             commands.Tap("RouletteScreen", "OnPlusClicked", "1000");
             int won = 0, lost = 0;
+            UnityEngine.Random.InitState(1);
             foreach (int type in new[] { 0, 1, 2, 1, 2, 1, 2 })
             {
                 int chips = Data.CoinsValue;
@@ -140,6 +141,7 @@ namespace Tests
 
             JackpotRoll roll = UnityEngine.Object.FindObjectOfType<JackpotRoll>();
             HashSet<bool> outcomes = new HashSet<bool>();
+            UnityEngine.Random.InitState(1);
             for (int round = 1; outcomes.Count < 2 && round < 30; round++)
             {
                 int chips = Data.CoinsValue;
@@ -247,6 +249,7 @@ namespace Tests
 
             JackpotRoll roll = UnityEngine.Object.FindObjectOfType<JackpotRoll>();
             bool won = false, refunded = false;
+            UnityEngine.Random.InitState(8);
             for (int round = 1; !(won && refunded) && round < 30; round++)
             {
                 int skins = Skins(), bet = Math.Min(15, skins);
