@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    // The host's typed commands (see DESIGN.md): tap, type, wait, key, screen, quit, pause, resume.
+    // The host's typed commands (see DESIGN.md): tap, press, type, wait, key, screen, quit, pause, resume.
     public class Commands
     {
         // The game has quit (the quit command, or back at the root screen).
@@ -45,6 +45,9 @@ namespace Host
                 {
                     case "tap":
                         Tap(words[1], words[2], words.Skip(3).ToArray());
+                        break;
+                    case "press":
+                        Press(words[1], words[2], words.Skip(3).ToArray());
                         break;
                     case "type":
                         Type(words.Skip(1).ToArray());
@@ -93,8 +96,22 @@ namespace Host
             }
         }
 
-        // The scene's button wiring: the public method on the n-th active component of the type.
+        // The scene's button wiring: the public method on the n-th active component of the type,
+        // then frames until tweens and coroutines have settled.
         public void Tap(string target, string method, params string[] args)
+        {
+            Call(target, method, args);
+            Engine.Settle();
+        }
+
+        // The same button pressed while a round runs on: the call, then one frame.
+        public void Press(string target, string method, params string[] args)
+        {
+            Call(target, method, args);
+            Engine.Frame();
+        }
+
+        private static void Call(string target, string method, string[] args)
         {
             string[] parts = target.Split('#');
             int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
@@ -126,7 +143,6 @@ namespace Host
             {
                 info.Invoke(component, values);
             }
-            Engine.Settle();
         }
 
         // The active button whose click calls the component's method, if the scene wires one.

@@ -23,6 +23,8 @@ namespace Host
                     return Flappy();
                 case "defuse":
                     return Defuse();
+                case "casino":
+                    return Casino();
                 default:
                     throw new ArgumentException("no scene " + name);
             }

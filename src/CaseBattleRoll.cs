@@ -24,6 +24,14 @@ public class CaseBattleRoll : MonoBehaviour
     private bool deciderRoll;
     private CaseBattleScreen parentScreen;
 
+    /// <summary>
+    /// The reels are counted from Init until the battle view is hidden.
+    /// </summary>
+    private void OnDisable()
+    {
+        CaseRollUI.OnRollFinished -= OnRollFinished;
+    }
+
     public void Init(CaseBattleCase data,CaseBattleScreen parentScreen)
     {
         this.parentScreen = parentScreen;
@@ -31,7 +39,7 @@ public class CaseBattleRoll : MonoBehaviour
         rollsDone = 0;
         isRolling = false;
         deciderRoll = false;
-        // The handler is subscribed on every Init and is never removed in this class.
+        CaseRollUI.OnRollFinished -= OnRollFinished;
         CaseRollUI.OnRollFinished += OnRollFinished;
         Util.SetButtonColor(Util.COLOR_BUTTON_GREEN,textButton.TextMeshPro,imgButton);
         textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Roll") + " 1/" + data.count;
@@ -90,7 +98,7 @@ public class CaseBattleRoll : MonoBehaviour
             return;
 
         // Leaving is allowed only once all rounds are played and there is no pending tie.
-        if(rollsDone == data.count && !deciderRoll)
+        if(rollsDone >= data.count && !deciderRoll)
         {
             EndGame();
         }
@@ -101,7 +109,7 @@ public class CaseBattleRoll : MonoBehaviour
         if (isRolling)
             return;
 
-        if (rollsDone == data.count && !deciderRoll)
+        if (rollsDone >= data.count && !deciderRoll)
         {
             EndGame();
         }
