@@ -46,6 +46,23 @@ namespace Tests
             return dir;
         }
 
+        // The host's log (Console.Out) while the action runs.
+        public static string Log(Action action)
+        {
+            TextWriter output = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return log.ToString();
+        }
+
         // The boot reaches the game scene once the bundles are in.
         public static Commands ToGame(string profile = null)
         {

@@ -22,23 +22,6 @@ namespace Tests
             return GameSceneManager.Instance.DialogManager.activeDialogType;
         }
 
-        // The log lines the action writes.
-        private static string Log(Action action)
-        {
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
-        }
-
         // A scene reference the code keeps private.
         private static object Field(object owner, string name)
         {
@@ -107,7 +90,7 @@ namespace Tests
             Assert.Contains("0 / 4500 XP", Host.Commands.Screen());
             commands.Tap("RankDialog", "OnArrowPressed", "-1");
             Assert.Contains("2000 / 2000 XP", Host.Commands.Screen());
-            string log = Log(() => commands.Tap("RankDialog", "OnTopPlayersClicked"));
+            string log = Boot.Log(() => commands.Tap("RankDialog", "OnTopPlayersClicked"));
             Assert.Contains("leaderboard YOUR_LEADERBOARD_ID shown", log);
         }
 
@@ -211,10 +194,10 @@ namespace Tests
             Assert.Contains(I2.Loc.LocalizationManager.GetTranslation("Stats.Title.0"), Host.Commands.Screen());
             commands.Tap("ProfileDialog", "OnStatsNavClicked", "-1");
             Assert.Contains(I2.Loc.LocalizationManager.GetTranslation("Stats.Title.2"), Host.Commands.Screen());
-            Assert.Contains("leaderboard YOUR_LEADERBOARD_ID shown", Log(() => commands.Tap("ProfileDialog", "OnTopPlayersClicked")));
+            Assert.Contains("leaderboard YOUR_LEADERBOARD_ID shown", Boot.Log(() => commands.Tap("ProfileDialog", "OnTopPlayersClicked")));
             commands.Tap("ProfileDialog", "OnEditBtnClicked");
             TypeName(commands, "bob");
-            string log = Log(() => commands.Tap("ProfileDialog", "OnRenameClicked"));
+            string log = Boot.Log(() => commands.Tap("ProfileDialog", "OnRenameClicked"));
             Assert.Contains("rewarded video shown", log);
             Assert.Equal("BOB", data.PlayerAvatar.playerName);
             commands.Tap("ProfileDialog", "OnClosePressed");

@@ -37,23 +37,6 @@ namespace Tests
             return commands;
         }
 
-        // The host's log (Console.Out) while the action runs.
-        private static string Log(Action action)
-        {
-            TextWriter output = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(output);
-            }
-            return log.ToString();
-        }
-
         private static string SeededProfile()
         {
             string profile = Boot.NewProfile();
@@ -75,7 +58,7 @@ namespace Tests
             string profile = Boot.NewProfile();
             Commands commands = Settings(profile, 0);
             NotificationManager.Instance.CreateNotification(NotificationManager.Type.Daily, TimeSpan.FromHours(24));
-            string log = Log(() =>
+            string log = Boot.Log(() =>
             {
                 foreach (string method in new[] { "OnSoundsPressed", "OnPowersaverPressed", "OnNotificationsPressed", "OnAppodealAdsPressed", "OnGPGSPressed" })
                 {
@@ -235,7 +218,7 @@ namespace Tests
             string profile = Boot.NewProfile();
             Commands commands = Boot.ToGame(profile);
             Assert.False(AdsManager.Instance.IsInitialized);
-            string log = Log(() => commands.Tap("GDPRDialog", "OnNegativeClicked"));
+            string log = Boot.Log(() => commands.Tap("GDPRDialog", "OnNegativeClicked"));
             Assert.Contains("consent False", log);
             Assert.Contains("Consent refused", Commands.Screen());
             Assert.True(AdsManager.Instance.IsInitialized);
@@ -243,7 +226,7 @@ namespace Tests
             Assert.False(GameSceneManager.Instance.DialogManager.IsActivated);
             commands.Run("quit");
 
-            log = Log(() => Boot.ToGame(profile));
+            log = Boot.Log(() => Boot.ToGame(profile));
             Assert.Contains("consent False", log);
             Assert.True(AdsManager.Instance.IsInitialized);
             Assert.NotEqual(Dialog.Type.GRPD, GameSceneManager.Instance.DialogManager.activeDialogType);
