@@ -112,6 +112,7 @@ namespace Tests
             Assert.Equal("Russian", LocalizationManager.CurrentLanguage);
             commands.Run("tap MainMenuController SimulatePressMenuButton Market");
             Assert.Contains(DatabaseManager.Instance.GetCase(1).names[1], Commands.Screen());
+            Assert.Contains("Откроется на ранге", Commands.Screen()); // "Basic.UnlockAt" in Russian
         }
 
         // Tab 2: a save on one phone and a load on another (same Facebook account, same database)
