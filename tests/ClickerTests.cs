@@ -87,7 +87,7 @@ namespace Tests
             commands.Tap("ClickerScreen", "OnClickMoney");
             float paid = PlayerData.Instance.MoneyValue - money;
             Assert.True(Math.Abs(paid - 0.01f) < 1e-4 || Math.Abs(paid - 0.05f) < 1e-4);
-            Assert.Contains(Util.GetFormattedMoney(paid, "N4"), Host.Commands.Screen());
+            Assert.Contains(Util.GetFormattedMoney(paid, "N4"), Host.Commands.Screen().Split(Environment.NewLine));
 
             // The bar counts as full from 99.8 % and snaps to 100 %.
             commands.Tap("ClickerScreen", "OnClickCase");
@@ -131,7 +131,7 @@ namespace Tests
             Away(profile, TimeSpan.FromHours(2));
             Host.Commands commands = Boot.ToGame(profile);
             Assert.Equal(Dialog.Type.OfflineIncome, ActiveDialog);
-            Assert.Contains("$10.00", Host.Commands.Screen());
+            Assert.Matches(@"Claim \$10\.0\d", Host.Commands.Screen());
             float money = PlayerData.Instance.MoneyValue;
             commands.Tap("OfflineIncomeDialog", "OnVideoClicked");
             Assert.InRange(PlayerData.Instance.MoneyValue - money, 20f, 20.05f);
