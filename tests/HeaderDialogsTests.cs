@@ -141,15 +141,19 @@ namespace Tests
             InternetReachabilityVerifier.SimulateOffline(false);
             commands.Run("key Escape");
 
-            Until(() => DateTime.UtcNow.Millisecond < 300); // so the claim below asks within the same second
-            commands.Tap("GameSceneManager", "OnDailyClicked");
+            // The claim below must be answered within the second of the open's answer. The requests
+            // need free pool threads (this test holds one), and the presses leave the waits for the
+            // answers to Until, whose pauses let the server's thread run.
+            System.Threading.ThreadPool.SetMinThreads(8, 8);
+            Until(() => DateTime.UtcNow.Millisecond < 300);
+            commands.Press("GameSceneManager", "OnDailyClicked");
             Until(() => data.DailyReward.isInited && Host.Commands.Active(typeof(DailyRewardUI)).Count == 20);
+            int unlock = ServerTime.Instance.ServerTimeSeconds;
+            commands.Press("DailyRewardUI#0", "OnClaimPressed");
+            Until(() => Host.Commands.Screen().Contains("00h 00m 0"));
             Assert.Contains("Day 20", Host.Commands.Screen());
             UnityEngine.UI.Image icon = (UnityEngine.UI.Image)Field(GameSceneManager.Instance, "imgDailyIcon");
             Assert.True(icon.enabled);
-            int unlock = ServerTime.Instance.ServerTimeSeconds;
-            commands.Tap("DailyRewardUI#0", "OnClaimPressed");
-            Until(() => Host.Commands.Screen().Contains("00h 00m 0"));
             Assert.Equal(unlock, ServerTime.Instance.ServerTimeSeconds);
             Assert.Equal(0, data.DailyReward.currentRewardIdx);
 
