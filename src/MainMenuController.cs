@@ -122,8 +122,12 @@ public class MainMenuController : MonoBehaviour
             StartTutorial(caller, ScreenManager.ScreenType.Upgrades, TutorialManager.TutorialType.Upgrades, Singleton<PlayerData>.Instance.Tutorial.TutorialUpgradesCompleted);
             StartTutorial(caller, ScreenManager.ScreenType.Inventory, TutorialManager.TutorialType.Inventory, Singleton<PlayerData>.Instance.Tutorial.TutorialInventoryCompleted);
             // The case-open tutorial's steps point into the Market's list, which exists once the
-            // Market is shown.
-            StartTutorial(caller, ScreenManager.ScreenType.Market, TutorialManager.TutorialType.CaseOpen, Singleton<PlayerData>.Instance.Tutorial.TutorialOpenCaseCompleted);
+            // Market is shown. Its buy step taps the list's first case, so it starts only on a visit
+            // where that case can be bought.
+            if (caller.Type == ScreenManager.ScreenType.Market && ((MarketScreen)Singleton<SceneManager>.Instance.GetActiveSceneScreenManager().GetScreenByType(caller.Type)).CanBuyFirstCase())
+            {
+                StartTutorial(caller, ScreenManager.ScreenType.Market, TutorialManager.TutorialType.CaseOpen, Singleton<PlayerData>.Instance.Tutorial.TutorialOpenCaseCompleted);
+            }
         }
     }
     private void StartTutorial(MainMenuButton caller, ScreenManager.ScreenType scrType, TutorialManager.TutorialType tutType, BoolSave tutorial)

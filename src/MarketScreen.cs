@@ -207,6 +207,17 @@ public class MarketScreen : BaseScreen
         }
     }
 
+    /// <summary>
+    /// Whether the first case this tab lists while a tutorial runs is unlocked and its price at the
+    /// chosen count is covered: the case-open tutorial's buy step taps that case.
+    /// </summary>
+    public bool CanBuyFirstCase()
+    {
+        CaseTemplate first = Singleton<DatabaseManager>.Instance.GetCasesSortedByUnlLevel().Find(temp => temp.caseType != CaseType.CaseOfCases && IsValid(temp, currIdx));
+        return first != null && Singleton<PlayerData>.Instance.Rank.Value >= first.unlLevel
+            && Singleton<PlayerData>.Instance.MoneyValue >= first.price[currIdx == 3 ? 1 : 0] * countControl.CurrValue;
+    }
+
     public override bool OnBackPressed()
     {
         return true;

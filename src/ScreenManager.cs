@@ -126,7 +126,7 @@ public class ScreenManager : MonoBehaviour
         return true;
     }
 
-    private BaseScreen GetScreenByType(ScreenType type)
+    public BaseScreen GetScreenByType(ScreenType type)
     {
         for (int i = 0; i < screens.Length; i++)
         {

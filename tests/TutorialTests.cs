@@ -105,5 +105,34 @@ namespace Tests
             Assert.False(Shown);
             Assert.True(PlayerData.Instance.Tutorial.TutorialOpenCaseCompleted.Value);
         }
+
+        // Money spent on upgrades below the first case's price: the Market shows without the
+        // tutorial and the menu still works; once the clicker has paid for the case, a later visit
+        // runs it.
+        [Fact]
+        public void CaseOpenTutorialWaitsUntilTheFirstCaseIsAffordable()
+        {
+            Host.Commands commands = FirstStart();
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Upgrades");
+            commands.Tap("Button", "Press");
+            commands.Tap("UpgradeItemUI#0", "OnUpgradeClick");
+            commands.Tap("UpgradesScreen", "OnSideMenuBtnClicked", "1");
+            commands.Tap("UpgradeItemUI#1", "OnUpgradeClick");
+            Assert.True(PlayerData.Instance.MoneyValue < DatabaseManager.Instance.GetCase(1).price[0]);
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            Assert.False(BaseSceneManager<GameSceneManager>.Instance.TutorialManager.IsActiveTutorial);
+            Assert.DoesNotContain(LocalizationManager.GetTranslation("Tutorial.CaseOpen"), Host.Commands.Screen());
+
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games");
+            commands.Tap("Button", "Press");
+            commands.Tap("GamesItem#0", "OnButtonClicked");
+            while (PlayerData.Instance.MoneyValue < DatabaseManager.Instance.GetCase(1).price[0])
+            {
+                commands.Tap("ClickerScreen", "OnClickMoney");
+            }
+            commands.Run("key Escape");
+            commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
+            Assert.Contains(LocalizationManager.GetTranslation("Tutorial.CaseOpen"), Host.Commands.Screen());
+        }
     }
 }
