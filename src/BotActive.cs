@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The clicker's auto-clicker: once GameFeature.BotActive is unlocked it earns the pu_botactive
 /// value every second while the Clicker screen is shown. Earnings are paid each second and shown
-/// as a floating text; the total of the visit is reset when the screen hides.
+/// in the earned label; the total of the visit is reset when the screen hides.
 /// </summary>
 public class BotActive : MonoBehaviour
 {
@@ -36,7 +36,7 @@ public class BotActive : MonoBehaviour
         }
 
         perSecond = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_BOTACTIVE).GetCurrentValue();
-        textRate.text = Util.GetFormattedMoney(perSecond) + "/s";
+        textRate.text = Util.GetFormattedMoney(perSecond, "N4") + "/s";
         textEarned.text = Util.GetFormattedMoney(earned);
     }
 

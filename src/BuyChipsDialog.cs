@@ -94,9 +94,9 @@ public class BuyChipsDialog : Dialog {
             if (Singleton<PlayerData>.Instance.MoneyValue - moneyToSell < 0)
                 moneyToSell = Singleton<PlayerData>.Instance.MoneyValue;
             
-            // Chips are recomputed from the money actually spent, so the credited amount can
-            // differ from the displayed chipsToBuy.
-            var coins = (int) (moneyToSell * 100 / 1.2f);
+            // Chips are recomputed from the money actually spent, to the nearest chip, so the
+            // credited amount differs from the displayed chipsToBuy only where the spend was capped.
+            var coins = Mathf.RoundToInt(moneyToSell * 100 / 1.2f);
             
             Singleton<PlayerData>.Instance.ChangeMoney(-moneyToSell, PlayerData.MoneyTypeEarn.Other);
             Singleton<PlayerData>.Instance.ChangeCoins(coins, true);

@@ -63,7 +63,8 @@ namespace Tests
             Assert.Equal(SceneManager.Scene.Game, SceneManager.Instance.ActiveScene);
         }
 
-        // 1.2 money buys 100 chips; half and double change what is pending, max spends all money.
+        // 1.2 money buys 100 chips, credited to the nearest chip; half and double change what is
+        // pending, max spends all money.
         [Fact]
         public void BuyChipsConvertsMoneyAndTheChipBarFollows()
         {
@@ -76,7 +77,7 @@ namespace Tests
             commands.Tap("BuyChipsDialog", "OnDivTwoClicked");
             commands.Tap("BuyChipsDialog", "OnConfirmPressed");
             Assert.Equal(money - 12f, Data.MoneyValue, 3);
-            Assert.InRange(Data.CoinsValue - chips, 999, 1000);
+            Assert.Equal(1000, Data.CoinsValue - chips);
             Assert.Contains(Data.CoinsValue.GetFormattedCoins(), Host.Commands.Screen());
 
             money = Data.MoneyValue;
@@ -87,7 +88,7 @@ namespace Tests
             commands.Tap("BuyChipsDialog", "OnMaxClicked");
             commands.Tap("BuyChipsDialog", "OnConfirmPressed");
             Assert.Equal(0f, Data.MoneyValue, 3);
-            Assert.InRange(Data.CoinsValue - chips, (int)(money * 100 / 1.2f) - 1, (int)(money * 100 / 1.2f));
+            Assert.InRange(Data.CoinsValue - chips - money * 100 / 1.2, -0.5, 0.5);
         }
 
         // Zero pays 14x, red (odd) and blue (even) 2x of the drawn slot; a loss records the bet lost,

@@ -1,16 +1,12 @@
-// Stand-in for Unity's UnityEngine.Random: seeded and repeatable (seed 0 after each engine reset).
+// Stand-in for Unity's UnityEngine.Random: seeded from the clock at each start, as Unity does, or
+// from the setting UNITY_RANDOM_SEED for a repeatable run; seed 0 after each engine reset.
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random rng = new System.Random(0);
-
-        static Random()
-        {
-            Engine.OnReset += () => InitState(0);
-        }
+        private static System.Random rng = new System.Random(int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int seed) ? seed : Environment.TickCount);
 
         public static void InitState(int seed)
         {

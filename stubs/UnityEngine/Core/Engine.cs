@@ -180,6 +180,7 @@ namespace UnityEngine
             Building = false;
             Time.Reset();
             Input.Reset();
+            Random.InitState(0);
             Guard(OnReset);
         }
 
