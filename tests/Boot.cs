@@ -74,5 +74,14 @@ namespace Tests
             Assert.True(GameSceneManager.Instance && PlayerData.Instance.IsLoaded);
             return commands;
         }
+
+        // The game scene past the ad consent's two dialogs.
+        public static Commands PastConsent(string profile = null)
+        {
+            Commands commands = ToGame(profile);
+            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            return commands;
+        }
     }
 }

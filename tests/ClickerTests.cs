@@ -16,9 +16,7 @@ namespace Tests
         private static string Profile(int xp, float caseBar = 0f, bool premium = false)
         {
             string profile = Boot.NewProfile();
-            Host.Commands commands = Boot.ToGame(profile);
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            Host.Commands commands = Boot.PastConsent(profile);
             PlayerData.Instance.Tutorial.CompleteTutorial(TutorialManager.TutorialType.Clicker);
             PlayerData.Instance.Xp.Add(xp);
             PlayerData.Instance.PremiumMember.Set(premium);

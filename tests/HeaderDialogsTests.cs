@@ -8,15 +8,6 @@ namespace Tests
 {
     public class HeaderDialogsTests
     {
-        // The game scene past the ad consent.
-        private static Host.Commands Started()
-        {
-            Host.Commands commands = Boot.ToGame();
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            return commands;
-        }
-
         private static Dialog.Type Showing()
         {
             return GameSceneManager.Instance.DialogManager.activeDialogType;
@@ -65,7 +56,7 @@ namespace Tests
         [Fact]
         public void XpRaisesRankShowsUnlocksThenRatePromptAndDetailBrowses()
         {
-            Host.Commands commands = Started();
+            Host.Commands commands = Boot.PastConsent();
             PlayerDataHelper.ChangeXP(400);
             Engine.Settle();
             Assert.Contains(Xp(400) + " / " + Xp(1000), Host.Commands.Screen());
@@ -100,7 +91,7 @@ namespace Tests
         [Fact]
         public void RankTableBandsAndPromptsFollowTheirFlags()
         {
-            Host.Commands commands = Started();
+            Host.Commands commands = Boot.PastConsent();
             Assert.Equal(new[] { 1000f, 3000f, 7500f, 13000f, 19500f }, RankController.XP_VALUES.Take(5));
             Assert.Equal(RankController.XP_VALUES[5] + (RankController.XP_VALUES[5] - RankController.XP_VALUES[4] + 1000f) * 2.5f, RankController.XP_VALUES[6]);
             PlayerDataHelper.ChangeXP(2999);
@@ -133,7 +124,7 @@ namespace Tests
         [Fact]
         public void DailyClaimAfterServerTimeGivesWeaponMovesDayAndUnlocksNextAfterADay()
         {
-            Host.Commands commands = Started();
+            Host.Commands commands = Boot.PastConsent();
             PlayerData data = PlayerData.Instance;
             InternetReachabilityVerifier.SimulateOffline(true);
             commands.Tap("GameSceneManager", "OnDailyClicked");
@@ -179,7 +170,7 @@ namespace Tests
         [Fact]
         public void ProfileIsCreatedOnceThenShowsStatsAndRenamesAfterAd()
         {
-            Host.Commands commands = Started();
+            Host.Commands commands = Boot.PastConsent();
             PlayerData data = PlayerData.Instance;
             commands.Tap("GameSceneManager", "OnProfileClicked");
             Assert.Contains(I2.Loc.LocalizationManager.GetTranslation("Profile.Title.Create"), Host.Commands.Screen());
@@ -220,7 +211,7 @@ namespace Tests
         [Fact]
         public void AvatarPartsWrapWithinTheirGenderAndGlassesThroughNone()
         {
-            Host.Commands commands = Started();
+            Host.Commands commands = Boot.PastConsent();
             AvatarData avatar = PlayerData.Instance.PlayerAvatar;
             commands.Tap("GameSceneManager", "OnProfileClicked");
             commands.Tap("ProfileDialog", "OnGenderClicked", "0");

@@ -18,9 +18,7 @@ namespace Tests
         // Boots with the items in the inventory, accepts the ad consent and opens the Pins screen.
         private static Commands OpenPins(string profile, System.Func<Item[]> items = null)
         {
-            Commands commands = Boot.ToGame(profile);
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            Commands commands = Boot.PastConsent(profile);
             foreach (Item item in items?.Invoke() ?? new Item[0])
             {
                 PlayerData.Instance.Inventory.AddWeapon(item, false);

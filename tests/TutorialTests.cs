@@ -8,15 +8,6 @@ namespace Tests
 {
     public class TutorialTests
     {
-        // A first start with the consent answered.
-        private static Host.Commands FirstStart()
-        {
-            Host.Commands commands = Boot.ToGame();
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            return commands;
-        }
-
         private static TutorialUI Overlay => UnityEngine.Object.FindObjectOfType<TutorialUI>();
 
         private static bool Shown => Overlay != null && Overlay.GetComponent<Canvas>().enabled;
@@ -26,7 +17,7 @@ namespace Tests
         [Fact]
         public void ClickerTutorialRunsOnItsTargetsAndDoesNotStartAgain()
         {
-            Host.Commands commands = FirstStart();
+            Host.Commands commands = Boot.PastConsent();
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Games");
             Assert.Contains(LocalizationManager.GetTranslation("Tutorial.Clicker"), Host.Commands.Screen());
             commands.Tap("Button", "Press");
@@ -55,7 +46,7 @@ namespace Tests
         [InlineData(ScreenManager.ScreenType.Inventory, TutorialManager.TutorialType.Inventory)]
         public void DialogTutorialRunsOnFirstVisitOnly(ScreenManager.ScreenType screen, TutorialManager.TutorialType type)
         {
-            Host.Commands commands = FirstStart();
+            Host.Commands commands = Boot.PastConsent();
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Quests");
             commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
             Assert.Contains(LocalizationManager.GetTranslation("Tutorial." + type), Host.Commands.Screen());
@@ -73,7 +64,7 @@ namespace Tests
         [Fact]
         public void BackAndMenuDoNothingDuringTutorial()
         {
-            Host.Commands commands = FirstStart();
+            Host.Commands commands = Boot.PastConsent();
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Upgrades");
             commands.Run("key Escape");
             Assert.False(commands.Quit);
@@ -87,7 +78,7 @@ namespace Tests
         [Fact]
         public void CaseOpenTutorialBuysOpensAndRollsACase()
         {
-            Host.Commands commands = FirstStart();
+            Host.Commands commands = Boot.PastConsent();
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Market");
             Assert.Contains(LocalizationManager.GetTranslation("Tutorial.CaseOpen"), Host.Commands.Screen());
             Assert.DoesNotContain(DatabaseManager.Instance.GetCasesSortedByUnlLevel().Find(c => c.caseType == CaseType.CaseOfCases).names[0], Host.Commands.Screen());
@@ -112,7 +103,7 @@ namespace Tests
         [Fact]
         public void CaseOpenTutorialWaitsUntilTheFirstCaseIsAffordable()
         {
-            Host.Commands commands = FirstStart();
+            Host.Commands commands = Boot.PastConsent();
             commands.Tap("MainMenuController", "SimulatePressMenuButton", "Upgrades");
             commands.Tap("Button", "Press");
             commands.Tap("UpgradeItemUI#0", "OnUpgradeClick");

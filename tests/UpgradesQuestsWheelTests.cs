@@ -9,9 +9,7 @@ namespace Tests
         // The game scene past the ad consent, on the given menu screen.
         private static Host.Commands Started(string profile, ScreenManager.ScreenType screen)
         {
-            Host.Commands commands = Boot.ToGame(profile);
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
-            commands.Tap("GDPRDialog", "OnPositiveClicked");
+            Host.Commands commands = Boot.PastConsent(profile);
             commands.Tap("MainMenuController", "SimulatePressMenuButton", screen.ToString());
             PassTutorialDialog(commands);
             return commands;
