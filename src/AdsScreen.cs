@@ -335,7 +335,10 @@ public class AdsScreen : BaseScreen
         if (!IsInprogress)
         {
             Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
-            Singleton<SceneManager>.Instance.GetActiveSceneDialogManager().ShowInfo(LocalizationManager.GetTranslation("Button.ActiveBoosts"), Singleton<PlayerData>.Instance.Boosts.GetDescriptionTextXP(), TMPro.TextAlignmentOptions.Left);
+            // Each active boost has its line; the XP text also stands alone when none is active.
+            PlayerBoosts boosts = Singleton<PlayerData>.Instance.Boosts;
+            string text = (boosts.IsAvailableClicker() ? boosts.GetDescriptionTextClicker() : string.Empty) + (boosts.IsAvailableFlappy() ? boosts.GetDescriptionTextFlappy() : string.Empty) + (boosts.IsAvailableDefuse() ? boosts.GetDescriptionTextDefuse() : string.Empty);
+            Singleton<SceneManager>.Instance.GetActiveSceneDialogManager().ShowInfo(LocalizationManager.GetTranslation("Button.ActiveBoosts"), text + (boosts.IsAvailableXP() || text.Length == 0 ? boosts.GetDescriptionTextXP() : string.Empty), TMPro.TextAlignmentOptions.Left);
         }
     }
 

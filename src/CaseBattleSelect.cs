@@ -31,8 +31,10 @@ public class CaseBattleSelect : MonoBehaviour
             InitFirstTime();
         }
 
-        // The first entry is chosen on every open; SelectItem ignores reselecting the current
-        // item.
+        // The first entry is chosen on every open, anew when it is still the current item, so
+        // its price colour follows the money now.
+        if (selectedItem == casesUI[0])
+            selectedItem = null;
         SelectItem(casesUI[0]);
 
     }

@@ -35,7 +35,7 @@ public class CaseOpenCountControl : MonoBehaviour {
                 this.imgBg[i].sprite = Singleton<ResourcesManager>.Instance.GetCaseOpenCountSpr(false);
                 this.imgBg[i].color = Util.SetAlpha(imgBg[i], 0.3f);
                 this.textNumbers[i].color = Util.COLOR_TEXT_GREY;
-                this.textNumbers[i].color = Util.SetAlpha(this.imgBg[i], 0.1f);
+                this.textNumbers[i].color = Util.SetAlpha(this.textNumbers[i].TextMeshPro, 0.1f);
             }
         }
     }

@@ -226,12 +226,12 @@ public class CaseOpenResultDialog : Dialog
             this.goToChips.gameObject.SetActive(true);
             if (item is WeaponItem)
             {
-                // Chips are price times 100, truncated to int, e.g. 1.239 becomes 123.
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)((item.price + ((WeaponItem)item).stickerPrice) * 100.0)));
+                // Chips are price times 100, rounded to the nearest chip, e.g. 1.239 becomes 124.
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round((item.price + ((WeaponItem)item).stickerPrice) * 100.0)));
             }
             else
             {
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)(item.price * 100.0)));
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round(item.price * 100.0)));
             }
         }
         else
@@ -334,8 +334,8 @@ public class CaseOpenResultDialog : Dialog
         {
             num += ((WeaponItem)this.currItem).stickerPrice;
         }
-        // Uses the same times-100 truncation as the chips button label.
-        Singleton<PlayerData>.Instance.ChangeCoins((int)(num * 100.0), true);
+        // Uses the same times-100 rounding as the chips button label.
+        Singleton<PlayerData>.Instance.ChangeCoins((int)System.Math.Round(num * 100.0), true);
         Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(this.currItem);
         this.OnNextClicked();
     }

@@ -182,15 +182,20 @@ public class CasesSubScreen : SubScreen, ICaseContainer, IButtonGroupHandler
     private void OnSellClicked()
     {
         // Only the last removal passes true in the fourth argument, so that flag is raised once
-        // per batch.
+        // per batch. Stacks gone since they were selected are dropped, and the money is
+        // recomputed from the stacks sold, as their counts may have changed since.
+        selectedItems.RemoveAll(id => !cases.ContainsKey(id));
         if (selectedItems.Count > 0)
         {
+            priceToSell = 0;
             for (int i = 0; i < selectedItems.Count; i++)
+            {
+                priceToSell += cases[selectedItems[i]] * (DatabaseManager.Instance.GetCase(Mathf.Abs(selectedItems[i])).price[(selectedItems[i] < 0) ? 1 : 0] / 2f);
                 PlayerData.Instance.Inventory.ChangeCaseCount(selectedItems[i], -cases[selectedItems[i]], false, (i == selectedItems.Count - 1));
+            }
 
             selectedItems.Clear();
 
-            // Money is credited from the running total, not recomputed from the sold stacks.
             PlayerData.Instance.ChangeMoney(priceToSell, PlayerData.MoneyTypeEarn.Other);
             ClicksTextController.Instance.ShowTextPointerPos(Util.GetFormattedMoney(priceToSell), ClicksTextController.COLOR_MONEY, false, 0);
 

@@ -232,7 +232,7 @@ public class ClickerScreen : BaseScreen
             Singleton<PlayerData>.Instance.ChangeMoney(val, PlayerData.MoneyTypeEarn.Clicker);
             currTapEarned += val;
             currTapCount++;
-            SetText(Util.GetFormattedMoney(val, "N4"), ClicksTextController.COLOR_CLICKER_CRITICAL, Input.mousePosition);
+            SetText(Util.GetFormattedMoney(val, "N4"), ClicksTextController.COLOR_MONEY, Input.mousePosition);
         }
     }
 

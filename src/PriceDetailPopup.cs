@@ -19,10 +19,10 @@ public class PriceDetailPopup : MonoBehaviour
     private TextMeshProUGUI textPanel2;
     
     /// <summary>
-    /// This flag is static, so all popup instances share which header was last written. The header
-    /// text is only rewritten when the item kind changes.
+    /// Which header this popup last wrote. The header text is only rewritten when the item kind
+    /// changes.
     /// </summary>
-    private static bool lastTypeWeapon = true;
+    private bool lastTypeWeapon = true;
     private static Vector2 THREE_COLS_SIZE = new Vector2(375, 175);
     private static Vector2 TWO_COLS_SIZE = new Vector2(250, 175);
     private static Vector2 STICKER_SIZE = new Vector2(250, 100);

@@ -299,8 +299,8 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		if (GamesConfig.IsGamblingUnlocked())
 		{
 			buttonGroup.SetButton(Util.COLOR_BUTTON_GREEN, 1);
-			// Chips are money times 100, cut off toward zero. For example, 3.257 gives 325.
-			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)(num * 100.0))), 1);
+			// Chips are money times 100, rounded to the nearest chip. For example, 3.257 gives 326.
+			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)Math.Round(num * 100.0))), 1);
 		}
 	}
 
@@ -353,7 +353,7 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		{
 			buttonGroup.SetButton(Util.COLOR_BUTTON_GREEN, 0);
 			buttonGroup.SetText(LocalizationManager.GetTranslation("Skins.Move1itm"), 0);
-			buttonGroup.SetText(LocalizationManager.GetTranslation("Button.SelectInv"), 2);
+			buttonGroup.SetText(LocalizationManager.GetTranslation((weapons.Count == 1) ? "Button.DeselectInv" : "Button.SelectInv"), 2);
 		}
 		else
 		{
@@ -410,7 +410,7 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		}
 		else if (btnIdx == 1)
 		{
-			Singleton<PlayerData>.Instance.ChangeCoins((int)(num * 100.0));
+			Singleton<PlayerData>.Instance.ChangeCoins((int)Math.Round(num * 100.0));
 		}
 		// Items are paid for before they are removed, because the total is read from
 		// selectedItems, which is cleared right after.

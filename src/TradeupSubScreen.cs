@@ -49,6 +49,8 @@ public class TradeupSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 
 	private void OnDataChanged()
 	{
+		// The list is rebuilt unpicked, as the button below shows.
+		selectedItems.Clear();
 		scroll.ClearCells();
 		scroll.contentController = this;
 		if (!scroll.enabled)

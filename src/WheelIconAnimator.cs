@@ -64,6 +64,6 @@ public class WheelIconAnimator : MonoBehaviour
     private void OnDestroy()
     {
         imgGlow.DOKill();
-        imgWheel.DOKill();
+        imgWheel.rectTransform.DOKill();
     }
 }

@@ -76,6 +76,26 @@ namespace Tests
             Assert.Equal(1, Count<CaseItemUI>());
         }
 
+        // Stacks that change while picked sell at their counts at the sale; one that is gone is
+        // skipped.
+        [Fact]
+        public void SellPaysTheStacksAsTheyStandAtTheSale()
+        {
+            Commands commands = ToCases(data =>
+            {
+                data.Inventory.ChangeCaseCount(1, 4, false);
+                data.Inventory.ChangeCaseCount(-301, 2, false);
+            });
+            float money = PlayerData.Instance.MoneyValue;
+            commands.Tap("InventoryToggleButtons#1", "OnButtonClicked", "1");
+            commands.Tap("InventoryButtonGroup#1", "OnClick", "2");
+            PlayerData.Instance.Inventory.ChangeCaseCount(1, -2, false);
+            PlayerData.Instance.Inventory.ChangeCaseCount(-301, -2, false);
+            commands.Tap("InventoryButtonGroup#1", "OnClick", "0");
+            Assert.Equal(money + 0.5f, PlayerData.Instance.MoneyValue, 3);
+            Assert.Empty(PlayerData.Instance.Inventory.Cases);
+        }
+
         // The detail lists the contents rarest first, drop chances for a special case, a price
         // popup per item, and sells one or all of the stack at half price.
         [Fact]

@@ -91,7 +91,7 @@ namespace Tests
         }
 
         // Selling pays price plus stickers (half each sticker's price) in money; chips are offered
-        // only once gambling is unlocked, and pay money × 100 cut toward zero.
+        // only once gambling is unlocked, and pay money × 100 to the nearest chip.
         [Fact]
         public void SellPaysStickersInMoneyAndChipsOnlyOnceGamblingIsUnlocked()
         {
@@ -124,7 +124,7 @@ namespace Tests
             commands.Tap("InventoryToggleButtons", "OnButtonClicked", "1");
             commands.Tap("InventoryButtonGroup", "OnClick", "2");
             Assert.All(Cells<SkinsSubScreen>(), c => Assert.True(c.IsSelected));
-            int chips = (int)(PlayerData.Instance.Inventory.Weapons.Sum(Value) * 100.0);
+            int chips = (int)Math.Round(PlayerData.Instance.Inventory.Weapons.Sum(Value) * 100.0);
             Assert.Contains(T("Button.ToChips.Format", Util.GetFormattedCoins(chips)), Commands.Screen());
             int coins = PlayerData.Instance.CoinsValue;
             commands.Tap("InventoryButtonGroup", "OnClick", "1");
@@ -226,7 +226,7 @@ namespace Tests
             Assert.Contains("[NatShare] shared an image", log.ToString());
             int coins = PlayerData.Instance.CoinsValue;
             commands.Tap("CaseOpenResultDialog", "OnChangeCoinsClicked");
-            Assert.Equal(coins + (int)(Value(weapon) * 100.0), PlayerData.Instance.CoinsValue);
+            Assert.Equal(coins + (int)Math.Round(Value(weapon) * 100.0), PlayerData.Instance.CoinsValue);
             Assert.False(GameSceneManager.Instance.DialogManager.IsActivated);
 
             Item moved = Category(0)[1];

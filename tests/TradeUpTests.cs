@@ -99,6 +99,14 @@ namespace Tests
             TapIn(commands, typeof(InventoryButtonGroup), "OnClick", "0");
             Assert.Equal(12, PlayerData.Instance.Inventory.Weapons.Count);
             Assert.Equal(0f, PlayerData.Instance.Stats.GetStat(213).Value);
+
+            // Ten picks, then the page is left and shown again: the list comes back unpicked.
+            Tap(commands, plain[0]);
+            commands.Tap("InventoryScreen", "OnSideMenuBtnClicked", "6");
+            commands.Tap("InventoryScreen", "OnSideMenuBtnClicked", "7");
+            Assert.Contains("Selected 0/10", Commands.Screen());
+            TapIn(commands, typeof(InventoryButtonGroup), "OnClick", "0");
+            Assert.Equal(12, PlayerData.Instance.Inventory.Weapons.Count);
         }
 
         // The contract keeps the inputs' StatTrak flag, draws the next rarity from their
