@@ -45,9 +45,13 @@ public class DailyRewardDialog : Dialog
             // Server time must arrive before InitFirstTime sets up the rewards.
             yield return StartCoroutine(Singleton<ServerTime>.Instance.GetServerTime());
             
-            Singleton<PlayerData>.Instance.DailyReward.InitFirstTime();
-            // Later opens skip the server-time fetch.
-            Singleton<PlayerData>.Instance.DailyReward.isInited = true;
+            // Without an answer the rewards stay empty and the next open asks again; later opens
+            // skip the server-time fetch.
+            if (Singleton<ServerTime>.Instance.CurrentState == ServerTime.State.Okay)
+            {
+                Singleton<PlayerData>.Instance.DailyReward.InitFirstTime();
+                Singleton<PlayerData>.Instance.DailyReward.isInited = true;
+            }
 
             InitData();
         }
@@ -101,10 +105,11 @@ public class DailyRewardDialog : Dialog
                 }
             }
 
-            // Height counts only completed rows: 8 rewards give itemOffsetY 2, so 10*2 + 1 + 270*2
-            // = 561.
+            // Height counts every row, a partial last one too: 8 rewards give 2 rows, so
+            // 10*2 + 1 + 270*2 = 561, and 7 rewards give the same.
+            var rows = itemOffsetY + (itemOffsetX > 0 ? 1 : 0);
             contentParent.sizeDelta = new Vector2(contentParent.sizeDelta.x,
-                10f * itemOffsetY + 1f + 270f * itemOffsetY);
+                10f * rows + 1f + 270f * rows);
 
             // Four tiles per row, so reward index 5 is row 1 and scrolls the content to y = 270.
             var currentRow = Singleton<PlayerData>.Instance.DailyReward.currentRewardIdx / 4;

@@ -198,7 +198,11 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		if (!this.weaponTemplates.TryGetValue(id, out weaponTemplate))
 		{
 			WeaponTemplate weaponTemplate2 = Resources.Load<WeaponTemplate>("Weapons/" + id);
-			this.weaponTemplates.Add(id, weaponTemplate2);
+			// A missing id is not cached, as in the random pickers, which take a cached id as found.
+			if (weaponTemplate2 != null)
+			{
+				this.weaponTemplates.Add(id, weaponTemplate2);
+			}
 			return weaponTemplate2;
 		}
 		return weaponTemplate;

@@ -103,7 +103,7 @@ public class DialogManager : MonoBehaviour
     /// <summary>
     /// The queue is cleared at once, but the canvas stays enabled and isActivated stays true until
     /// the 0.3 s fade ends. A Show call made during that fade sees isActivated still true and does
-    /// not re-enable, so its trigger is only queued.
+    /// not re-enable, so its trigger is only queued; the end of the fade then enables again for it.
     /// </summary>
     public void Disable()
     {
@@ -118,6 +118,10 @@ public class DialogManager : MonoBehaviour
                 cRaycaster.enabled = false;
                 activeDialog = null;
                 activeDialogType = Dialog.Type.None;
+                if (queue.Count > 0)
+                {
+                    Enable();
+                }
             });
         }
     }

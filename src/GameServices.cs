@@ -52,7 +52,7 @@ public class GameServices
                 {
                     if (succ)
                     {
-                        ReportScoreToLedearboard(Singleton<PlayerData>.Instance.Xp.Value, "YOUR_LEADERBOARD_ID");
+                        ReportScoreToLedearboard(Singleton<PlayerData>.Instance.Xp.Value, leaderboardID);
                         GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI(leaderboardID);
                     }
                 });

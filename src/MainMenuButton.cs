@@ -27,6 +27,7 @@ public class MainMenuButton : MonoBehaviour {
 	}
 
 	public void SetSelected(bool selected) {
+		isSelected = selected;
 		if (selected) {
 			if (imgIcon != null) {
 				imgIcon.sprite = Singleton<ResourcesManager>.Instance.GetMenuButtonSprite(true, type);

@@ -42,10 +42,8 @@ public class Paper : MonoBehaviour
 
     public void Hide(float delay, System.Action callback)
     {
-        rect.DOAnchorPos(hidePos, 0.25f).SetDelay(delay);
-
-        // The sound plays at once, not after the delay, so it leads the slide-out animation.
-        AudioManager.Instance.PlaySound(AudioManager.Instance.soundDialogOut);
+        // The sound plays when the slide-out starts, after the delay.
+        rect.DOAnchorPos(hidePos, 0.25f).SetDelay(delay).OnStart(() => AudioManager.Instance.PlaySound(AudioManager.Instance.soundDialogOut));
 
         rect.DOLocalRotate(hideRot, 0.25f).SetDelay(delay).OnComplete(() =>
         {

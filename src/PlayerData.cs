@@ -353,13 +353,13 @@ public class PlayerData : Singleton<PlayerData>
 		statS.Add("version", STATS_VERSION);
 		statS.Add("stats", stats.Save());
 
-		// If the stored path is not writable, the path is reset to the default under
-		// persistentDataPath and the write is tried once more. A second failure is not caught.
+		// If the stored path is not writable or its folder is gone, the path is reset to the default
+		// under persistentDataPath and the write is tried once more. A second failure is not caught.
 		try
 		{
 			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH), StringDecryptor.EncryptString(data.ToString(), "SAVE_KEY_PLACEHOLDER"));
 		}
-		catch (System.UnauthorizedAccessException)
+		catch (System.Exception e) when (e is System.UnauthorizedAccessException || e is DirectoryNotFoundException)
 		{
 			ObscuredPrefs.SetString(KEY_DATAPATH, Application.persistentDataPath + "/data.gd");
 			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH), StringDecryptor.EncryptString(data.ToString(), "SAVE_KEY_PLACEHOLDER"));
@@ -369,7 +369,7 @@ public class PlayerData : Singleton<PlayerData>
 		{
 			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statS.ToString(), "SAVE_KEY_PLACEHOLDER"));
 		}
-		catch (System.UnauthorizedAccessException)
+		catch (System.Exception e) when (e is System.UnauthorizedAccessException || e is DirectoryNotFoundException)
 		{
 			ObscuredPrefs.SetString(KEY_DATAPATH_STATS, Application.persistentDataPath + "/stats.gd");
 			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statS.ToString(), "SAVE_KEY_PLACEHOLDER"));
@@ -638,12 +638,13 @@ public class PlayerData : Singleton<PlayerData>
 	{
 		bool haveSave = false;
 
-		if (ObscuredPrefs.GetString(KEY_DATAPATH, string.Empty) == string.Empty)
+		// A stored path whose folder is gone (the data folder moved) is reset as well.
+		if (ObscuredPrefs.GetString(KEY_DATAPATH, string.Empty) == string.Empty || !Directory.Exists(Path.GetDirectoryName(ObscuredPrefs.GetString(KEY_DATAPATH))))
 		{
 			ObscuredPrefs.SetString(KEY_DATAPATH, Application.persistentDataPath + "/data.gd");
 		}
 		
-		if (ObscuredPrefs.GetString(KEY_DATAPATH_STATS, string.Empty) == string.Empty)
+		if (ObscuredPrefs.GetString(KEY_DATAPATH_STATS, string.Empty) == string.Empty || !Directory.Exists(Path.GetDirectoryName(ObscuredPrefs.GetString(KEY_DATAPATH_STATS))))
 		{
 			ObscuredPrefs.SetString(KEY_DATAPATH_STATS, Application.persistentDataPath + "/stats.gd");
 		}

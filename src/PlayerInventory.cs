@@ -285,11 +285,11 @@ public class PlayerInventory
         {
             cases.Add(id, count);
         }
-        // After a removal down to zero, cases[id] no longer exists, so showing the dialog then
-        // would throw KeyNotFoundException.
+        // After a removal down to zero, cases[id] no longer exists, so the dialog shows a count of 0.
         if (showDialog)
         {
-            Singleton<SceneManager>.Instance.GetActiveSceneDialogManager().ShowNewCase(id, cases[id], count);
+            cases.TryGetValue(id, out caseCount);
+            Singleton<SceneManager>.Instance.GetActiveSceneDialogManager().ShowNewCase(id, caseCount, count);
         }
         if (broadcast)
         {

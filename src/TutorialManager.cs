@@ -80,11 +80,12 @@ public class TutorialManager : MonoBehaviour{
     }
 
     private void OnMulticlickButton() {
-        // The first targetClickCount taps only count. The next tap ends the step, and the counter
-        // is reset only when the whole tutorial ends.
+        // The first targetClickCount taps only count. The next tap ends the step and resets the
+        // counter for a later Multiclick step.
         if(currMulticlickCount < currentTutorial.steps[currentTutorialStep].multiclickData.targetClickCount) {
             currMulticlickCount++;
         }else{
+            currMulticlickCount = 0;
             Destroy(currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<GraphicRaycaster>());
             Destroy(currentTutorial.steps[currentTutorialStep].multiclickData.targetObject.GetComponent<Canvas>());
             if (buttonAdded)

@@ -164,6 +164,52 @@ namespace Tests
             Assert.False(icon.enabled);
         }
 
+        // A first open that gets no server time lays out no days and leaves them for the next open,
+        // which asks the server again.
+        [Fact]
+        public void DailyOpenWithoutServerTimeAsksAgainAtTheNextOpen()
+        {
+            Host.Commands commands = Boot.PastConsent();
+            ServerTimeTests.AnswerArrives(ServerTime.State.None);
+            string url = Environment.GetEnvironmentVariable("SERVER_TIME_URL");
+            Environment.SetEnvironmentVariable("SERVER_TIME_URL", "http://127.0.0.1:9/");
+            try
+            {
+                commands.Press("GameSceneManager", "OnDailyClicked");
+                Until(() => ServerTime.Instance.CurrentState == ServerTime.State.Error);
+                Engine.Settle();
+                Assert.False(PlayerData.Instance.DailyReward.isInited);
+                Assert.Empty(Host.Commands.Active(typeof(DailyRewardUI)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SERVER_TIME_URL", url);
+            }
+            CloseDialogs(commands);
+            commands.Press("GameSceneManager", "OnDailyClicked");
+            Until(() => PlayerData.Instance.DailyReward.isInited && Host.Commands.Active(typeof(DailyRewardUI)).Count == 20);
+            Assert.Equal(ServerTime.State.Okay, ServerTime.Instance.CurrentState);
+        }
+
+        // A dialog asked for while the last one's background fades out shows once the fade ends, and
+        // the next dialog asked for is that one, not the first again.
+        [Fact]
+        public void DialogAskedForDuringTheClosingFadeShowsThenAndNotLater()
+        {
+            Host.Commands commands = Boot.PastConsent();
+            commands.Tap("GameSceneManager", "OnRankClicked");
+            commands.Press("RankDialog", "OnOkPressed");
+            commands.Run("wait 0.4");
+            Assert.False(UnityEngine.Object.FindObjectOfType<RankDialog>().GetComponent<Canvas>().enabled);
+            Assert.True(GameSceneManager.Instance.DialogManager.IsActivated);
+            commands.Press("GameSceneManager", "OnProfileClicked");
+            Engine.Settle();
+            Assert.Equal(Dialog.Type.Profile, Showing());
+            commands.Tap("ProfileDialog", "OnClosePressed");
+            commands.Tap("GameSceneManager", "OnRankClicked");
+            Assert.Equal(Dialog.Type.Rank, Showing());
+        }
+
         // Profile: the first open creates it (gender, hair, colours, name); closing marks it
         // created and the header shows the name; later opens show the stats pages and the
         // leaderboard, and a rename there needs a rewarded ad.

@@ -32,5 +32,25 @@ namespace Tests
             Assert.Equal(25.5f, data.Stats.GetStat(102).Value, 3);
             Assert.Contains(Util.GetFormattedMoney(money), Host.Commands.Screen());
         }
+
+        // A profile whose folder has moved keeps its saves: the stored paths of the old folder are
+        // given up for the new one.
+        [Fact]
+        public void MovedProfileFolderKeepsItsSaves()
+        {
+            string profile = Boot.NewProfile();
+            Host.Commands commands = Boot.ToGame(profile);
+            PlayerData.Instance.Inventory.AddWeapon(WeaponGenerator.Generate(DatabaseManager.Instance.GetWeapon(10), false, false), false);
+            commands.Run("quit");
+            string moved = profile + "-moved";
+            System.IO.Directory.Move(profile, moved);
+
+            for (int start = 0; start < 2; start++)
+            {
+                commands = Boot.ToGame(moved);
+                Assert.Equal(10, Assert.Single(PlayerData.Instance.Inventory.GetWeaponsByCategory(0)).id);
+                commands.Run("quit");
+            }
+        }
     }
 }
