@@ -118,23 +118,39 @@ public class FirebaseController : Singleton<FirebaseController>
         }
     }
 
+    /// <summary>
+    /// The use count is read and raised in one transaction, so two players redeeming at once can't
+    /// both take the last use; a full code aborts it, and the reward follows only a written count.
+    /// </summary>
     private void CheckPromocodeData(string promoCode, string type, Action<promoCodeResultState, double, int> callback)
     {
-        FirebaseDatabase.DefaultInstance.GetReference("codes_data/" + promoCode.ToLower()).GetValueAsync().ContinueWith(result =>
+        var full = false;
+        FirebaseDatabase.DefaultInstance.GetReference("codes_data/" + promoCode.ToLower()).RunTransaction(data =>
         {
-            if (result.IsFaulted)
+            // The first run may see no cached data; the server then runs it again with its own.
+            if (data.Value == null)
+            {
+                return TransactionResult.Success(data);
+            }
+            var total = double.Parse(data.Child("count").Value.ToString());
+            var current = double.Parse(data.Child("act_count").Value.ToString());
+            full = current >= total;
+            if (full)
+            {
+                return TransactionResult.Abort();
+            }
+            data.Child("act_count").Value = current + 1;
+            return TransactionResult.Success(data);
+        }).ContinueWith(result =>
+        {
+            if (result.IsFaulted && !full)
             {
                 if (callback != null) callback(promoCodeResultState.Error, 0, 0);
             }
             else if (result.IsCompleted)
             {
-                var total = double.Parse(result.Result.Child("count").Value.ToString());
-                var current = double.Parse(result.Result.Child("act_count").Value.ToString());
-                if (current < total)
+                if (!full)
                 {
-                    var newCount = current + 1;
-                    FirebaseDatabase.DefaultInstance.GetReference("codes_data/" + promoCode.ToLower() + "/act_count").SetValueAsync(newCount);
-
                     var t = int.Parse(type);
                     if (t == 0)
                     {

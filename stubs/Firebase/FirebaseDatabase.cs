@@ -1,4 +1,5 @@
-// Stand-in for Firebase Realtime Database: one JSON tree kept in persistentDataPath/firebase-db.json, read and written per call.
+// Stand-in for Firebase Realtime Database: one JSON tree kept in persistentDataPath/firebase-db.json, read and written per call;
+// a transaction reads, changes and writes its node in one call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -100,9 +101,65 @@ namespace Firebase.Database
             return Write(() => JsonNode.Parse(json));
         }
 
+        // The handler changes a copy of the node; a success writes it back, an abort faults the task.
+        public SyncTask<DataSnapshot> RunTransaction(Func<MutableData, TransactionResult> transaction)
+        {
+            return new SyncTask<DataSnapshot>(() =>
+            {
+                JsonNode root = FirebaseDatabase.Load();
+                JsonObject holder = new JsonObject { ["v"] = FirebaseDatabase.Find(root, path)?.DeepClone() };
+                if (!transaction(new MutableData(holder, new[] { "v" })).Committed)
+                    throw new InvalidOperationException("The transaction was aborted.");
+                FirebaseDatabase.Save(FirebaseDatabase.Put(root, path, holder["v"]?.DeepClone()));
+                return new DataSnapshot(holder["v"]);
+            });
+        }
+
         private SyncTask Write(Func<JsonNode> value)
         {
             return new SyncTask(() => FirebaseDatabase.Save(FirebaseDatabase.Put(FirebaseDatabase.Load(), path, value())));
+        }
+    }
+
+    public sealed class MutableData
+    {
+        private readonly JsonObject holder;
+        private readonly string[] path;
+
+        internal MutableData(JsonObject holder, string[] path)
+        {
+            this.holder = holder;
+            this.path = path;
+        }
+
+        public object Value
+        {
+            get { return DataSnapshot.ToValue(FirebaseDatabase.Find(holder, path)); }
+            set { FirebaseDatabase.Put(holder, path, value == null ? null : JsonSerializer.SerializeToNode(value)); }
+        }
+
+        public MutableData Child(string path)
+        {
+            string[] child = FirebaseDatabase.Split(path);
+            string[] full = new string[this.path.Length + child.Length];
+            this.path.CopyTo(full, 0);
+            child.CopyTo(full, this.path.Length);
+            return new MutableData(holder, full);
+        }
+    }
+
+    public sealed class TransactionResult
+    {
+        internal bool Committed { get; private set; }
+
+        public static TransactionResult Success(MutableData data)
+        {
+            return new TransactionResult { Committed = true };
+        }
+
+        public static TransactionResult Abort()
+        {
+            return new TransactionResult();
         }
     }
 
@@ -137,7 +194,7 @@ namespace Firebase.Database
             return node == null ? "null" : node.ToJsonString();
         }
 
-        private static object ToValue(JsonNode n)
+        internal static object ToValue(JsonNode n)
         {
             if (n == null)
                 return null;
