@@ -152,18 +152,13 @@ public class CasesSubScreen : SubScreen, ICaseContainer, IButtonGroupHandler
         if (select)
         {
             selectedItems.Add(itemId);
-            int itemCount = cases[itemId];
-            // A negative key reads price[1], a positive key reads price[0].
-            float price = DatabaseManager.Instance.GetCase(Mathf.Abs(itemId)).price[(itemId < 0) ? 1 : 0];
-            priceToSell += itemCount * (price / 2f);
+            priceToSell += GetStackSellPrice(itemId);
         }
         else
         {
 
             selectedItems.Remove(itemId);
-            int itemCount = cases[itemId];
-            float price = DatabaseManager.Instance.GetCase(Mathf.Abs(itemId)).price[(itemId < 0) ? 1 : 0];
-            priceToSell -= itemCount * (price / 2f);
+            priceToSell -= GetStackSellPrice(itemId);
 
         }
 
@@ -179,6 +174,16 @@ public class CasesSubScreen : SubScreen, ICaseContainer, IButtonGroupHandler
 
     }
 
+    /// <summary>
+    /// Half the unit price times the stack's count now.
+    /// </summary>
+    private float GetStackSellPrice(int itemId)
+    {
+        // A negative key reads price[1], a positive key reads price[0].
+        float price = DatabaseManager.Instance.GetCase(Mathf.Abs(itemId)).price[(itemId < 0) ? 1 : 0];
+        return cases[itemId] * (price / 2f);
+    }
+
     private void OnSellClicked()
     {
         // Only the last removal passes true in the fourth argument, so that flag is raised once
@@ -190,7 +195,7 @@ public class CasesSubScreen : SubScreen, ICaseContainer, IButtonGroupHandler
             priceToSell = 0;
             for (int i = 0; i < selectedItems.Count; i++)
             {
-                priceToSell += cases[selectedItems[i]] * (DatabaseManager.Instance.GetCase(Mathf.Abs(selectedItems[i])).price[(selectedItems[i] < 0) ? 1 : 0] / 2f);
+                priceToSell += GetStackSellPrice(selectedItems[i]);
                 PlayerData.Instance.Inventory.ChangeCaseCount(selectedItems[i], -cases[selectedItems[i]], false, (i == selectedItems.Count - 1));
             }
 
