@@ -98,33 +98,33 @@ public class AdsScreen : BaseScreen
 
     void InitRewards()
     {
-        moneyReward = PlayerData.Instance.Upgrades.GetUpgrade("pu_lckmoney").GetCurrentValue();
-        gameReward = (int)PlayerData.Instance.Upgrades.GetUpgrade("pu_lckgame").GetCurrentValue();
-        xpReward = (int)PlayerData.Instance.Upgrades.GetUpgrade("pu_lckxp").GetCurrentValue();
+        moneyReward = PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_MONEY).GetCurrentValue();
+        gameReward = (int)PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_GAMEBOOST).GetCurrentValue();
+        xpReward = (int)PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_XPBOOST).GetCurrentValue();
 
         // Case and skin rewards are shown as a range from the previous upgrade level's value to
         // the current one; at level 0 the lower bound is 0.
-        if (PlayerData.Instance.Upgrades.GetUpgrade("pu_lckcasse").currLevel == 0)
+        if (PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_CASE).currLevel == 0)
         {
             //0 value case
-            caseReward = new float[2] { 0f, PlayerData.Instance.Upgrades.GetUpgrade("pu_lckcasse").GetCurrentValue() };
+            caseReward = new float[2] { 0f, PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_CASE).GetCurrentValue() };
         }
         else
         {
-            caseReward = new float[2] { PlayerData.Instance.Upgrades.GetUpgrade("pu_lckcasse").GetValueAtLevel(PlayerData.Instance.Upgrades.GetUpgrade("pu_lckcasse").currLevel - 1), PlayerData.Instance.Upgrades.GetUpgrade("pu_lckcasse").GetCurrentValue()};
+            caseReward = new float[2] { PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_CASE).GetValueAtLevel(PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_CASE).currLevel - 1), PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_CASE).GetCurrentValue()};
         }
 
-        if (PlayerData.Instance.Upgrades.GetUpgrade("pu_lckskin").currLevel == 0)
+        if (PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_SKIN).currLevel == 0)
         {
-            skinReward = new float[2] { 0f, PlayerData.Instance.Upgrades.GetUpgrade("pu_lckskin").GetCurrentValue() };
+            skinReward = new float[2] { 0f, PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_SKIN).GetCurrentValue() };
         }
         else
         {
-            skinReward = new float[2] { PlayerData.Instance.Upgrades.GetUpgrade("pu_lckskin").GetValueAtLevel(PlayerData.Instance.Upgrades.GetUpgrade("pu_lckskin").currLevel - 1), PlayerData.Instance.Upgrades.GetUpgrade("pu_lckskin").GetCurrentValue()};
+            skinReward = new float[2] { PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_SKIN).GetValueAtLevel(PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_SKIN).currLevel - 1), PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_WHEEL_SKIN).GetCurrentValue()};
         }
 
-        // gameReward is already an int, so g is gameReward times 100; for example 2 gives 200.
-        int g = (int)(gameReward * 100);
+        // The clicker money bonus is gameReward times 100 percent; for example 2 gives 200.
+        int clickerBonusPercent = gameReward * 100;
 
         textCaseReward.text = Util.GetFormattedMoney(caseReward[0]) + " - " + Util.GetFormattedMoney(caseReward[1]);
         textSkinReward.text = Util.GetFormattedMoney(skinReward[0]) + " - " + Util.GetFormattedMoney(skinReward[1]);
@@ -132,11 +132,11 @@ public class AdsScreen : BaseScreen
         // Picks the singular or plural text depending on whether the games reward is exactly 1.
         if (gameReward == 1)
         {
-            textGamesReward.text = string.Format(LocalizationManager.GetTranslation("Ads.Clicker.RewardOne"), g, gameReward);
+            textGamesReward.text = string.Format(LocalizationManager.GetTranslation("Ads.Clicker.RewardOne"), clickerBonusPercent, gameReward);
         }
         else
         {
-            textGamesReward.text = string.Format(LocalizationManager.GetTranslation("Ads.Clicker.RewardMult"), g, gameReward);
+            textGamesReward.text = string.Format(LocalizationManager.GetTranslation("Ads.Clicker.RewardMult"), clickerBonusPercent, gameReward);
         }
         
         textXpReward.text = string.Format(LocalizationManager.GetTranslation("Ads.Xp.Cases"), xpReward);
@@ -356,8 +356,8 @@ public class AdsScreen : BaseScreen
     {
         // The panel is shown when any clicker, XP, defuse or flappy boost is active, and it is
         // re-initialised each time it is visible.
-        bool condition = PlayerData.Instance.Boosts.IsAvailableClicker() || PlayerData.Instance.Boosts.IsAvailableXP() || PlayerData.Instance.Boosts.IsAvailableDefuse() || PlayerData.Instance.Boosts.IsAvailableFlappy() ? true : false;
-        if (condition)
+        bool anyBoostActive = PlayerData.Instance.Boosts.IsAvailableClicker() || PlayerData.Instance.Boosts.IsAvailableXP() || PlayerData.Instance.Boosts.IsAvailableDefuse() || PlayerData.Instance.Boosts.IsAvailableFlappy();
+        if (anyBoostActive)
         {
             if (!activeBoostsPanel.gameObject.activeSelf)
             {
