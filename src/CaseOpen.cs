@@ -29,7 +29,7 @@ public class CaseOpen
         // leave them null and draw from percentage tables.
         if (caseTemp.caseType == CaseType.Sticker)
         {
-            probability = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_btrstic").GetCurrentValue();
+            probability = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_BETTER_STICKER).GetCurrentValue();
             InitStickers();
         }
         else if (caseTemp.caseType != CaseType.CaseOfCases &&
@@ -38,7 +38,7 @@ public class CaseOpen
                  caseTemp.caseType != CaseType.ValueCase ||
                  caseTemp is SpecialCaseTemplate && ((SpecialCaseTemplate)caseTemp).likeNormalCase)
         {
-            probability = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_btrwpn").GetCurrentValue();
+            probability = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_BETTER_WEAPON).GetCurrentValue();
             InitWeapons();
         }
     }
@@ -252,7 +252,7 @@ public class CaseOpen
             // StatTrak is never given to souvenir items; otherwise the chance is the upgrade value
             // as a whole percent.
             if (canStatrak && !souvenier)
-                return Random.Range(0, 100) < (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_morstrck").GetCurrentValue();
+                return Random.Range(0, 100) < (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_MORESTATRAK).GetCurrentValue();
 
             return false;
         }
