@@ -100,10 +100,10 @@ public class CaseOpenDialog : Dialog
         }
         if (this.currOpen < this.rolls.Count)
         {
-            for (int j = this.currOpen; j < this.rolls.Count; j++)
+            for (int i = this.currOpen; i < this.rolls.Count; i++)
             {
-                this.rolls[j].Init();
-                this.rolls[j].Deactivate();
+                this.rolls[i].Init();
+                this.rolls[i].Deactivate();
             }
         }
     }
@@ -176,8 +176,8 @@ public class CaseOpenDialog : Dialog
                 this.rewardsSticker = this.caseOpen.GenerateRewardSticker(this.currOpen);
                 Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.caseOpen.GetCaseID(), -this.currOpen, false, true);
                 Singleton<PlayerData>.Instance.Inventory.AddWeapons(this.rewardsSticker, false);
-                int num = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpstic").GetCurrentValue();
-                PlayerDataHelper.ChangeXP(num, this.currOpen);
+                int xpPerSticker = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_STICKER).GetCurrentValue();
+                PlayerDataHelper.ChangeXP(xpPerSticker, this.currOpen);
                 Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenStickers, (float)this.currOpen);
                 Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCC, (float)this.currOpen);
                 Analytics.LogCaseOpen(this.caseOpen.GetCaseID(), this.currOpen, true);
@@ -194,26 +194,26 @@ public class CaseOpenDialog : Dialog
                 this.currOpen = this.totalCount;
                 this.rewardsCases = this.caseOpen.GenerateCaseReward(this.currOpen);
                 Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.caseOpen.GetCaseID(), -this.currOpen, false, true);
-                for (int j = 0; j < this.rewardsCases.Length; j++)
+                for (int i = 0; i < this.rewardsCases.Length; i++)
                 {
-                    Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.rewardsCases[j].id, 1, true, true);
+                    Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.rewardsCases[i].id, 1, true, true);
                 }
             }
             else
             {
                 this.currOpen = this.totalCount;
                 this.rewards = this.caseOpen.GenerateReward(this.currOpen);
-                for (int k = 0; k < this.rewards.Length; k++)
+                for (int i = 0; i < this.rewards.Length; i++)
                 {
-                    list.Add(this.rewards[k]);
+                    list.Add(this.rewards[i]);
                     // Rarity below 6 feeds one stat per rarity, e.g. rarity 2 goes to stat 210.
                     // Rarity 6 and up splits by weapon type into two separate stats, and only the
                     // first also advances the knife quest.
-                    if (this.rewards[k].rarity < 6)
+                    if (this.rewards[i].rarity < 6)
                     {
-                        Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[k].rarity, 1f);
+                        Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[i].rarity, 1f);
                     }
-                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[k].id).weaponType))
+                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[i].id).weaponType))
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCD, 1f);
                         Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenAnyKnife, 1f);
@@ -229,8 +229,8 @@ public class CaseOpenDialog : Dialog
                 if (this.caseOpen.IsSouvenier)
                 {
                     Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenSouvenier, (float)this.currOpen);
-                    int num2 = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpsouv").GetCurrentValue();
-                    PlayerDataHelper.ChangeXP(num2, this.currOpen);
+                    int xpPerSouvenir = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_SOUVENIER).GetCurrentValue();
+                    PlayerDataHelper.ChangeXP(xpPerSouvenir, this.currOpen);
                     Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCB, (float)this.currOpen);
                 }
                 else
@@ -238,8 +238,8 @@ public class CaseOpenDialog : Dialog
                     // Souvenir opens are counted and rewarded with their own stat and XP upgrade;
                     // other opens pick a stat by IsCase.
                     Singleton<PlayerData>.Instance.Stats.ChangeValue((!this.caseOpen.IsCase) ? 0xCA : 0xC9, (float)this.currOpen);
-                    int num3 = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpcasse").GetCurrentValue();
-                    PlayerDataHelper.ChangeXP(num3, this.currOpen);
+                    int xpPerCase = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_CASE).GetCurrentValue();
+                    PlayerDataHelper.ChangeXP(xpPerCase, this.currOpen);
                 }
                 Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenCases, (float)this.currOpen);
                 Singleton<SceneManager>.Instance.GetActiveSceneDialogManager().ShowMultipleItems(list);
@@ -272,48 +272,48 @@ public class CaseOpenDialog : Dialog
                 this.rewardsSticker = this.caseOpen.GenerateRewardSticker(this.currOpen);
                 // Range with ints excludes the upper bound, so this yields 5 or 6. One value is
                 // shared by all reels of this roll.
-                int num = UnityEngine.Random.Range(5, 7);
+                int rollTime = UnityEngine.Random.Range(5, 7);
                 for (int i = 0; i < this.currOpen; i++)
                 {
                     // Reward arrays are indexed by reel, so they must hold at least currOpen
                     // entries.
                     this.rolls[i].InitData(this.caseOpen, this.rewardsSticker[i]);
-                    this.rolls[i].Roll(i, num);
+                    this.rolls[i].Roll(i, rollTime);
                 }
                 Analytics.LogCaseOpen(this.caseOpen.GetCaseID(), this.currOpen, false);
                 Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.caseOpen.GetCaseID(), -this.currOpen, false, true);
                 // The true flag differs from the fast path, which passes false to AddWeapons.
                 Singleton<PlayerData>.Instance.Inventory.AddWeapons(this.rewardsSticker, true);
-                int num2 = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpstic").GetCurrentValue();
-                PlayerDataHelper.ChangeXP(num2, this.currOpen);
+                int xpPerSticker = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_STICKER).GetCurrentValue();
+                PlayerDataHelper.ChangeXP(xpPerSticker, this.currOpen);
                 Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenStickers, (float)this.currOpen);
                 Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCC, (float)this.currOpen);
             }
             else if (this.caseOpen.IsCaseOfCases())
             {
                 this.rewardsCases = this.caseOpen.GenerateCaseReward(this.currOpen);
-                int num3 = UnityEngine.Random.Range(5, 7);
-                for (int j = 0; j < this.currOpen; j++)
+                int rollTime = UnityEngine.Random.Range(5, 7);
+                for (int i = 0; i < this.currOpen; i++)
                 {
-                    this.rolls[j].InitData(this.caseOpen, this.rewardsCases[j]);
-                    this.rolls[j].Roll(j, num3);
+                    this.rolls[i].InitData(this.caseOpen, this.rewardsCases[i]);
+                    this.rolls[i].Roll(i, rollTime);
                 }
                 Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.caseOpen.GetCaseID(), -this.currOpen, false, true);
-                for (int k = 0; k < this.rewardsCases.Length; k++)
+                for (int i = 0; i < this.rewardsCases.Length; i++)
                 {
-                    Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.rewardsCases[k].id, 1, true, true);
+                    Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.rewardsCases[i].id, 1, true, true);
                 }
             }
             else
             {
                 this.rewards = this.caseOpen.GenerateReward(this.currOpen);
-                for (int l = 0; l < this.rewards.Length; l++)
+                for (int i = 0; i < this.rewards.Length; i++)
                 {
-                    if (this.rewards[l].rarity < 6)
+                    if (this.rewards[i].rarity < 6)
                     {
-                        Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[l].rarity, 1f);
+                        Singleton<PlayerData>.Instance.Stats.ChangeValue(212 - this.rewards[i].rarity, 1f);
                     }
-                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[l].id).weaponType))
+                    else if (ItemTypeHelper.IsKnife(Singleton<DatabaseManager>.Instance.GetWeapon(this.rewards[i].id).weaponType))
                     {
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCD, 1f);
                         Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenAnyKnife, 1f);
@@ -323,11 +323,11 @@ public class CaseOpenDialog : Dialog
                         Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCE, 1f);
                     }
                 }
-                int num4 = UnityEngine.Random.Range(5, 7);
-                for (int m = 0; m < this.currOpen; m++)
+                int rollTime = UnityEngine.Random.Range(5, 7);
+                for (int i = 0; i < this.currOpen; i++)
                 {
-                    this.rolls[m].InitData(this.caseOpen, this.rewards[m]);
-                    this.rolls[m].Roll(m, num4);
+                    this.rolls[i].InitData(this.caseOpen, this.rewards[i]);
+                    this.rolls[i].Roll(i, rollTime);
                 }
                 Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(this.caseOpen.GetCaseID(), -this.currOpen, false, true);
                 Analytics.LogCaseOpen(this.caseOpen.GetCaseID(), this.currOpen, false);
@@ -335,15 +335,15 @@ public class CaseOpenDialog : Dialog
                 if (this.caseOpen.IsSouvenier)
                 {
                     Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenSouvenier, (float)this.currOpen);
-                    int num5 = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpsouv").GetCurrentValue();
-                    PlayerDataHelper.ChangeXP(num5, this.currOpen);
+                    int xpPerSouvenir = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_SOUVENIER).GetCurrentValue();
+                    PlayerDataHelper.ChangeXP(xpPerSouvenir, this.currOpen);
                     Singleton<PlayerData>.Instance.Stats.ChangeValue(0xCB, (float)this.currOpen);
                 }
                 else
                 {
                     Singleton<PlayerData>.Instance.Stats.ChangeValue((!this.caseOpen.IsCase) ? 0xCA : 0xC9, (float)this.currOpen);
-                    int num6 = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xpcasse").GetCurrentValue();
-                    PlayerDataHelper.ChangeXP(num6, this.currOpen);
+                    int xpPerCase = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_CASE).GetCurrentValue();
+                    PlayerDataHelper.ChangeXP(xpPerCase, this.currOpen);
                 }
                 Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.OpenCases, (float)this.currOpen);
             }
@@ -384,9 +384,9 @@ public class CaseOpenDialog : Dialog
             }
             this.rolls[i].Activate();
         }
-        for (int j = this.currOpen; j < this.rolls.Count; j++)
+        for (int i = this.currOpen; i < this.rolls.Count; i++)
         {
-            this.rolls[j].Deactivate();
+            this.rolls[i].Deactivate();
         }
         this.scroll.verticalNormalizedPosition = 1f;
     }
