@@ -164,13 +164,13 @@ public class CaseBattleRoll : MonoBehaviour
         // One draw gives both sides an item from the same case.
         WeaponItem[] rewards = caseOpen.GenerateReward(2);
         // Both rolls get the same value, between 5 and 6 since the upper bound is excluded.
-        int rand = UnityEngine.Random.Range(5,7);
+        int rollTime = UnityEngine.Random.Range(5,7);
         playerUIs[0].AddReward(rewards[0]);
         caseRolls[0].InitData(caseOpen, rewards[0]);
-        caseRolls[0].Roll(0,rand);
+        caseRolls[0].Roll(0,rollTime);
         playerUIs[1].AddReward(rewards[1]);
         caseRolls[1].InitData(caseOpen, rewards[1]);
-        caseRolls[1].Roll(1,rand);
+        caseRolls[1].Roll(1,rollTime);
         // Set after both rolls start, so clicks and back presses are ignored until both finish.
         isRolling = true;
         Util.SetButtonColor(Util.COLOR_BUTTON_RED, textButton.TextMeshPro, imgButton);

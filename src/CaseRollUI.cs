@@ -116,11 +116,11 @@ public class CaseRollUI : MonoBehaviour
     }
 
     /// <summary>
-    /// spins is the roll time in seconds (callers pass 5 or 6, the same for every reel of a roll).
+    /// rollTime is the roll time in seconds (callers pass 5 or 6, the same for every reel of a roll).
     /// Only the first reel plays the open sound and the tick of each cell passing the marker, so a
     /// stack of reels does not multiply them; every reel plays its drop sound when it stops.
     /// </summary>
-    public void Roll(int reelIndex, int spins)
+    public void Roll(int reelIndex, int rollTime)
     {
         bool sounds = reelIndex == 0;
         if (sounds)
@@ -128,7 +128,7 @@ public class CaseRollUI : MonoBehaviour
             Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundOpenCase);
         }
         markerCell = START_INDEX;
-        rectContent.DOAnchorPosX(-STOP_INDEX * CELL_WIDTH, spins)
+        rectContent.DOAnchorPosX(-STOP_INDEX * CELL_WIDTH, rollTime)
             .SetEase(Ease.OutQuint)
             .SetDelay(reelIndex * REEL_DELAY)
             .OnUpdate(() =>
