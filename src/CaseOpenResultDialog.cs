@@ -105,12 +105,12 @@ public class CaseOpenResultDialog : Dialog
         this.currItem = item;
         if (item is WeaponItem)
         {
-            Singleton<AudioManager>.Instance.PlayDropSound((int)item.rarity);
+            Singleton<AudioManager>.Instance.PlayDropSound(item.rarity);
             WeaponItem weaponItem = (WeaponItem)item;
             WeaponTemplate weapon = Singleton<DatabaseManager>.Instance.GetWeapon(weaponItem.id);
             this.imgFloat.enabled = true;
             this.rectFloatSlider.enabled = true;
-            this.imgBg1.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg((int)weapon.rarity);
+            this.imgBg1.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg(weapon.rarity);
             Util.SetWeaponImage(weaponItem, weapon, this.imgIcon);
             Util.SetWeaponNameAndIcon(weaponItem, weapon, this.tWeaponName.TextMeshPro, this.imgStatrak);
             // Both wear bounds negative marks a weapon with no wear, so the wear labels are
@@ -131,46 +131,45 @@ public class CaseOpenResultDialog : Dialog
             // Each wear band is 53.6 units wide. The bar fills whole bands up to the item's band
             // index, then a fraction of the next, computed as floatVal divided by that band's
             // border; e.g. index 2 with fraction 0.5 gives 2*53.6 + 26.8 = 134.
-            float num = (1f - (Util.GetWeaponWearBorders(weaponWearIdx) - weaponItem.floatVal) / Util.GetWeaponWearBorders(weaponWearIdx)) * 53.6f;
-            this.rectFloatSlider.rectTransform.sizeDelta = new Vector2((float)weaponWearIdx * 53.6f + num, this.rectFloatSlider.rectTransform.sizeDelta.y);
+            float bandFill = (1f - (Util.GetWeaponWearBorders(weaponWearIdx) - weaponItem.floatVal) / Util.GetWeaponWearBorders(weaponWearIdx)) * 53.6f;
+            this.rectFloatSlider.rectTransform.sizeDelta = new Vector2((float)weaponWearIdx * 53.6f + bandFill, this.rectFloatSlider.rectTransform.sizeDelta.y);
             // Shown price includes applied stickers, and sell and chips use the same sum.
             this.tPrice.text = Util.GetFormattedMoney(weaponItem.price + weaponItem.stickerPrice);
-            int num2 = GamesConfig.StickerSlots(Singleton<DatabaseManager>.Instance.GetWeapon(weaponItem.id).weaponType);
-            this.goStickers.SetActive(num2 > 0);
-            this.goNoStickers.SetActive(num2 == 0);
-            int num3 = 0;
+            int stickerSlots = GamesConfig.StickerSlots(Singleton<DatabaseManager>.Instance.GetWeapon(weaponItem.id).weaponType);
+            this.goStickers.SetActive(stickerSlots > 0);
+            this.goNoStickers.SetActive(stickerSlots == 0);
+            int appliedStickers = 0;
             // Slots past the applied stickers show a plus, which OnStickerItemClicked treats as an
             // empty slot. Assumes the arrays have room for every applied sticker.
             if (weaponItem.stickers != null)
             {
-                num3 = weaponItem.stickers.Length;
-                for (int i = 0; i < num3; i++)
+                appliedStickers = weaponItem.stickers.Length;
+                for (int i = 0; i < appliedStickers; i++)
                 {
                     this.textStickersPlus[i].enabled = false;
                     this.imgStickers[i].enabled = true;
                     this.imgStickers[i].sprite = Singleton<DatabaseManager>.Instance.GetStickerSprite(Singleton<DatabaseManager>.Instance.GetSticker(weaponItem.stickers[i]).image);
                 }
-                for (int j = num3; j < this.textStickersPlus.Length; j++)
+                for (int i = appliedStickers; i < this.textStickersPlus.Length; i++)
                 {
-                    this.textStickersPlus[j].enabled = true;
-                    this.imgStickers[j].enabled = false;
+                    this.textStickersPlus[i].enabled = true;
+                    this.imgStickers[i].enabled = false;
                 }
             }
             else
             {
-                for (int k = 0; k < this.textStickersPlus.Length; k++)
+                for (int i = 0; i < this.textStickersPlus.Length; i++)
                 {
-                    this.textStickersPlus[k].enabled = true;
-                    this.imgStickers[k].enabled = false;
+                    this.textStickersPlus[i].enabled = true;
+                    this.imgStickers[i].enabled = false;
                 }
             }
-            this.textStickerSlots.text = ((num2 != 0) ? string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.StickerTitle", true, 0, true, false, null, null), num3, num2) : string.Empty);
+            this.textStickerSlots.text = ((stickerSlots != 0) ? string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.StickerTitle", true, 0, true, false, null, null), appliedStickers, stickerSlots) : string.Empty);
             this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoWeap", true, 0, true, false, null, null);
             this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Weapon", true, 0, true, false, null, null), I2.Loc.LocalizationManager.GetTranslation("Rarity." + weaponItem.rarity, true, 0, true, false, null, null)) + "\n";
             if (weaponItem.stickerPrice > 0.0)
             {
-                TmProFontSetter tmProFontSetter = this.textInfoVal;
-                tmProFontSetter.text += string.Concat(new string[]
+                this.textInfoVal.text += string.Concat(new string[]
                 {
                     weaponItem.floatVal.ToString("N8"),
                     "\n",
@@ -181,14 +180,12 @@ public class CaseOpenResultDialog : Dialog
                     I2.Loc.LocalizationManager.GetTranslation("InvFiter.Stickers", true, 0, true, false, null, null),
                     " )"
                 });
-                double num4 = item.price + weaponItem.stickerPrice;
-                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(num4));
+                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price + weaponItem.stickerPrice));
             }
             else
             {
                 this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price));
-                TmProFontSetter tmProFontSetter2 = this.textInfoVal;
-                tmProFontSetter2.text += string.Concat(new string[]
+                this.textInfoVal.text += string.Concat(new string[]
                 {
                     weaponItem.floatVal.ToString("N8"),
                     "\n",
@@ -198,27 +195,25 @@ public class CaseOpenResultDialog : Dialog
         }
         else if (item is StickerItem)
         {
-            Singleton<AudioManager>.Instance.PlayDropSound((int)item.rarity);
+            Singleton<AudioManager>.Instance.PlayDropSound(item.rarity);
             StickerItem stickerItem = (StickerItem)item;
             StickerTemplate sticker = Singleton<DatabaseManager>.Instance.GetSticker(stickerItem.id);
             this.imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetStickerSprite(sticker.image);
             this.imgIcon.SetNativeSize();
             this.imgStatrak.enabled = false;
-            string text = "Sticker | " + sticker.names[Util.currLangIdx];
-            this.tWeaponName.text = text;
+            this.tWeaponName.text = "Sticker | " + sticker.names[Util.currLangIdx];
             this.tWear.gameObject.SetActive(false);
             this.tFloat.gameObject.SetActive(false);
             this.imgFloat.enabled = false;
             this.rectFloatSlider.enabled = false;
-            this.imgBg1.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg((int)sticker.rarity);
+            this.imgBg1.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg(sticker.rarity);
             this.tPrice.text = Util.GetFormattedMoney(stickerItem.price);
             this.goStickers.SetActive(false);
             this.goNoStickers.SetActive(true);
             this.textStickerSlots.text = string.Empty;
             this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoStick", true, 0, true, false, null, null);
             this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Sticker", true, 0, true, false, null, null), I2.Loc.LocalizationManager.GetTranslation("Rarity." + stickerItem.rarity, true, 0, true, false, null, null));
-            TmProFontSetter tmProFontSetter3 = this.textInfoVal;
-            tmProFontSetter3.text = tmProFontSetter3.text + "\n" + Util.GetFormattedMoney(stickerItem.price);
+            this.textInfoVal.text = this.textInfoVal.text + "\n" + Util.GetFormattedMoney(stickerItem.price);
             this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price));
         }
         if (GamesConfig.IsGamblingUnlocked())
@@ -292,15 +287,15 @@ public class CaseOpenResultDialog : Dialog
             return;
         }
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
-        double num = this.currItem.price;
+        double price = this.currItem.price;
         if (this.currItem is WeaponItem)
         {
-            num += ((WeaponItem)this.currItem).stickerPrice;
+            price += ((WeaponItem)this.currItem).stickerPrice;
         }
         // Credits price plus stickers, cast to float, then removes the item from inventory and
         // moves on.
-        Singleton<PlayerData>.Instance.ChangeMoney((float)num, PlayerData.MoneyTypeEarn.Other);
-        Singleton<ClicksTextController>.Instance.ShowTextPointerPos(Util.GetFormattedMoney(num), ClicksTextController.COLOR_MONEY, false, 0f);
+        Singleton<PlayerData>.Instance.ChangeMoney((float)price, PlayerData.MoneyTypeEarn.Other);
+        Singleton<ClicksTextController>.Instance.ShowTextPointerPos(Util.GetFormattedMoney(price), ClicksTextController.COLOR_MONEY, false, 0f);
         Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(this.currItem);
         this.OnNextClicked();
     }
@@ -329,13 +324,13 @@ public class CaseOpenResultDialog : Dialog
             return;
         }
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
-        double num = this.currItem.price;
+        double price = this.currItem.price;
         if (this.currItem is WeaponItem)
         {
-            num += ((WeaponItem)this.currItem).stickerPrice;
+            price += ((WeaponItem)this.currItem).stickerPrice;
         }
         // Uses the same times-100 rounding as the chips button label.
-        Singleton<PlayerData>.Instance.ChangeCoins((int)System.Math.Round(num * 100.0), true);
+        Singleton<PlayerData>.Instance.ChangeCoins((int)System.Math.Round(price * 100.0), true);
         Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(this.currItem);
         this.OnNextClicked();
     }
