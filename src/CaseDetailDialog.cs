@@ -160,11 +160,11 @@ public class CaseDetailDialog : Dialog, ITemplateContainer {
             } else if(caseTemp.caseType == CaseType.PatternCase) {
                 // A pattern case lists a weapon once per phase whose name matches, keeping that
                 // phase index alongside so both lists stay aligned by position.
-                for(int c1 = 0; c1 < ((SpecialPatternCaseTemplate)caseTemp).phaseNames.Length; c1++) {
-                    for(int c2 = 0; c2 < wt.phases.phaseNames.Length; c2++) {
-                        if(((SpecialPatternCaseTemplate)caseTemp).phaseNames[c1] == wt.phases.phaseNames[c2]) {
+                for(int i = 0; i < ((SpecialPatternCaseTemplate)caseTemp).phaseNames.Length; i++) {
+                    for(int phaseIdx = 0; phaseIdx < wt.phases.phaseNames.Length; phaseIdx++) {
+                        if(((SpecialPatternCaseTemplate)caseTemp).phaseNames[i] == wt.phases.phaseNames[phaseIdx]) {
                             templates.Add(wt);
-                            templatePhaseIdx.Add(c2);
+                            templatePhaseIdx.Add(phaseIdx);
                         }
                     }
                 }
@@ -189,21 +189,21 @@ public class CaseDetailDialog : Dialog, ITemplateContainer {
             // Drop chances are shown only for special cases not acting as normal ones, and for
             // value cases.
             bool showChance = (caseTemp is SpecialCaseTemplate && !((SpecialCaseTemplate)caseTemp).likeNormalCase) || caseTemp.caseType == CaseType.PatternCase || caseTemp.caseType == CaseType.ValueCase;
-            Dictionary<int, float> dict = new Dictionary<int, float>();
+            Dictionary<int, float> chanceById = new Dictionary<int, float>();
             if(showChance) {
                 if(caseTemp.caseType == CaseType.Special) {
                     for(int i = 0; i < ((SpecialCaseTemplate)caseTemp).probabilities.Length; i++) {
                         // Probabilities are stored as percents and divided by 100 here; a
                         // duplicate item id would make Add throw.
-                        dict.Add(((SpecialCaseTemplate)caseTemp).items[i], ((SpecialCaseTemplate)caseTemp).probabilities[i] / 100);
+                        chanceById.Add(((SpecialCaseTemplate)caseTemp).items[i], ((SpecialCaseTemplate)caseTemp).probabilities[i] / 100);
                     }
                 } else if(caseTemp.caseType == CaseType.ValueCase) {
                     for(int i = 0; i < ((ValueCaseTemplate)caseTemp).probabilities.Length; i++) {
-                        dict.Add(((ValueCaseTemplate)caseTemp).items[i], ((ValueCaseTemplate)caseTemp).probabilities[i] / 100);
+                        chanceById.Add(((ValueCaseTemplate)caseTemp).items[i], ((ValueCaseTemplate)caseTemp).probabilities[i] / 100);
                     }
                 }
             } else {
-                dict.Clear();
+                chanceById.Clear();
             }
             // Sorting puts the highest rarity first; the chance is looked up by id, so it does not
             // depend on the order.
@@ -215,7 +215,7 @@ public class CaseDetailDialog : Dialog, ITemplateContainer {
                     items[i].gameObject.SetActive(true);
                 }
                 if(showChance) {
-                    items[i].Init(templates[i], souvenir, showChance, -1, dict[templates[i].id]);
+                    items[i].Init(templates[i], souvenir, showChance, -1, chanceById[templates[i].id]);
                 } else {
                     items[i].Init(templates[i], souvenir, showChance, -1, -1);
                 }
