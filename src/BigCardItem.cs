@@ -47,9 +47,9 @@ public class BigCardItem : MonoBehaviour {
         return activePos.x;
     }
 
-    public void Init(CaseOpenResultNew parent, Item item, int i) {
+    public void Init(CaseOpenResultNew parent, Item item, int itemIdx) {
         this.parent = parent;
-        this.itemIdx = i;
+        this.itemIdx = itemIdx;
         this.rectTransform.anchoredPosition = this.startPos;
         // A random tilt of up to 60 degrees either way, undone by Show.
         this.rectTransform.localEulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(-60f, 60f));
@@ -87,8 +87,7 @@ public class BigCardItem : MonoBehaviour {
             this.imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetStickerSprite(st.image);
             this.imgIcon.SetNativeSize();
             this.imgStatrak.enabled = false;
-            string pattern = "Sticker" + " | " + st.names[Util.currLangIdx];
-            this.tWeaponName.text = pattern;
+            this.tWeaponName.text = "Sticker" + " | " + st.names[Util.currLangIdx];
             this.tWear.gameObject.SetActive(false);
             this.tFloat.gameObject.SetActive(false);
             this.imgFloat.enabled = false;

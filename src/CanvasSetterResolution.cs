@@ -10,8 +10,8 @@ public class CanvasSetterResolution : MonoBehaviour
 	private void Awake()
 	{
 		// Screens wider than 1.8:1 match height; narrower ones match width.
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num > 1.8f)
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		if (aspectRatio > 1.8f)
 		{
 			base.GetComponent<CanvasScaler>().matchWidthOrHeight = 1f;
 		}

@@ -109,8 +109,7 @@ public class CaseItemUI : MonoBehaviour
     {
         // The container's toggle picks the click action: 0 shows details, 1 toggles selection and
         // 2 opens the case.
-        int idx = parentObj.GetToggleIndex();
-        switch (idx)
+        switch (parentObj.GetToggleIndex())
         {
             case 0:
                 OnDetail();
