@@ -83,7 +83,7 @@ public class ApplyStickersDialog : Dialog, IWeaponContainer {
         weapon.SetSelected(selectedStickers.Contains(items[index]));
     }
 
-    public void OnItemClicked(bool isSelected, Item weapon, WeaponItemUI weaponItemUI) {
+    public void OnItemClicked(bool isSelected, Item sticker, WeaponItemUI weaponItemUI) {
         // Once every free slot is taken, a further selection is undone and the negative sound
         // plays.
         if (isSelected && selectedStickers.Count == freeSlots) {
@@ -95,10 +95,10 @@ public class ApplyStickersDialog : Dialog, IWeaponContainer {
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
         // The Contains checks stop a repeated click from adding or removing the same sticker
         // twice.
-        if (isSelected && !selectedStickers.Contains((StickerItem)weapon)) {
-            selectedStickers.Add((StickerItem)weapon);
-        } else if (!isSelected && selectedStickers.Contains((StickerItem)weapon)) {
-            selectedStickers.Remove((StickerItem)weapon);
+        if (isSelected && !selectedStickers.Contains((StickerItem)sticker)) {
+            selectedStickers.Add((StickerItem)sticker);
+        } else if (!isSelected && selectedStickers.Contains((StickerItem)sticker)) {
+            selectedStickers.Remove((StickerItem)sticker);
         }
         
         SetTextLiveInfo();

@@ -145,8 +145,8 @@ public class ChallengeItemUI : MonoBehaviour
     {
         // Float division comes first, so there is no integer truncation. With zero objectives this
         // divides by zero and the width is not a finite number.
-        float maxW = RECT_PROGRESS_MAX_W / totalTasks * completedTasks;
-        rectProgressbar.sizeDelta = new Vector2(maxW, rectProgressbar.sizeDelta.y);
+        float width = RECT_PROGRESS_MAX_W / totalTasks * completedTasks;
+        rectProgressbar.sizeDelta = new Vector2(width, rectProgressbar.sizeDelta.y);
 
         textProgress.text = string.Format("{0}/{1}", completedTasks, totalTasks);
     }
@@ -194,14 +194,14 @@ public class ChallengeItemUI : MonoBehaviour
                         // Multiple copies are generated one by one, each with its own random float
                         // from the same wear index, and then added in one batch.
                         Item[] items = new Item[data.rewards[i].rewardCount];
-                        for (int a = 0; a < data.rewards[i].rewardCount; a++)
+                        for (int j = 0; j < data.rewards[i].rewardCount; j++)
                         {
                             WeaponItem weap = WeaponGenerator.Generate(
                                 template,
                                 isStatrak,
                                 isSouvenir,
                                 WeaponGenerator.GetRandomFloatByIndex(data.rewards[i].rewardExtraFloatIDX));
-                            items[a] = weap;
+                            items[j] = weap;
                         }
 
                         Singleton<PlayerData>.Instance.Inventory.AddWeapons(items);
