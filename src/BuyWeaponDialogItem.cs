@@ -33,7 +33,7 @@ public class BuyWeaponDialogItem : MonoBehaviour {
         } else {
             // Converts the price to coins at 120 per unit and truncates toward zero, e.g. 1.25
             // becomes 150 coins.
-            chipValue = (int)(price * 120d);
+            chipValue = (int)(price * GamesConfig.CHIPS_SELL_MULTI);
             imgButton.gameObject.SetActive(true);
             // Affordability is checked only here, so a row built before the coin balance changes
             // keeps its old green or red state.

@@ -222,11 +222,11 @@ public class CaseOpenResultDialog : Dialog
             if (item is WeaponItem)
             {
                 // Chips are price times 100, rounded to the nearest chip, e.g. 1.239 becomes 124.
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round((item.price + ((WeaponItem)item).stickerPrice) * 100.0)));
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round((item.price + ((WeaponItem)item).stickerPrice) * GamesConfig.CHIPS_BUY_MULTI)));
             }
             else
             {
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round(item.price * 100.0)));
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round(item.price * GamesConfig.CHIPS_BUY_MULTI)));
             }
         }
         else
@@ -330,7 +330,7 @@ public class CaseOpenResultDialog : Dialog
             price += ((WeaponItem)this.currItem).stickerPrice;
         }
         // Uses the same times-100 rounding as the chips button label.
-        Singleton<PlayerData>.Instance.ChangeCoins((int)System.Math.Round(price * 100.0), true);
+        Singleton<PlayerData>.Instance.ChangeCoins((int)System.Math.Round(price * GamesConfig.CHIPS_BUY_MULTI), true);
         Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(this.currItem);
         this.OnNextClicked();
     }

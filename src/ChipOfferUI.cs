@@ -59,7 +59,7 @@ public class ChipOfferUI : MonoBehaviour, IWeaponContainer
             items[i].Init(template, null);
             // The chip prices are those of the buy dialog's rows: 120 chips per unit of money, cut
             // off toward zero, from the cheapest to the dearest wear level on offer.
-            items[i].SetChipsValue((int)(template.GetMinPrice() * 120d), (int)(GetMaxPrice(template) * 120d));
+            items[i].SetChipsValue((int)(template.GetMinPrice() * GamesConfig.CHIPS_SELL_MULTI), (int)(GetMaxPrice(template) * GamesConfig.CHIPS_SELL_MULTI));
             items[i].SetSelected(offer.claimed[i] == 1);
         }
     }
