@@ -9,16 +9,16 @@ public class BuyWeaponDialog : Dialog {
 	[SerializeField] private Image imgBg;
 	[SerializeField] private BuyWeaponDialogItem[] items;
 
-	private WeaponItemUI wt;
+	private WeaponItemUI offerTile;
 
-	public void Init(WeaponItemUI wt) {
-		this.wt = wt;
+	public void Init(WeaponItemUI offerTile) {
+		this.offerTile = offerTile;
 
 		// A skin name is picked by the current language index, so skinNames needs one entry per
 		// language.
-		textTitle.text = ItemTypeString.ToString((ItemType)wt.weaponTemplate.weaponType) + " |\n" + wt.weaponTemplate.skinNames[Util.currLangIdx];
-		imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetWeaponSprite(wt.weaponTemplate.image);
-		imgBg.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg(wt.weaponTemplate.rarity);
+		textTitle.text = ItemTypeString.ToString((ItemType)offerTile.weaponTemplate.weaponType) + " |\n" + offerTile.weaponTemplate.skinNames[Util.currLangIdx];
+		imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetWeaponSprite(offerTile.weaponTemplate.image);
+		imgBg.sprite = Singleton<ResourcesManager>.Instance.GetCardBigBg(offerTile.weaponTemplate.rarity);
 
 		// Rebuilds the rows whenever coins change; the handler is removed again on close.
 		EventManager.AddHandler (EVENT.COINS, InitItems);
@@ -29,7 +29,7 @@ public class BuyWeaponDialog : Dialog {
 	void InitItems() {
 		// Row i uses prices[i], so prices must have at least as many entries as there are rows.
 		for (int i = 0; i < items.Length; ++i) {
-			items [i].Init (i, wt.weaponTemplate.prices [i], wt, this);
+			items [i].Init (i, offerTile.weaponTemplate.prices [i], offerTile, this);
 		}
 	}
 

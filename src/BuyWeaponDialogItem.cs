@@ -15,12 +15,12 @@ public class BuyWeaponDialogItem : MonoBehaviour {
     private TmProFontSetter textButton;
     private int chipValue;
     private bool canBuy;
-    private WeaponItemUI wt;
+    private WeaponItemUI offerTile;
     private int idx;
     private BuyWeaponDialog dialog;
 
-    public void Init(int idx, double price, WeaponItemUI wt, BuyWeaponDialog dialog) {
-        this.wt = wt;
+    public void Init(int idx, double price, WeaponItemUI offerTile, BuyWeaponDialog dialog) {
+        this.offerTile = offerTile;
         this.idx = idx;
         this.dialog = dialog;
         // A zero or negative price means this wear level is not offered: the row shows "---" and
@@ -55,21 +55,21 @@ public class BuyWeaponDialogItem : MonoBehaviour {
             WeaponItem wi = null;
             // Both wear bounds negative marks a weapon without wear, so it is generated with float
             // 0 rather than a float drawn for this row's wear index.
-            if(wt.weaponTemplate.minWear < 0 && wt.weaponTemplate.maxWear < 0) {
-                wi = WeaponGenerator.Generate(wt.weaponTemplate, false, false, 0);
+            if(offerTile.weaponTemplate.minWear < 0 && offerTile.weaponTemplate.maxWear < 0) {
+                wi = WeaponGenerator.Generate(offerTile.weaponTemplate, false, false, 0);
             } else {
-                wi = WeaponGenerator.Generate(wt.weaponTemplate, false, false, WeaponGenerator.GetRandomFloatByIndex(idx));
+                wi = WeaponGenerator.Generate(offerTile.weaponTemplate, false, false, WeaponGenerator.GetRandomFloatByIndex(idx));
             }
             // The same truncated chipValue shown on the button is charged, recorded in stats and
             // logged, so all three agree.
             Singleton<PlayerData>.Instance.ChangeCoins(-chipValue, true);
             Singleton<PlayerData>.Instance.Stats.ChangeValue(306, chipValue);
             Singleton<PlayerData>.Instance.Inventory.AddWeapon(wi, true);
-            Singleton<SceneManager>.Instance.Analytics.LogOfferBuy(wt.weaponTemplate.id, chipValue);
+            Singleton<SceneManager>.Instance.Analytics.LogOfferBuy(offerTile.weaponTemplate.id, chipValue);
             // The dialog is closed before the offer slot is marked selected and claimed.
             dialog.OnClosePressed();
-            wt.SetSelected(true);
-            Singleton<PlayerData>.Instance.PlayerOffer.ClaimItem(wt.Index);
+            offerTile.SetSelected(true);
+            Singleton<PlayerData>.Instance.PlayerOffer.ClaimItem(offerTile.Index);
         } else {
             Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuNegative);
         }
