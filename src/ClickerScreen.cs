@@ -49,15 +49,15 @@ public class ClickerScreen : BaseScreen
     {
         isPremiumMember = Singleton<PlayerData>.Instance.PremiumMember.Value;
         
-        perTap = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_perclick").GetCurrentValue();
-        criticalChange = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_critical").GetCurrentValue();
-        comboClicks = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_comboclic").GetCurrentValue();
-        maxClickerCombo = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_comboccap").GetCurrentValue();
-        casePerc = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_caseopen").GetCurrentValue();
+        perTap = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_PERCLICK).GetCurrentValue();
+        criticalChange = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CRITICAL).GetCurrentValue();
+        comboClicks = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_COMBOCLICK).GetCurrentValue();
+        maxClickerCombo = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_COMBOCAP).GetCurrentValue();
+        casePerc = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CASEOPEN).GetCurrentValue();
         
         caseReward = new float[2];
         caseReward[0] = 0;
-        caseReward[1] = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_clickcasval").GetCurrentValue();
+        caseReward[1] = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CLICKERCASE).GetCurrentValue();
         textCaseValue.text = Util.GetFormattedMoney(caseReward[0]) + " - " + Util.GetFormattedMoney(caseReward[1]);
 
         currTapEarned = 0;

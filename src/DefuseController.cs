@@ -54,7 +54,7 @@ public class DefuseController : MonoBehaviour
         state = State.Completed;
         // Leaving early scores 0 for this level but still reports the total so far. The last
         // argument divides the total by the upgrade value.
-        DefuseSceneManager.Instance.DialogManager.ShowGameResult(false, level, targetText, bomb.GetSolvedTime(), 0, totalPoints, totalPoints / PlayerData.Instance.Upgrades.GetUpgrade("pu_defumonne").GetCurrentValue());
+        DefuseSceneManager.Instance.DialogManager.ShowGameResult(false, level, targetText, bomb.GetSolvedTime(), 0, totalPoints, totalPoints / PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_DEFUSE_MONEY).GetCurrentValue());
     }
 
     public void OnUpdate()
@@ -88,7 +88,7 @@ public class DefuseController : MonoBehaviour
 
         // At level 3 the time is 9.5s plus the upgrade bonus. With no floor, high levels can go to
         // zero or below.
-        bombDuration = 10.5f - (level / 3.0f) + PlayerData.Instance.Upgrades.GetUpgrade("pu_defutim").GetCurrentValue();
+        bombDuration = 10.5f - (level / 3.0f) + PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_DEFUSE_TIME).GetCurrentValue();
 
         // Code length grows by one every three levels: levels 1-2 use 4 digits, 3-5 use 5 and 6-8
         // use 6.
@@ -152,6 +152,6 @@ public class DefuseController : MonoBehaviour
         if (level == 5)
             PlayerData.Instance.Quests.CheckProgress(QuestTemplate.Type.DefuseBombLevel5, 1);
 
-        DefuseSceneManager.Instance.DialogManager.ShowGameResult(success, level, targetText, bomb.GetSolvedTime(), points, totalPoints, totalPoints / PlayerData.Instance.Upgrades.GetUpgrade("pu_defumonne").GetCurrentValue());
+        DefuseSceneManager.Instance.DialogManager.ShowGameResult(success, level, targetText, bomb.GetSolvedTime(), points, totalPoints, totalPoints / PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_DEFUSE_MONEY).GetCurrentValue());
     }
 }

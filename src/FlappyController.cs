@@ -91,7 +91,7 @@ public class FlappyController : MonoBehaviour
             {
                 // The coin value is read and one boost is used at the first tap, so each run uses
                 // at most one boost.
-                coinValue = PlayerData.Instance.Upgrades.GetUpgrade("pu_flpacin").GetCurrentValue();
+                coinValue = PlayerData.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_FLAPPY_COIN).GetCurrentValue();
                 if (PlayerData.Instance.Boosts.IsAvailableFlappy())
                 {
                     isBoost = true;

@@ -59,8 +59,8 @@ public class GDPRDialog : Dialog
             // Both choices store that the question was asked and what was answered, and then
             // initialise ads. The negative choice stores false, so consent is recorded before
             // AdsManager.Init runs.
-            ObscuredPrefs.SetBool("keggrdpask", true);
-            ObscuredPrefs.SetBool("kegdprcon", true);
+            ObscuredPrefs.SetBool(PlayerData.KEY_CONSENT_ASKED, true);
+            ObscuredPrefs.SetBool(AdsManager.KEY_CONSENT, true);
             Singleton<AdsManager>.Instance.Init();
 
         }
@@ -77,8 +77,8 @@ public class GDPRDialog : Dialog
         {
             currState = State.Disagreed;
             InitData(currState);
-            ObscuredPrefs.SetBool("keggrdpask", true);
-            ObscuredPrefs.SetBool("kegdprcon", false);
+            ObscuredPrefs.SetBool(PlayerData.KEY_CONSENT_ASKED, true);
+            ObscuredPrefs.SetBool(AdsManager.KEY_CONSENT, false);
             Singleton<AdsManager>.Instance.Init();
         }
     }
