@@ -24,7 +24,7 @@ public class ClickerScreen : BaseScreen
     [SerializeField] private ParticleSystem   particlesCase;
     [SerializeField] private ParticleSystem   particlesMoney;
     private float             perTap;
-    private float             criticalChange;
+    private float             criticalChance;
     private float             comboClicks;
     private float             maxClickerCombo;
     private float             casePerc;
@@ -50,7 +50,7 @@ public class ClickerScreen : BaseScreen
         isPremiumMember = Singleton<PlayerData>.Instance.PremiumMember.Value;
         
         perTap = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_PERCLICK).GetCurrentValue();
-        criticalChange = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CRITICAL).GetCurrentValue();
+        criticalChance = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CRITICAL).GetCurrentValue();
         comboClicks = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_COMBOCLICK).GetCurrentValue();
         maxClickerCombo = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_COMBOCAP).GetCurrentValue();
         casePerc = Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_CASEOPEN).GetCurrentValue();
@@ -198,9 +198,9 @@ public class ClickerScreen : BaseScreen
             clickTime = Time.realtimeSinceStartup;
         }
 
-        // criticalChange is a probability from 0 to 1; a critical tap pays five times. Example:
+        // criticalChance is a probability from 0 to 1; a critical tap pays five times. Example:
         // perTap 2, comboMult 1.3 gives 13.
-        if (Random.Range(0f, 1) <= criticalChange)
+        if (Random.Range(0f, 1) <= criticalChance)
         {
             float val = perTap * comboMult * 5;
             // Each paid tap consumes one clicker boost charge when one is available, doubling that
@@ -250,7 +250,7 @@ public class ClickerScreen : BaseScreen
         particlesCase.Emit(1);
         
         // Case taps share the tap critical chance; a critical adds five times casePerc to the bar.
-        if (Random.Range(0f, 1) <= criticalChange)
+        if (Random.Range(0f, 1) <= criticalChance)
         {
             currCaseProg += casePerc * 5;
             SetText((casePerc * 5).ToString("P2"), ClicksTextController.COLOR_CLICKER_CRITICAL, Input.mousePosition);
@@ -289,10 +289,10 @@ public class ClickerScreen : BaseScreen
         Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.ClickerCases, 1);
         Singleton<PlayerData>.Instance.Stats.ChangeValue(PlayerStats.Type.ClickerCase, 1);
         
-        CaseTemplate temp = Singleton<DatabaseManager>.Instance.GetRandomCase(caseReward[0], caseReward[1]);
-        Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(temp.id, 1, true, true);
+        CaseTemplate rewardCase = Singleton<DatabaseManager>.Instance.GetRandomCase(caseReward[0], caseReward[1]);
+        Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(rewardCase.id, 1, true, true);
         
-        Singleton<SceneManager>.Instance.Analytics.LogClickerCase(temp.id);
+        Singleton<SceneManager>.Instance.Analytics.LogClickerCase(rewardCase.id);
     }
 
     private void SetText(string val, Color c, Vector2 position)
@@ -313,22 +313,22 @@ public class ClickerScreen : BaseScreen
         {
             if (isPremiumMember)
             {
-                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "x2\n" + criticalChange.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (UNLIMITED)";
+                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "x2\n" + criticalChance.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (UNLIMITED)";
             }
             else
             {
-                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "x2\n" + criticalChange.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (" + maxClickerCombo.ToString("F2") + ")";
+                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "x2\n" + criticalChance.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (" + maxClickerCombo.ToString("F2") + ")";
             }
         }
         else
         {
             if (isPremiumMember)
             {
-                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "\n" + criticalChange.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (UNLIMITED)";
+                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "\n" + criticalChance.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (UNLIMITED)";
             }
             else
             {
-                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "\n" + criticalChange.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (" + maxClickerCombo.ToString("F2") + ")";
+                textClicker.text = Util.GetFormattedMoney(perTap * comboMult, "N4") + "\n" + criticalChance.ToString("P2") + "\n" + comboMult.ToString("F2") + "x (" + maxClickerCombo.ToString("F2") + ")";
             }
         }
     }
