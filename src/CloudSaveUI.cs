@@ -20,11 +20,11 @@ public class CloudSaveUI : MonoBehaviour
     public bool isWorking;
 
     /// <summary>
-    /// KEY_SAVETIME holds the load deadline and KEY_SAVESAVE the save deadline; -1 means no
-    /// cooldown has been set yet.
+    /// KEY_LOAD_DEADLINE holds the load deadline and KEY_SAVE_DEADLINE the save deadline; -1
+    /// means no cooldown has been set yet.
     /// </summary>
-    private const string KEY_SAVETIME = "cldsve", KEY_SAVESAVE = "cldloud";
-    private long nextSaveTime, nextSaveSave;
+    private const string KEY_LOAD_DEADLINE = "cldsve", KEY_SAVE_DEADLINE = "cldloud";
+    private long loadDeadline, saveDeadline;
 
     public void Init()
     {
@@ -32,8 +32,8 @@ public class CloudSaveUI : MonoBehaviour
         isWorking = false;
         SetUI();
 
-        nextSaveSave = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVESAVE, -1);
-        nextSaveTime = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVETIME, -1);
+        saveDeadline = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVE_DEADLINE, -1);
+        loadDeadline = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_LOAD_DEADLINE, -1);
     }
 
     private void SetUI()
@@ -99,9 +99,9 @@ public class CloudSaveUI : MonoBehaviour
     /// </summary>
     public void OnSavePressed()
     {
-        if(nextSaveSave > 0)
+        if(saveDeadline > 0)
         {
-            long ticksLeft = nextSaveSave - System.DateTime.UtcNow.Ticks;
+            long ticksLeft = saveDeadline - System.DateTime.UtcNow.Ticks;
             TimeSpan hoursLeft = new TimeSpan(ticksLeft);
             Debug.Log(hoursLeft.Hours + ": " + hoursLeft.Minutes + ":" + hoursLeft.Seconds);
             // A deadline already in the past gives negative ticks and lets the save go ahead.
@@ -126,12 +126,12 @@ public class CloudSaveUI : MonoBehaviour
             {
                 // A successful save starts both cooldowns: load is blocked for 6 hours and saving
                 // again for 3 hours.
-                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetLong(KEY_SAVETIME, System.DateTime.UtcNow.AddHours(6).Ticks);
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetLong(KEY_LOAD_DEADLINE, System.DateTime.UtcNow.AddHours(6).Ticks);
                 // Read back from prefs so the in-memory value matches what is stored.
-                nextSaveTime = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVETIME, -1);
+                loadDeadline = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_LOAD_DEADLINE, -1);
 
-                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetLong(KEY_SAVESAVE, System.DateTime.UtcNow.AddHours(3).Ticks);
-                nextSaveSave = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVESAVE, -1);
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetLong(KEY_SAVE_DEADLINE, System.DateTime.UtcNow.AddHours(3).Ticks);
+                saveDeadline = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetLong(KEY_SAVE_DEADLINE, -1);
 
                 textDesc.text = LocalizationManager.GetTranslation("Cloud.SaveSucc");
             }
@@ -145,9 +145,9 @@ public class CloudSaveUI : MonoBehaviour
     public void OnLoadPressed()
     {
         // Same cooldown check as saving, but against the load deadline set by the last save.
-        if (nextSaveTime > 0)
+        if (loadDeadline > 0)
         {
-            long ticksLeft = nextSaveTime - System.DateTime.UtcNow.Ticks;
+            long ticksLeft = loadDeadline - System.DateTime.UtcNow.Ticks;
             TimeSpan hoursLeft = new TimeSpan(ticksLeft);
             Debug.Log(hoursLeft.Hours + ": " + hoursLeft.Minutes + ":" + hoursLeft.Seconds);
             if (hoursLeft.Ticks > 0)
