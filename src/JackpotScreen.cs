@@ -249,7 +249,7 @@ public class JackpotScreen : BaseScreen
 
     private IEnumerator StartJackpot()
     {
-        textChance.text = ((int)(currentBet / bank)).ToString("P2");
+        textChance.text = (currentBet / bank).ToString("P2");
 
         // One multiplier, from 0.8 to 1.2, is shared by every bot in the round, so all bot bets
         // lean high or low together.
@@ -400,20 +400,20 @@ public class JackpotScreen : BaseScreen
     /// </summary>
     private void AddPlayer(float botMult, int idx)
     {
-        int tmpVal = (int)Random.Range(currentBet * 0.1f, currentBet * 1.8f);
+        int baseBet = (int)Random.Range(currentBet * 0.1f, currentBet * 1.8f);
 
-        int tmp = (int)(Random.Range(tmpVal * 0.7f, tmpVal * 1.3f) * botMult);
+        int botBet = (int)(Random.Range(baseBet * 0.7f, baseBet * 1.3f) * botMult);
 
-        if (tmp <= 0)
-            tmp = 1;
+        if (botBet <= 0)
+            botBet = 1;
 
         players++;
-        bank += tmp;
-        bets.Add(tmp);
+        bank += botBet;
+        bets.Add(botBet);
 
         sideMenu.SetBankText(bank.GetFormattedCoins());
 
-        sideMenu.SetPlayerText(idx, tmp.GetFormattedCoins());
+        sideMenu.SetPlayerText(idx, botBet.GetFormattedCoins());
 
         // This is the player's share of the pool. A bet of 1000 in a bank of 4000 shows 25.00%.
         textChance.text = (currentBet / (float)bank).ToString("P2");
