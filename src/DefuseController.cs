@@ -97,16 +97,14 @@ public class DefuseController : MonoBehaviour
 
     public string RandomDigits(int length)
     {
-        string rn = string.Empty;
-        int number;
+        string digits = string.Empty;
 
         for (int i = 0; i < length; i++)
         {
-            number = UnityEngine.Random.Range(0, 10);
-            rn += number.ToString();
+            digits += UnityEngine.Random.Range(0, 10).ToString();
         }
 
-        return rn;
+        return digits;
     }
 
     private void OnPaperHide()
