@@ -10,17 +10,17 @@ public class GamblingSideMenu : MonoBehaviour
     [SerializeField] private TmProFontSetter textBank;
 
     /// <summary>
-    /// curr picks the zero-bank format: true formats 0 as money, false formats 0 as coins. Every
+    /// inMoney picks the zero-bank format: true formats 0 as money, false formats 0 as coins. Every
     /// player row is hidden until SetPlayerText shows it.
     /// </summary>
-    public void Init(bool curr = true)
+    public void Init(bool inMoney = true)
     {
         for (int i = 0; i < textsPlayers.Length; i++)
         {
             contentPlayers[i].gameObject.SetActive(false);
         }
 
-        if (curr)
+        if (inMoney)
         {
             textBank.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Gambling.Bank"), Util.GetFormattedMoney(0f));
         }
@@ -39,7 +39,6 @@ public class GamblingSideMenu : MonoBehaviour
     {
         contentPlayers[idx].gameObject.SetActive(true);
         // The shown player number is one-based, so index 0 appears as player 1.
-        int val = idx + 1;
-        textsPlayers[idx].text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Gambling.Player"), val, value);
+        textsPlayers[idx].text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Gambling.Player"), idx + 1, value);
     }
 }
