@@ -58,8 +58,8 @@ public class MarketItemUI : MonoBehaviour {
 			isUnlocked = Singleton<PlayerData>.Instance.Rank.Value >= caseTemp.unlLevel;
 			imgBG.sprite = Singleton<ResourcesManager>.Instance.GetMarketItemBgSprite(0);
 			title.text = caseTemp.names[Util.currLangIdx];
-			// Type 3 uses the "_s" sprite variant and the second price entry.
-			if (type == 3) {
+			// Souvenir uses the "_s" sprite variant and the second price entry.
+			if (type == (int)CaseType.Souvenir) {
 				imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetCaseSprite(caseTemp.image + "_s");
 			} else {
 				imgIcon.sprite = Singleton<DatabaseManager>.Instance.GetCaseSprite(caseTemp.image);
@@ -78,7 +78,7 @@ public class MarketItemUI : MonoBehaviour {
 
 			// The CaseOfCases check is always true here, since this branch already excludes that
 			// type.
-			if (type == 3 && caseTemp.caseType != CaseType.CaseOfCases) {
+			if (type == (int)CaseType.Souvenir && caseTemp.caseType != CaseType.CaseOfCases) {
 				basePrice = caseTemp.price[1];
 			} else {
 				basePrice = caseTemp.price[0];
@@ -142,8 +142,8 @@ public class MarketItemUI : MonoBehaviour {
 			// from the last SetAmount.
 			Singleton<PlayerData>.Instance.ChangeMoney(-totalPrice, PlayerData.MoneyTypeEarn.Other);
 			Singleton<ClicksTextController>.Instance.ShowTextPointerPos(Util.GetFormattedMoney(totalPrice), ClicksTextController.COLOR_MONEY_NEG, false, 0);
-			if (type == 3) {
-				// Type 3 purchases pass a negated case id to tell that variant apart in the
+			if (type == (int)CaseType.Souvenir) {
+				// Souvenir purchases pass a negated case id to tell that variant apart in the
 				// inventory.
 				Singleton<PlayerData>.Instance.Inventory.ChangeCaseCount(-caseTemp.id, count, false, true);
 			} else {
@@ -161,7 +161,7 @@ public class MarketItemUI : MonoBehaviour {
 		if (caseTemp.caseType == CaseType.CaseOfCases) {
 			BaseSceneManager<GameSceneManager>.Instance.DialogManager.ShowCaseDetail(caseTemp, false, false);
 		} else {
-			BaseSceneManager<GameSceneManager>.Instance.DialogManager.ShowCaseDetail(caseTemp, false, type == 3);
+			BaseSceneManager<GameSceneManager>.Instance.DialogManager.ShowCaseDetail(caseTemp, false, type == (int)CaseType.Souvenir);
 		}
 	}
 

@@ -215,7 +215,7 @@ public class MarketScreen : BaseScreen
     {
         CaseTemplate first = Singleton<DatabaseManager>.Instance.GetCasesSortedByUnlLevel().Find(temp => temp.caseType != CaseType.CaseOfCases && IsValid(temp, currIdx));
         return first != null && Singleton<PlayerData>.Instance.Rank.Value >= first.unlLevel
-            && Singleton<PlayerData>.Instance.MoneyValue >= first.price[currIdx == 3 ? 1 : 0] * countControl.CurrValue;
+            && Singleton<PlayerData>.Instance.MoneyValue >= first.price[currIdx == (int)CaseType.Souvenir ? 1 : 0] * countControl.CurrValue;
     }
 
     public override bool OnBackPressed()
