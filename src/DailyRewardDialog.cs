@@ -100,7 +100,7 @@ public class DailyRewardDialog : Dialog
                     {
                         var divider = Instantiate(dividerPrefab, contentParent, false);
                         divider.rectTransform.anchoredPosition =
-                            new Vector2(0f, -10f * itemOffsetY - itemOffsetY * 270f);
+                            new Vector2(0f, -DailyRewardUI.SPACING * itemOffsetY - itemOffsetY * DailyRewardUI.HEIGHT);
                     }
                 }
             }
@@ -109,11 +109,11 @@ public class DailyRewardDialog : Dialog
             // 10*2 + 1 + 270*2 = 561, and 7 rewards give the same.
             var rows = itemOffsetY + (itemOffsetX > 0 ? 1 : 0);
             contentParent.sizeDelta = new Vector2(contentParent.sizeDelta.x,
-                10f * rows + 1f + 270f * rows);
+                DailyRewardUI.SPACING * rows + 1f + DailyRewardUI.HEIGHT * rows);
 
             // Four tiles per row, so reward index 5 is row 1 and scrolls the content to y = 270.
             var currentRow = Singleton<PlayerData>.Instance.DailyReward.currentRewardIdx / 4;
-            contentParent.anchoredPosition = new Vector2(contentParent.anchoredPosition.x, currentRow * 270f);
+            contentParent.anchoredPosition = new Vector2(contentParent.anchoredPosition.x, currentRow * DailyRewardUI.HEIGHT);
         }
         else
         {
@@ -125,7 +125,7 @@ public class DailyRewardDialog : Dialog
             }
             
             var currentRow = Singleton<PlayerData>.Instance.DailyReward.currentRewardIdx / 4;
-            contentParent.anchoredPosition = new Vector2(contentParent.anchoredPosition.x, currentRow * 270f);
+            contentParent.anchoredPosition = new Vector2(contentParent.anchoredPosition.x, currentRow * DailyRewardUI.HEIGHT);
         }
     }
 
