@@ -31,7 +31,7 @@ public class DailyRewardUI : MonoBehaviour
     /// elapsed since then, instead of the device clock.
     /// </summary>
     int realTimeByServer;
-    float timeByServerAddDelta;
+    float serverAnswerRealtime;
     bool showRealTime;
 
     public void Init(DailyReward reward)
@@ -41,7 +41,7 @@ public class DailyRewardUI : MonoBehaviour
         textBottom.text = string.Format(LocalizationManager.GetTranslation("Daily.Day"), reward.day);
 
         showRealTime = false;
-        timeByServerAddDelta = 0f;
+        serverAnswerRealtime = 0f;
 
         if (reward.currentState == DailyReward.State.Locked)
         {
@@ -113,7 +113,7 @@ public class DailyRewardUI : MonoBehaviour
                 // The device clock was ahead of the server, so from now on time is counted from
                 // the server's seconds.
                 realTimeByServer = ServerTime.Instance.ServerTimeSeconds;
-                timeByServerAddDelta = Time.realtimeSinceStartup;
+                serverAnswerRealtime = Time.realtimeSinceStartup;
                 showRealTime = true;
 
                 canClaim = false;
@@ -143,7 +143,7 @@ public class DailyRewardUI : MonoBehaviour
             {
                 // Both parts are cast to int before subtracting, so the elapsed time is in whole
                 // seconds.
-                textClaim.text = PlayerData.Instance.DailyReward.TimeToClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)timeByServerAddDelta));
+                textClaim.text = PlayerData.Instance.DailyReward.TimeToClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)serverAnswerRealtime));
             }
         }
     }
@@ -164,7 +164,7 @@ public class DailyRewardUI : MonoBehaviour
             }
             else
             {
-                canClaim = PlayerData.Instance.DailyReward.CanClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)timeByServerAddDelta));
+                canClaim = PlayerData.Instance.DailyReward.CanClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)serverAnswerRealtime));
             }
             if (canClaim)
             {
@@ -178,7 +178,7 @@ public class DailyRewardUI : MonoBehaviour
                 }
                 else
                 {
-                    textClaim.text = PlayerData.Instance.DailyReward.TimeToClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)timeByServerAddDelta));
+                    textClaim.text = PlayerData.Instance.DailyReward.TimeToClaim(realTimeByServer + ((int)Time.realtimeSinceStartup - (int)serverAnswerRealtime));
                 }
             }
         }
