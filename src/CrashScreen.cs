@@ -329,18 +329,18 @@ public class CrashScreen : BaseScreen
 
                 // The payout multiplier is rounded to two decimals through decimal. With a bet of
                 // 100 at 1.2345x this gives 1.23 and a payout of 123 coins.
-                decimal maxValue = Convert.ToDecimal(currentCrashVal);
-                maxValue = Math.Round(maxValue, 2);
+                decimal roundedMult = Convert.ToDecimal(currentCrashVal);
+                roundedMult = Math.Round(roundedMult, 2);
 
-                PlayerData.Instance.ChangeCoins((int)(betValue * maxValue), true);
+                PlayerData.Instance.ChangeCoins((int)(betValue * roundedMult), true);
 
                 PlayerData.Instance.Stats.ChangeValue(315, 1);
 
-                PlayerData.Instance.Stats.ChangeValue(317, (float)(betValue * maxValue) - betValue);
+                PlayerData.Instance.Stats.ChangeValue(317, (float)(betValue * roundedMult) - betValue);
 
-                SceneManager.Instance.Analytics.LogCasino("Crash", true, (int)(betValue * maxValue));
+                SceneManager.Instance.Analytics.LogCasino("Crash", true, (int)(betValue * roundedMult));
 
-                string msg = ((int)(betValue * maxValue)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
+                string msg = ((int)(betValue * roundedMult)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
                 textInfo.text = string.Format(LocalizationManager.GetTranslation("Jackpot.Win"), msg);
                 textBigButton.text = LocalizationManager.GetTranslation("Crash.Win");
 
@@ -524,10 +524,10 @@ public class CrashScreen : BaseScreen
 
         SceneManager.Instance.Analytics.LogCasino("Crash", true, (int)(betValue * autoCashout));
 
-        decimal maxValue = Convert.ToDecimal(currentCrashVal);
-        maxValue = Math.Round(maxValue, 2);
+        decimal roundedMult = Convert.ToDecimal(currentCrashVal);
+        roundedMult = Math.Round(roundedMult, 2);
 
-        string winMsg = ((int)(betValue * maxValue)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
+        string winMsg = ((int)(betValue * roundedMult)).GetFormattedCoins() + " @" + currentCrashVal.ToString("N2") + "x";
 
         textInfo.text = string.Format(LocalizationManager.GetTranslation("Jackpot.Win"), winMsg);
         textBigButton.text = LocalizationManager.GetTranslation("Crash.Win");
