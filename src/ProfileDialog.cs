@@ -90,12 +90,12 @@ public class ProfileDialog : Dialog
     {
         // Each flag is true for the button whose window is showing, so the active tab gets its
         // selected sprites.
-        var spritesEdit = Singleton<ResourcesManager>.Instance.GetCasinoButtonSprites(3, currState == ProfileState.Stats ? true : false);
-        imgBtnStats.sprite = spritesEdit[0];
-        imgBtnStatsIcon.sprite = spritesEdit[1];
-        var spritesStats = Singleton<ResourcesManager>.Instance.GetCasinoButtonSprites(4, currState == ProfileState.EditProfile ? true : false);
-        imgBtnEdit.sprite = spritesStats[0];
-        imgBtnEditIcon.sprite = spritesStats[1];
+        var spritesStats = Singleton<ResourcesManager>.Instance.GetCasinoButtonSprites(3, currState == ProfileState.Stats);
+        imgBtnStats.sprite = spritesStats[0];
+        imgBtnStatsIcon.sprite = spritesStats[1];
+        var spritesEdit = Singleton<ResourcesManager>.Instance.GetCasinoButtonSprites(4, currState == ProfileState.EditProfile);
+        imgBtnEdit.sprite = spritesEdit[0];
+        imgBtnEditIcon.sprite = spritesEdit[1];
     }
 
     void SetState(ProfileState state)
@@ -163,11 +163,11 @@ public class ProfileDialog : Dialog
         {
             goWindowEdit.gameObject.SetActive(false);
             goWindowStats.gameObject.SetActive(true);
-            SetSettingsContent();
+            SetStatsContent();
         }
     }
 
-    void SetSettingsContent()
+    void SetStatsContent()
     {
         // Every page change scrolls back to the top.
         scroll.verticalNormalizedPosition = 1;
@@ -523,6 +523,6 @@ public class ProfileDialog : Dialog
         currStatsPage += diff;
         if (currStatsPage < 0) currStatsPage = 2;
         if (currStatsPage > 2) currStatsPage = 0;
-        SetSettingsContent();
+        SetStatsContent();
     }
 }

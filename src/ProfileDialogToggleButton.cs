@@ -23,25 +23,25 @@ public class ProfileDialogToggleButton
     /// </summary>
     public void OnClick(int dir, int maxIdx = -1, int minIdx = -1)
     {
-        int temp = 0;
+        int lowestIdx = 0;
         if (maxIdx == -1)
         {
             maxIdx = data.Length;
         }
         if (minIdx != -1)
         {
-            temp = minIdx;
+            lowestIdx = minIdx;
         }
 
         idx = idx + dir;
-        if (idx < temp)
+        if (idx < lowestIdx)
         {
             // Wrapping below goes to the last allowed entry, not to the array end.
             idx = maxIdx - 1;
         }
         else if (idx >= maxIdx)
         {
-            idx = temp;
+            idx = lowestIdx;
         }
 
         text.text = data[idx];
