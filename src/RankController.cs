@@ -39,35 +39,35 @@ public class RankController : MonoBehaviour
 	{
 		// Entry i is the total XP that ends level i. Each step is the previous step plus 1000,
 		// scaled at 2, 6, 10 and 14: 1000, 3000, 7500, 13000.
-		RankController.XP_VALUES = new float[99];
+		RankController.XP_VALUES = new float[RankController.MAX_RANK];
 		RankController.XP_VALUES[0] = 1000f;
-		float num = 0f;
+		float previousXp = 0f;
 		for (int i = 1; i < RankController.XP_VALUES.Length; i++)
 		{
 			if (i == 2)
 			{
-				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - num + 1000f) * 1.5f;
+				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - previousXp + 1000f) * 1.5f;
 			}
 			else if (i == 6)
 			{
-				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - num + 1000f) * 2.5f;
+				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - previousXp + 1000f) * 2.5f;
 			}
 			else if (i == 10)
 			{
-				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - num + 1000f) * 3.5f;
+				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - previousXp + 1000f) * 3.5f;
 			}
 			else if (i == 14)
 			{
-				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - num + 1000f) * 4f;
+				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - previousXp + 1000f) * 4f;
 			}
 			else
 			{
-				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - num + 1000f);
+				RankController.XP_VALUES[i] = RankController.XP_VALUES[i - 1] + (RankController.XP_VALUES[i - 1] - previousXp + 1000f);
 			}
-			num = RankController.XP_VALUES[i - 1];
+			previousXp = RankController.XP_VALUES[i - 1];
 		}
         EventManager.AddHandler(EVENT.XP, new Action(this.ChangeUI));
-        this.currentXp = (float)Singleton<PlayerData>.Instance.Xp.Value;
+        this.currentXp = Singleton<PlayerData>.Instance.Xp.Value;
 		// Seeding from the stored rank means only a change is written back.
 		this.tmpLevel = Singleton<PlayerData>.Instance.Rank.Value;
 		this.GetCurrentLevel();
@@ -119,7 +119,7 @@ public class RankController : MonoBehaviour
 
 	private void SetTexts(bool xpOnly)
 	{
-		if (this.currentLevel < 99)
+		if (this.currentLevel < RankController.MAX_RANK)
 		{
 			this.textXP.text = this.currentXp.ToString("N0", Util.NUMBERIC_RU) + " / " + RankController.XP_VALUES[this.currentLevel].ToString("N0", Util.NUMBERIC_RU);
 		}
@@ -136,8 +136,7 @@ public class RankController : MonoBehaviour
 		if (this.currentLevel >= 17)
 		{
 			// Levels from 17 on share one label with a counter: 17 shows 1, 18 shows 2.
-			int num = this.currentLevel - 16;
-			this.textRank.text = LocalizationManager.GetTranslation("Rank.17", true, 0, true, false, null, null).ToUpper() + " " + num;
+			this.textRank.text = LocalizationManager.GetTranslation("Rank.17", true, 0, true, false, null, null).ToUpper() + " " + (this.currentLevel - 16);
 			this.imgProgressBar.color = Util.COLOR_RANK_GOLD;
 			this.imgRankIcon.color = Util.COLOR_RANK_GOLD;
 		}
@@ -151,14 +150,14 @@ public class RankController : MonoBehaviour
 
 	private void ChangeUI()
 	{
-		this.currentXp = (float)Singleton<PlayerData>.Instance.Xp.Value;
+		this.currentXp = Singleton<PlayerData>.Instance.Xp.Value;
 		if (this.GetCurrentLevel())
 		{
 			// On a level change the bar fills, then restarts from the minimum width; the full
 			// texts update only after the fill.
-			this.imgProgressBar.rectTransform.DOSizeDelta(new Vector2(290f, this.imgProgressBar.rectTransform.sizeDelta.y), 0.15f, false).OnComplete(delegate
+			this.imgProgressBar.rectTransform.DOSizeDelta(new Vector2(RankController.MAX_W, this.imgProgressBar.rectTransform.sizeDelta.y), 0.15f, false).OnComplete(delegate
 			{
-				this.imgProgressBar.rectTransform.sizeDelta = new Vector2(24f, this.imgProgressBar.rectTransform.sizeDelta.y);
+				this.imgProgressBar.rectTransform.sizeDelta = new Vector2(RankController.MIN_W, this.imgProgressBar.rectTransform.sizeDelta.y);
 				this.imgProgressBar.rectTransform.DOSizeDelta(new Vector2(this.GetFinalProgress(), this.imgProgressBar.rectTransform.sizeDelta.y), 0.15f, false);
 				this.SetTexts(false);
 			});
@@ -172,23 +171,22 @@ public class RankController : MonoBehaviour
 
 	private float GetFinalProgress()
 	{
-		if (this.currentLevel > 0 && this.currentLevel < 99)
+		if (this.currentLevel > 0 && this.currentLevel < RankController.MAX_RANK)
 		{
-			float num = (this.currentXp - RankController.XP_VALUES[this.currentLevel - 1]) / (RankController.XP_VALUES[this.currentLevel] - RankController.XP_VALUES[this.currentLevel - 1]);
-			if (num > 1f)
+			float progress = (this.currentXp - RankController.XP_VALUES[this.currentLevel - 1]) / (RankController.XP_VALUES[this.currentLevel] - RankController.XP_VALUES[this.currentLevel - 1]);
+			if (progress > 1f)
 			{
-				num = 1f;
+				progress = 1f;
 			}
-			// 266 is MAX_W minus MIN_W. Example: level 1 spans 1000 to 3000 XP, so 2000 XP gives
-			// 24 + 133 = 157.
-			return 266f * num + 24f;
+			// Example: level 1 spans 1000 to 3000 XP, so 2000 XP gives 24 + 266 * 0.5 = 157.
+			return (RankController.MAX_W - RankController.MIN_W) * progress + RankController.MIN_W;
 		}
-		if (this.currentLevel < 99)
+		if (this.currentLevel < RankController.MAX_RANK)
 		{
 			// Level 0 measures from zero XP and is not clamped.
-			return 266f * (this.currentXp / RankController.XP_VALUES[this.currentLevel]) + 24f;
+			return (RankController.MAX_W - RankController.MIN_W) * (this.currentXp / RankController.XP_VALUES[this.currentLevel]) + RankController.MIN_W;
 		}
-		return 290f;
+		return RankController.MAX_W;
 	}
 
 	public void OnButtonClicked()

@@ -54,8 +54,7 @@ public class RankDialog : Dialog
             }
             else
             {
-                int renk = currentRankData - 16;
-                textTitle.text = LocalizationManager.GetTranslation("Rank.New") + "\n" + LocalizationManager.GetTranslation("Rank.17") + " " + renk;
+                textTitle.text = LocalizationManager.GetTranslation("Rank.New") + "\n" + LocalizationManager.GetTranslation("Rank.17") + " " + (currentRankData - 16);
             }
             textDesc.text = LocalizationManager.GetTranslation("Rank.FeaturesUnlocked");
         }
@@ -65,7 +64,7 @@ public class RankDialog : Dialog
         }
         // Runs after the branch because it reads currentRankData, nextRankData and isNewUnlocked
         // set above.
-        SetContnet();
+        SetContent();
     }
 
     private void InitRankData(int rank)
@@ -85,8 +84,7 @@ public class RankDialog : Dialog
         }
         else
         {
-            int renk = currentRankData - 16;
-            textTitle.text = LocalizationManager.GetTranslation("Rank.17") + " " + renk;
+            textTitle.text = LocalizationManager.GetTranslation("Rank.17") + " " + (currentRankData - 16);
         }
         textDesc.text = LocalizationManager.GetTranslation("Rank.NextUnlock");
     }
@@ -117,17 +115,16 @@ public class RankDialog : Dialog
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
         currentRankData += val;
         InitRankData(currentRankData);
-        SetContnet();
+        SetContent();
     }
 
     private void SetTitleData()
     {
         // Rank indexes are 0-based, the shown number is 1-based.
-        int renk = currentRankData + 1;
-        txtRank.text = renk.ToString();
+        txtRank.text = (currentRankData + 1).ToString();
 
         // Indexes XP_VALUES[currentRankData], so the table needs an entry for each rank below 99.
-        if (currentRankData < 99)
+        if (currentRankData < RankController.MAX_RANK)
         {
             float currXp = 0f;
             float maxXp = 0f;
@@ -193,7 +190,7 @@ public class RankDialog : Dialog
         }
     }
 
-    private void SetContnet()
+    private void SetContent()
     {
         SetTitleData();
 
