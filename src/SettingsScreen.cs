@@ -102,10 +102,10 @@ public class SettingsScreen : BaseScreen
                 textBtnGPGS.text = LocalizationManager.GetTranslation("GPGS.Login");
             }
 
-			// The same "kegdprcon" key is flipped by OnAppodealAdsPressed. Both places must use
+			// The same KEY_CONSENT key is flipped by OnAppodealAdsPressed. Both places must use
 			// the same key and default for the label to match the stored value.
-			bool GDPR = ObscuredPrefs.GetBool("kegdprcon", false);
-			if (GDPR)
+			bool consent = ObscuredPrefs.GetBool(AdsManager.KEY_CONSENT, false);
+			if (consent)
 			{
 				textBtnAds.text = LocalizationManager.GetTranslation("Settings.AdsOut");
 			}
@@ -237,8 +237,8 @@ public class SettingsScreen : BaseScreen
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
         Singleton<SceneManager>.Instance.Analytics.LogRate("settings", Singleton<PlayerData>.Instance.Rank.Value);
         Util.OpenRateURL();
-        // Stores a rated flag under "kisrted" in plain PlayerPrefs, not ObscuredPrefs.
-        PlayerPrefs.SetInt("kisrted", 1);
+        // Stores a rated flag under KEY_RATE in plain PlayerPrefs, not ObscuredPrefs.
+        PlayerPrefs.SetInt(DialogManager.KEY_RATE, 1);
     }
 
     public void OnChangeLogClicked()
@@ -318,7 +318,7 @@ public class SettingsScreen : BaseScreen
     {
         Singleton<AudioManager>.Instance.PlaySound(Singleton<AudioManager>.Instance.soundMenuPositive);
         Application.OpenURL("https://www.facebook.com/ExampleGamePage/");
-        PlayerPrefs.SetInt("kiscmnint", 1);
+        PlayerPrefs.SetInt(DialogManager.KEY_COMMUNITY, 1);
     }
     public void OnInstagramPressed()
     {
@@ -342,10 +342,10 @@ public class SettingsScreen : BaseScreen
 	/// </summary>
 	public void OnAppodealAdsPressed()
 	{
-		bool GDPR = ObscuredPrefs.GetBool("kegdprcon", false);
-		GDPR = !GDPR;
-		ObscuredPrefs.SetBool("kegdprcon", GDPR);
-		if (GDPR)
+		bool consent = ObscuredPrefs.GetBool(AdsManager.KEY_CONSENT, false);
+		consent = !consent;
+		ObscuredPrefs.SetBool(AdsManager.KEY_CONSENT, consent);
+		if (consent)
 		{
 			textBtnAds.text = LocalizationManager.GetTranslation("Settings.AdsOut");
 		}
