@@ -24,12 +24,12 @@ public class PinRewardUIItem : MonoBehaviour
             // every branch.
             rectTra.sizeDelta = new Vector2(400f, 90f);
             icon.rectTransform.localScale = Vector3.one * 0.6f;
-            var temp = Singleton<DatabaseManager>.Instance.GetCase(data.rewardValue);
-            icon.sprite = Singleton<DatabaseManager>.Instance.GetCaseSprite(temp.image);
+            var caseTemplate = Singleton<DatabaseManager>.Instance.GetCase(data.rewardValue);
+            icon.sprite = Singleton<DatabaseManager>.Instance.GetCaseSprite(caseTemplate.image);
             // Native size is applied after the scale, so the sprite keeps its pixel size and the
             // 0.6 scale shrinks it on screen.
             icon.SetNativeSize();
-            text.text = data.rewardCount + "x " + temp.names[Util.currLangIdx];
+            text.text = data.rewardCount + "x " + caseTemplate.names[Util.currLangIdx];
         }
         else if (data.rewardType == PinTemplate.RewardType.Money)
         {
@@ -44,17 +44,17 @@ public class PinRewardUIItem : MonoBehaviour
         {
             rectTra.sizeDelta = new Vector2(450f, 90f);
             icon.rectTransform.localScale = Vector3.one * 0.6f;
-            var temp = Singleton<DatabaseManager>.Instance.GetWeapon(data.rewardValue);
-            icon.sprite = Singleton<DatabaseManager>.Instance.GetWeaponSprite(temp.image);
+            var weaponTemplate = Singleton<DatabaseManager>.Instance.GetWeapon(data.rewardValue);
+            icon.sprite = Singleton<DatabaseManager>.Instance.GetWeaponSprite(weaponTemplate.image);
             icon.SetNativeSize();
             // A single skin shows no "1x" prefix.
             if (data.rewardCount == 1)
             {
-                text.text = Util.GetWeaponNameByParams(temp, data.rewardExtraIsSTSouv, data.rewardExtraFloatIDX, true);
+                text.text = Util.GetWeaponNameByParams(weaponTemplate, data.rewardExtraIsSTSouv, data.rewardExtraFloatIDX, true);
             }
             else
             {
-                text.text = data.rewardCount + "x " + Util.GetWeaponNameByParams(temp, data.rewardExtraIsSTSouv, data.rewardExtraFloatIDX, true);
+                text.text = data.rewardCount + "x " + Util.GetWeaponNameByParams(weaponTemplate, data.rewardExtraIsSTSouv, data.rewardExtraFloatIDX, true);
             }
         }
     }

@@ -130,11 +130,11 @@ public class PromoCodeUI : MonoBehaviour
                 case FirebaseController.promoCodeResultState.SuccessWeapon:
                     // For weapon rewards, value is the weapon template id and extras selects the
                     // generator's random float.
-                    int cockItemId = (int)value;
-                    WeaponTemplate cockWeapon = Singleton<DatabaseManager>.Instance.GetWeapon(cockItemId);
-                    WeaponItem cockWeaponItem = WeaponGenerator.Generate(cockWeapon, false, false, WeaponGenerator.GetRandomFloatByIndex(extras));
-                    Singleton<PlayerData>.Instance.Inventory.AddWeapon(cockWeaponItem, true);
-                    textDesc.text = string.Format(LocalizationManager.GetTranslation("Promo.Succ"), ItemTypeString.ToString((ItemType)cockWeapon.weaponType) + " |\n" + cockWeapon.skinNames[Util.currLangIdx]);
+                    int weaponId = (int)value;
+                    WeaponTemplate weaponTemplate = Singleton<DatabaseManager>.Instance.GetWeapon(weaponId);
+                    WeaponItem weaponItem = WeaponGenerator.Generate(weaponTemplate, false, false, WeaponGenerator.GetRandomFloatByIndex(extras));
+                    Singleton<PlayerData>.Instance.Inventory.AddWeapon(weaponItem, true);
+                    textDesc.text = string.Format(LocalizationManager.GetTranslation("Promo.Succ"), ItemTypeString.ToString((ItemType)weaponTemplate.weaponType) + " |\n" + weaponTemplate.skinNames[Util.currLangIdx]);
                     Singleton<SceneManager>.Instance.Analytics.LogPromoCodeUsed(input.text.ToLower());
 
                     if (usedCodesRaw == string.Empty)

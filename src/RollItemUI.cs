@@ -179,14 +179,14 @@ public class RollItemUI : MonoBehaviour
 
     public void Init(StickerItem si)
     {
-        StickerTemplate wt = DatabaseManager.Instance.GetSticker(si.id);
+        StickerTemplate sticker = DatabaseManager.Instance.GetSticker(si.id);
 
-        imgBg.sprite = ResourcesManager.Instance.GetRaritySprite(wt.rarity);
-        imgBgBot.sprite = ResourcesManager.Instance.GetRaritySpriteBottom(wt.rarity);
+        imgBg.sprite = ResourcesManager.Instance.GetRaritySprite(sticker.rarity);
+        imgBgBot.sprite = ResourcesManager.Instance.GetRaritySpriteBottom(sticker.rarity);
 
-        icon.sprite = DatabaseManager.Instance.GetStickerSprite(wt.image);
+        icon.sprite = DatabaseManager.Instance.GetStickerSprite(sticker.image);
         icon.SetNativeSize();
-        text.text = "Sticker\n" + wt.names[Util.currLangIdx];
+        text.text = "Sticker\n" + sticker.names[Util.currLangIdx];
         special.enabled = false;
     }
 

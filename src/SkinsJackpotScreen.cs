@@ -195,7 +195,7 @@ public class SkinsJackpotScreen : BaseScreen
             {
                 add = Random.Range(1, itemsToAdd + 1);
             }
-            double prices = 0;
+            double botStake = 0;
 
             for (int i = 0; i < add; i++)
             {
@@ -225,7 +225,7 @@ public class SkinsJackpotScreen : BaseScreen
                 WeaponItem item = WeaponGenerator.Generate(template, st, souv, minSkinPrice, maxSkinPrice);
                 botItems.Add(item);
                 // Sticker value counts toward a bot's stake and the bank.
-                prices += item.price + item.stickerPrice;
+                botStake += item.price + item.stickerPrice;
             }
 
             totalBotPlayers++;
@@ -233,9 +233,9 @@ public class SkinsJackpotScreen : BaseScreen
             currentBetItemCount += add;
             itemsToAdd = 50 - currentBetItemCount;
             SetProgressBar(currentBetItemCount, true);
-            probablilties.Add(prices);
-            AnimatePlayerBetText(totalBotPlayers, add, prices);
-            currentBank += prices;
+            probablilties.Add(botStake);
+            AnimatePlayerBetText(totalBotPlayers, add, botStake);
+            currentBank += botStake;
             // Example: bet 20 and one bot stake 80 gives a bank of 100, shown as 20.00%.
             textWinChance.text = (currentPlayerBet / currentBank).ToString("P2");
             sideMenu.SetBankText(Util.GetFormattedMoney(currentBank));

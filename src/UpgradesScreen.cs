@@ -110,11 +110,11 @@ public class UpgradesScreen : BaseScreen
 
             if (upgradesUI.Count <= index)
             {
-                var newGuy = Instantiate(upgradeItemPrefab, contentParent, false);
+                var newItem = Instantiate(upgradeItemPrefab, contentParent, false);
                 // Position is set only when a view is created; a reused view keeps its slot, which
                 // stays correct because slot order never changes.
-                newGuy.SetPosition(columnCount, rowCount);
-                upgradesUI.Add(newGuy);
+                newItem.SetPosition(columnCount, rowCount);
+                upgradesUI.Add(newItem);
             }
             upgradesUI[index].gameObject.SetActive(true);
             upgradesUI[index].Init(upgrades[i]);
