@@ -280,27 +280,27 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 			}
 			return;
 		}
-		double num = 0.0;
+		double total = 0.0;
 		foreach (Item selectedItem in selectedItems)
 		{
 			if (selectedItem is WeaponItem)
 			{
 				// A weapon is sold with the price of its stickers added, e.g. 2.50 plus 0.75 gives
 				// 3.25.
-				num += selectedItem.price + ((WeaponItem)(object)selectedItem).stickerPrice;
+				total += selectedItem.price + ((WeaponItem)selectedItem).stickerPrice;
 			}
 			else
 			{
-				num += selectedItem.price;
+				total += selectedItem.price;
 			}
 		}
 		buttonGroup.SetButton(Util.COLOR_BUTTON_GREEN, 0);
-		buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.Sell.Format"), Util.GetFormattedMoney(num)), 0);
+		buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.Sell.Format"), Util.GetFormattedMoney(total)), 0);
 		if (GamesConfig.IsGamblingUnlocked())
 		{
 			buttonGroup.SetButton(Util.COLOR_BUTTON_GREEN, 1);
 			// Chips are money times 100, rounded to the nearest chip. For example, 3.257 gives 326.
-			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)Math.Round(num * 100.0))), 1);
+			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)Math.Round(total * 100.0))), 1);
 		}
 	}
 
@@ -375,12 +375,12 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		Item item = weapons[index];
 		if (item is WeaponItem)
 		{
-			weapon.Init(Singleton<DatabaseManager>.Instance.GetWeapon(item.id), (WeaponItem)(object)item);
+			weapon.Init(Singleton<DatabaseManager>.Instance.GetWeapon(item.id), (WeaponItem)item);
 			weapon.SetSelected(selectedItems.Contains(item));
 		}
 		else
 		{
-			weapon.Init(Singleton<DatabaseManager>.Instance.GetSticker(item.id), (StickerItem)(object)item);
+			weapon.Init(Singleton<DatabaseManager>.Instance.GetSticker(item.id), (StickerItem)item);
 			weapon.SetSelected(selectedItems.Contains(item));
 		}
 	}
@@ -391,26 +391,26 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 	/// </summary>
 	private void OnSellClicked(int btnIdx)
 	{
-		double num = 0.0;
+		double total = 0.0;
 		foreach (Item selectedItem in selectedItems)
 		{
 			if (selectedItem is WeaponItem)
 			{
-				num += selectedItem.price + ((WeaponItem)(object)selectedItem).stickerPrice;
+				total += selectedItem.price + ((WeaponItem)selectedItem).stickerPrice;
 			}
 			else
 			{
-				num += selectedItem.price;
+				total += selectedItem.price;
 			}
 		}
 		if (btnIdx == 0)
 		{
-			Singleton<PlayerData>.Instance.ChangeMoney((float)num, PlayerData.MoneyTypeEarn.Other);
-			Singleton<ClicksTextController>.Instance.ShowTextPointerPos(Util.GetFormattedMoney(num), ClicksTextController.COLOR_MONEY);
+			Singleton<PlayerData>.Instance.ChangeMoney((float)total, PlayerData.MoneyTypeEarn.Other);
+			Singleton<ClicksTextController>.Instance.ShowTextPointerPos(Util.GetFormattedMoney(total), ClicksTextController.COLOR_MONEY);
 		}
 		else if (btnIdx == 1)
 		{
-			Singleton<PlayerData>.Instance.ChangeCoins((int)Math.Round(num * 100.0));
+			Singleton<PlayerData>.Instance.ChangeCoins((int)Math.Round(total * 100.0));
 		}
 		// Items are paid for before they are removed, because the total is read from
 		// selectedItems, which is cleared right after.

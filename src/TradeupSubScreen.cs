@@ -101,7 +101,7 @@ public class TradeupSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		{
 			if (Singleton<PlayerData>.Instance.Inventory.Weapons[i] is WeaponItem)
 			{
-				WeaponItem weaponItem = (WeaponItem)(object)Singleton<PlayerData>.Instance.Inventory.Weapons[i];
+				WeaponItem weaponItem = (WeaponItem)Singleton<PlayerData>.Instance.Inventory.Weapons[i];
 				WeaponTemplate weapon = Singleton<DatabaseManager>.Instance.GetWeapon(weaponItem.id);
 				if (weapon.isTradeup && !weaponItem.souvenier && weaponItem.rarity == rarityFilter)
 				{
@@ -160,7 +160,7 @@ public class TradeupSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 			TradeUpContract tradeUpContract = new TradeUpContract();
 			for (int i = 0; i < selectedItems.Count; i++)
 			{
-				tradeUpContract.AddItem((WeaponItem)(object)selectedItems[i]);
+				tradeUpContract.AddItem((WeaponItem)selectedItems[i]);
 			}
 			// Make changes the inventory itself. The list is rebuilt below, because the traded
 			// items are gone.
@@ -178,7 +178,7 @@ public class TradeupSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 
 	public void OnItemClicked(bool isSelected, Item item, WeaponItemUI weaponItemUI)
 	{
-		WeaponItem weaponItem = (WeaponItem)(object)item;
+		WeaponItem weaponItem = (WeaponItem)item;
 		// An eleventh pick is undone in the cell and the selection stays at ten.
 		if (selectedItems.Count == 10 && isSelected)
 		{
@@ -191,7 +191,7 @@ public class TradeupSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 			{
 				selectedItems.Add(item);
 			}
-			else if ((((WeaponItem)(object)selectedItems[0]).statrak && ((WeaponItem)(object)item).statrak) || (!((WeaponItem)(object)selectedItems[0]).statrak && !((WeaponItem)(object)item).statrak))
+			else if ((((WeaponItem)selectedItems[0]).statrak && ((WeaponItem)item).statrak) || (!((WeaponItem)selectedItems[0]).statrak && !((WeaponItem)item).statrak))
 			{
 				selectedItems.Add(item);
 			}

@@ -117,7 +117,7 @@ public class WeaponItemUI : MonoBehaviour {
 	}
 
 	private void ScrollCellController(UnityEngine.Object value) {
-		parentObject = (IWeaponContainer)(object)value;
+		parentObject = (IWeaponContainer)value;
 	}
 
 	public void SetChipsValue(int minPrice, int maxPrice) {
