@@ -90,11 +90,11 @@ public class DatabaseManager : Singleton<DatabaseManager>
 			}
 		}
 		List<PinTemplate> list = new List<PinTemplate>();
-		for (int j = 0; j < this.pinTemplates.Count; j++)
+		for (int i = 0; i < this.pinTemplates.Count; i++)
 		{
-			if (this.pinTemplates[j].category == series)
+			if (this.pinTemplates[i].category == series)
 			{
-				list.Add(this.pinTemplates[j]);
+				list.Add(this.pinTemplates[i]);
 			}
 		}
 		// Returns a new list on each call, ordered by unlock level.
@@ -107,14 +107,14 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		Sprite sprite = null;
 		if (!this.spritesWeapon.TryGetValue(name, out sprite))
 		{
-			Sprite sprite2 = this.weaponAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Weapons/" + name + ".png");
-			if (sprite2 == null)
+			Sprite loaded = this.weaponAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Weapons/" + name + ".png");
+			if (loaded == null)
 			{
 				Debug.LogException(new Exception("GetWeaponSprite is null Assets/ImageDatabase/Weapons/" + name + ".png"));
 			}
 			// A missing sprite is cached as null too, so it is logged once and never reloaded.
-			this.spritesWeapon.Add(name, sprite2);
-			return sprite2;
+			this.spritesWeapon.Add(name, loaded);
+			return loaded;
 		}
 		return sprite;
 	}
@@ -124,13 +124,13 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		Sprite sprite = null;
 		if (!this.spritesPins.TryGetValue(name, out sprite))
 		{
-			Sprite sprite2 = this.pinsAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Pins/" + name + ".png");
-			if (sprite2 == null)
+			Sprite loaded = this.pinsAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Pins/" + name + ".png");
+			if (loaded == null)
 			{
 				Debug.LogException(new Exception("GetPinSprite is null Assets/ImageDatabase/Pins/" + name + ".png"));
 			}
-			this.spritesPins.Add(name, sprite2);
-			return sprite2;
+			this.spritesPins.Add(name, loaded);
+			return loaded;
 		}
 		return sprite;
 	}
@@ -150,13 +150,13 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		Sprite sprite = null;
 		if (!this.spritesCases.TryGetValue(name, out sprite))
 		{
-			Sprite sprite2 = this.caseAssets.LoadAsset<Sprite>("Assets/ImageDatabase/Cases/" + name + ".png");
-			if (sprite2 == null)
+			Sprite loaded = this.caseAssets.LoadAsset<Sprite>("Assets/ImageDatabase/Cases/" + name + ".png");
+			if (loaded == null)
 			{
 				Debug.LogException(new Exception("GetCaseSprite is null Assets/ImageDatabase/Cases/" + name + ".png"));
 			}
-			this.spritesCases.Add(name, sprite2);
-			return sprite2;
+			this.spritesCases.Add(name, loaded);
+			return loaded;
 		}
 		return sprite;
 	}
@@ -167,9 +167,9 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		if (!this.spritesStickers.TryGetValue(name, out sprite))
 		{
 			// Unlike the other sprite getters, a missing sticker is not logged.
-			Sprite sprite2 = this.stickerAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Stickers/" + name + ".png");
-			this.spritesStickers.Add(name, sprite2);
-			return sprite2;
+			Sprite loaded = this.stickerAsset.LoadAsset<Sprite>("Assets/ImageDatabase/Stickers/" + name + ".png");
+			this.spritesStickers.Add(name, loaded);
+			return loaded;
 		}
 		return sprite;
 	}
@@ -185,9 +185,9 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		if (!this.caseTemplates.TryGetValue(id, out caseTemplate))
 		{
 			// The result is cached even when null, so a missing id is not looked up again.
-			CaseTemplate caseTemplate2 = Resources.Load<CaseTemplate>("Cases/" + id);
-			this.caseTemplates.Add(id, caseTemplate2);
-			return caseTemplate2;
+			CaseTemplate loaded = Resources.Load<CaseTemplate>("Cases/" + id);
+			this.caseTemplates.Add(id, loaded);
+			return loaded;
 		}
 		return caseTemplate;
 	}
@@ -197,13 +197,13 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		WeaponTemplate weaponTemplate = null;
 		if (!this.weaponTemplates.TryGetValue(id, out weaponTemplate))
 		{
-			WeaponTemplate weaponTemplate2 = Resources.Load<WeaponTemplate>("Weapons/" + id);
+			WeaponTemplate loaded = Resources.Load<WeaponTemplate>("Weapons/" + id);
 			// A missing id is not cached, as in the random pickers, which take a cached id as found.
-			if (weaponTemplate2 != null)
+			if (loaded != null)
 			{
-				this.weaponTemplates.Add(id, weaponTemplate2);
+				this.weaponTemplates.Add(id, loaded);
 			}
-			return weaponTemplate2;
+			return loaded;
 		}
 		return weaponTemplate;
 	}
@@ -213,9 +213,9 @@ public class DatabaseManager : Singleton<DatabaseManager>
 		StickerTemplate stickerTemplate = null;
 		if (!this.stickerTemplates.TryGetValue(id, out stickerTemplate))
 		{
-			StickerTemplate stickerTemplate2 = Resources.Load<StickerTemplate>("Stickers/" + id);
-			this.stickerTemplates.Add(id, stickerTemplate2);
-			return stickerTemplate2;
+			StickerTemplate loaded = Resources.Load<StickerTemplate>("Stickers/" + id);
+			this.stickerTemplates.Add(id, loaded);
+			return loaded;
 		}
 		return stickerTemplate;
 	}
@@ -224,11 +224,11 @@ public class DatabaseManager : Singleton<DatabaseManager>
 	{
 		if (this.caseTemplates.Count == 0)
 		{
-			CaseTemplate[] array = Resources.LoadAll<CaseTemplate>("Cases");
-			for (int i = 0; i < array.Length; i++)
+			CaseTemplate[] cases = Resources.LoadAll<CaseTemplate>("Cases");
+			for (int i = 0; i < cases.Length; i++)
 			{
 				// A duplicate case id throws here.
-				this.caseTemplates.Add(array[i].id, array[i]);
+				this.caseTemplates.Add(cases[i].id, cases[i]);
 			}
 			this.casesSortedByUnlLevel = this.caseTemplates.Values.ToList<CaseTemplate>();
 			// List.Sort is unstable, so cases sharing an unlock level have no fixed order.
@@ -277,17 +277,17 @@ public class DatabaseManager : Singleton<DatabaseManager>
 
 	public WeaponTemplate GetRandomWeaponTemplate(float minPrice, float maxPrice)
 	{
-		bool flag = false;
-		while (!flag)
+		bool found = false;
+		while (!found)
 		{
 			// Weapon ids run from 7 to 896, since the upper bound is exclusive.
-			int num = UnityEngine.Random.Range(7, 897);
-			if (!this.weaponTemplates.ContainsKey(num))
+			int id = UnityEngine.Random.Range(7, 897);
+			if (!this.weaponTemplates.ContainsKey(id))
 			{
-				WeaponTemplate weaponTemplate = Resources.Load<WeaponTemplate>("Weapons/" + num);
+				WeaponTemplate weaponTemplate = Resources.Load<WeaponTemplate>("Weapons/" + id);
 				if (weaponTemplate != null)
 				{
-					this.weaponTemplates.Add(num, weaponTemplate);
+					this.weaponTemplates.Add(id, weaponTemplate);
 				}
 				else
 				{
@@ -297,14 +297,14 @@ public class DatabaseManager : Singleton<DatabaseManager>
 			}
 			// A weapon qualifies if any of its prices lies in the inclusive range. If no weapon
 			// qualifies, the loop never ends.
-			for (int i = 0; i < this.weaponTemplates[num].prices.Length; i++)
+			for (int i = 0; i < this.weaponTemplates[id].prices.Length; i++)
 			{
-				if (this.weaponTemplates[num].prices[i] >= minPrice)
+				if (this.weaponTemplates[id].prices[i] >= minPrice)
 				{
-					if (this.weaponTemplates[num].prices[i] <= maxPrice)
+					if (this.weaponTemplates[id].prices[i] <= maxPrice)
 					{
-						flag = true;
-						return this.weaponTemplates[num];
+						found = true;
+						return this.weaponTemplates[id];
 					}
 				}
 			}
@@ -314,16 +314,16 @@ public class DatabaseManager : Singleton<DatabaseManager>
 
 	public WeaponTemplate GetRandomWeaponTemplate(bool statrak, bool souvenir, float minPrice, float maxPrice)
 	{
-		bool flag = false;
-		while (!flag)
+		bool found = false;
+		while (!found)
 		{
-			int num = UnityEngine.Random.Range(7, 897);
-			if (!this.weaponTemplates.ContainsKey(num))
+			int id = UnityEngine.Random.Range(7, 897);
+			if (!this.weaponTemplates.ContainsKey(id))
 			{
-				WeaponTemplate weaponTemplate = Resources.Load<WeaponTemplate>("Weapons/" + num);
+				WeaponTemplate weaponTemplate = Resources.Load<WeaponTemplate>("Weapons/" + id);
 				if (weaponTemplate != null)
 				{
-					this.weaponTemplates.Add(num, weaponTemplate);
+					this.weaponTemplates.Add(id, weaponTemplate);
 				}
 				else
 				{
@@ -332,46 +332,46 @@ public class DatabaseManager : Singleton<DatabaseManager>
 			}
 			// statrak takes precedence: a weapon that has it is judged only on those prices, even
 			// when souvenir is also requested.
-			if (statrak && this.weaponTemplates[num].statrak)
+			if (statrak && this.weaponTemplates[id].statrak)
 			{
-				for (int i = 0; i < this.weaponTemplates[num].pricesStatrak.Length; i++)
+				for (int i = 0; i < this.weaponTemplates[id].pricesStatrak.Length; i++)
 				{
-					if (this.weaponTemplates[num].pricesStatrak[i] >= minPrice)
+					if (this.weaponTemplates[id].pricesStatrak[i] >= minPrice)
 					{
-						if (this.weaponTemplates[num].pricesStatrak[i] <= maxPrice)
+						if (this.weaponTemplates[id].pricesStatrak[i] <= maxPrice)
 						{
-							flag = true;
-							return this.weaponTemplates[num];
+							found = true;
+							return this.weaponTemplates[id];
 						}
 					}
 				}
 			}
-			else if (souvenir && this.weaponTemplates[num].souvenier)
+			else if (souvenir && this.weaponTemplates[id].souvenier)
 			{
-				for (int j = 0; j < this.weaponTemplates[num].pricesSouvenier.Length; j++)
+				for (int i = 0; i < this.weaponTemplates[id].pricesSouvenier.Length; i++)
 				{
-					if (this.weaponTemplates[num].pricesSouvenier[j] >= minPrice)
+					if (this.weaponTemplates[id].pricesSouvenier[i] >= minPrice)
 					{
-						if (this.weaponTemplates[num].pricesSouvenier[j] <= maxPrice)
+						if (this.weaponTemplates[id].pricesSouvenier[i] <= maxPrice)
 						{
-							flag = true;
-							return this.weaponTemplates[num];
+							found = true;
+							return this.weaponTemplates[id];
 						}
 					}
 				}
 			}
 			else if (!statrak && !souvenir)
 			{
-				// Plain prices are checked only when neither flag is set; otherwise a non-matching
+				// Plain prices are checked only when neither found is set; otherwise a non-matching
 				// weapon is redrawn.
-				for (int k = 0; k < this.weaponTemplates[num].prices.Length; k++)
+				for (int i = 0; i < this.weaponTemplates[id].prices.Length; i++)
 				{
-					if (this.weaponTemplates[num].prices[k] >= minPrice)
+					if (this.weaponTemplates[id].prices[i] >= minPrice)
 					{
-						if (this.weaponTemplates[num].prices[k] <= maxPrice)
+						if (this.weaponTemplates[id].prices[i] <= maxPrice)
 						{
-							flag = true;
-							return this.weaponTemplates[num];
+							found = true;
+							return this.weaponTemplates[id];
 						}
 					}
 				}
