@@ -40,8 +40,8 @@ public class AdsManager : Singleton<AdsManager>, IRewardedVideoAdListener
 
         // Until this saved flag is set, the consent dialog is shown instead and ads are not
         // initialized here.
-        bool needShow = ObscuredPrefs.GetBool("keggrdpask", false);
-        if (needShow)
+        bool consentAsked = ObscuredPrefs.GetBool(PlayerData.KEY_CONSENT_ASKED, false);
+        if (consentAsked)
         {
             Init();
         }
