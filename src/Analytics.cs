@@ -134,7 +134,7 @@ public class Analytics
 
         var param = new CustomEventParams();
         param.AddParam("product", productName);
-        param.AddParam("currencyValue", (double)value);
+        param.AddParam("currencyValue", value);
         param.AddParam("rank", Singleton<PlayerData>.Instance.Rank.Value);
         DevToDev.Analytics.CustomEvent ("inapp", param);
 
@@ -189,7 +189,7 @@ public class Analytics
         param.AddParam("level", level);
         param.AddParam("completed", completed);
         param.AddParam("time", time);
-        param.AddParam("reward", (double)reward);
+        param.AddParam("reward", reward);
         param.AddParam("rank", Singleton<PlayerData>.Instance.Rank.Value);
         DevToDev.Analytics.CustomEvent ("defuse", param);
     }
@@ -198,7 +198,7 @@ public class Analytics
     {
         CustomEventParams param = new CustomEventParams();
         param.AddParam("score", level);
-        param.AddParam("reward", (double)reward);
+        param.AddParam("reward", reward);
         param.AddParam("rank", Singleton<PlayerData>.Instance.Rank.Value);
         DevToDev.Analytics.CustomEvent ("flappy", param);
     }
@@ -207,7 +207,7 @@ public class Analytics
     {
         CustomEventParams param = new CustomEventParams();
         param.AddParam("taps", taps);
-        param.AddParam("reward", (double)reward);
+        param.AddParam("reward", reward);
         param.AddParam("rank", Singleton<PlayerData>.Instance.Rank.Value);
         DevToDev.Analytics.CustomEvent ("clicker", param);
     }

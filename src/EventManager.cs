@@ -18,7 +18,7 @@ public static class EventManager
 		else
 		{
 			// Combined handlers run in subscription order.
-			EventManager.eventTable[evnt] = (Action)Delegate.Combine((Action)EventManager.eventTable[evnt], action);
+			EventManager.eventTable[evnt] = (Action)Delegate.Combine(EventManager.eventTable[evnt], action);
 		}
 	}
 
@@ -44,7 +44,7 @@ public static class EventManager
 		}
 		if (EventManager.eventTable[evnt] != null)
 		{
-			EventManager.eventTable[evnt] = (Action)Delegate.Remove((Action)EventManager.eventTable[evnt], action);
+			EventManager.eventTable[evnt] = (Action)Delegate.Remove(EventManager.eventTable[evnt], action);
 		}
 		// Drops the entry once its last handler is gone.
 		if (EventManager.eventTable[evnt] == null)

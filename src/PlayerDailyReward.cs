@@ -63,8 +63,8 @@ public class PlayerDailyReward
                     // Each day is derived from the previous entry, so the list must be filled in
                     // order.
                     rewards.Add(new DailyReward(i + 1,
-                       UnityEngine.Mathf.Round(rewards[i - 1].minValue + (float)rewards[i - 1].minValue / 3),
-                       UnityEngine.Mathf.Round(rewards[i - 1].maxValue + (float)rewards[i - 1].maxValue / 3)));
+                       UnityEngine.Mathf.Round(rewards[i - 1].minValue + rewards[i - 1].minValue / 3),
+                       UnityEngine.Mathf.Round(rewards[i - 1].maxValue + rewards[i - 1].maxValue / 3)));
                 }
             }
         }
