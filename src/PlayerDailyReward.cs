@@ -110,9 +110,9 @@ public class PlayerDailyReward
             // seconds.
             if (unlockSecondsTimestamp.ToString().Length > 11)
             {
-                long cals = new DateTime(2015, 1, 1).Ticks + unlockSecondsTimestamp;
-                DateTime dates = new DateTime(cals);
-                unlockSecondsTimestamp = (int)(dates.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
+                long ticks = new DateTime(2015, 1, 1).Ticks + unlockSecondsTimestamp;
+                DateTime unlockDate = new DateTime(ticks);
+                unlockSecondsTimestamp = (int)(unlockDate.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
             }
         }
 
@@ -151,13 +151,13 @@ public class PlayerDailyReward
         data.Add("tim", unlockSecondsTimestamp.ToString());
         data.Add("mul", multiplyer);
 
-        JSONArray data2 = new JSONArray();
+        JSONArray claimedIds = new JSONArray();
         for (int i = 0; i < currentRewardIdx; i++)
         {
-            data2.Add(rewards[i].claimedItemId);
+            claimedIds.Add(rewards[i].claimedItemId);
         }
 
-        data.Add("ids", data2);
+        data.Add("ids", claimedIds);
 
         return data;
     }
