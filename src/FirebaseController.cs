@@ -151,8 +151,7 @@ public class FirebaseController : Singleton<FirebaseController>
             {
                 if (!full)
                 {
-                    var t = int.Parse(type);
-                    if (t == 0)
+                    if (int.Parse(type) == 0)
                     {
                         if (callback != null) callback(promoCodeResultState.SuccessMoney, double.Parse(result.Result.Child("value").Value.ToString()), 0);
                     }
@@ -228,7 +227,7 @@ public class FirebaseController : Singleton<FirebaseController>
         if (user != null)
         {
             var childRef = FirebaseDatabase.DefaultInstance.GetReference("users/" + user.UserId + "/");
-            FirebaseDatabase.DefaultInstance.GetReference("users/" + user.UserId + "/").GetValueAsync().ContinueWith(result =>
+            childRef.GetValueAsync().ContinueWith(result =>
             {
                 if (result.IsCompleted && !result.IsFaulted && !result.IsCanceled)
                 {
