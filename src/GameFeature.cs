@@ -35,7 +35,7 @@ public class GameFeature
 
     public int unlockLevel = 0;
 
-    private string title;
+    private string titleKey;
     private int iconIdx;
 
     public Type type;
@@ -47,7 +47,7 @@ public class GameFeature
     /// </summary>
     public GameFeature(Type type, int unlockLevel, string titleKey, int iconIdx, ScreenManager.ScreenType notificationType)
     {
-        this.title = titleKey;
+        this.titleKey = titleKey;
         this.type = type;
         this.unlockLevel = unlockLevel;
         this.iconIdx = iconIdx;
@@ -64,7 +64,7 @@ public class GameFeature
 
     public string GetTitle()
     {
-        return LocalizationManager.GetTranslation(title);
+        return LocalizationManager.GetTranslation(titleKey);
     }
 
     public bool IsUnlocked()
