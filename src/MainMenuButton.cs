@@ -45,7 +45,7 @@ public class MainMenuButton : MonoBehaviour {
 			if (rectNotfication != null) {
 				rectNotfication.enabled = isNotification;
 				if (isNotification) {
-					NotAnimation();
+					AnimateNotification();
 				}
 			}
 			if (imgIcon != null) {
@@ -62,12 +62,12 @@ public class MainMenuButton : MonoBehaviour {
 			PlayerPrefs.SetInt("not_" + type, 1);
 			if (rectNotfication != null) {
 				rectNotfication.enabled = true;
-				NotAnimation();
+				AnimateNotification();
 			}
 		}
 	}
 
-	private void NotAnimation() {
+	private void AnimateNotification() {
 		// Alpha is reset to 1 first so the yoyo fade always runs fully from opaque to clear,
 		// looping endlessly.
 		Util.SetAlpha(rectNotfication, 1);
