@@ -258,15 +258,15 @@ public class DialogManager : MonoBehaviour
         activeDialog.Show();
     }
 
-    public void ShowJackpotSelect(float minPrice, float maxPrice, int filter2)
+    public void ShowJackpotSelect(float minPrice, float maxPrice, int filter)
     {
-        queue.Add(() => { TriggerJackpotSelect(minPrice, maxPrice, filter2); });
+        queue.Add(() => { TriggerJackpotSelect(minPrice, maxPrice, filter); });
         Enable();
     }
-    private void TriggerJackpotSelect(float minPrice, float maxPrice, int filter2)
+    private void TriggerJackpotSelect(float minPrice, float maxPrice, int filter)
     {
         activeDialog = GetDialogByType(Dialog.Type.JackpotSelect);
-        ((JackpotSelectDialog)activeDialog).Init(minPrice, maxPrice, filter2);
+        ((JackpotSelectDialog)activeDialog).Init(minPrice, maxPrice, filter);
         activeDialog.Show();
     }
 
@@ -440,15 +440,15 @@ public class DialogManager : MonoBehaviour
         activeDialog.Show();
     }
 
-    public void ShowWeaponDetail(Item items)
+    public void ShowWeaponDetail(Item item)
     {
-        queue.Add(() => { TriggerWeaponDetail(items); });
+        queue.Add(() => { TriggerWeaponDetail(item); });
         Enable();
     }
-    private void TriggerWeaponDetail(Item items)
+    private void TriggerWeaponDetail(Item item)
     {
         activeDialog = GetDialogByType(Dialog.Type.CaseOpenResult);
-        ((CaseOpenResultDialog)activeDialog).Init(items);
+        ((CaseOpenResultDialog)activeDialog).Init(item);
         activeDialog.Show();
     }
 
