@@ -12,9 +12,9 @@ public class PinTemplateQuest
 
     public List<PinTemplateQuestRestriction> restrictions;
 
-    public PinTemplateQuest(Type t, int count)
+    public PinTemplateQuest(Type type, int count)
     {
-        this.type = t;
+        this.type = type;
         this.count = count;
         restrictions = new List<PinTemplateQuestRestriction>();
     }
@@ -30,9 +30,9 @@ public class PinTemplateQuest
         /// </summary>
         public int value;
 
-        public PinTemplateQuestRestriction(Type t, int value)
+        public PinTemplateQuestRestriction(Type type, int value)
         {
-            this.type = t;
+            this.type = type;
             this.value = value;
         }
         public enum Type
