@@ -82,13 +82,13 @@ public class TradeUpContract
 		Singleton<SceneManager>.Instance.Analytics.LogTradeUp(item.rarity);
 		// The inputs are removed only after the result is generated, so a throw above leaves the
 		// inventory unchanged.
-		for (int j = 0; j < items.Count; j++)
+		for (int i = 0; i < items.Count; i++)
 		{
-			Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(items[j]);
+			Singleton<PlayerData>.Instance.Inventory.RemoveWeapon(items[i]);
 		}
 		Singleton<PlayerData>.Instance.Inventory.AddWeapon(item);
-		int count = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade("pu_xptrad").GetCurrentValue();
-		PlayerDataHelper.ChangeXP(count);
+		int xp = (int)Singleton<PlayerData>.Instance.Upgrades.GetUpgrade(PlayerUpgrades.KEY_XP_TRADEUP).GetCurrentValue();
+		PlayerDataHelper.ChangeXP(xp);
 		Singleton<PlayerData>.Instance.Quests.CheckProgress(QuestTemplate.Type.MakeTradeUp, 1f);
 		// Rarity 5 as a target means a trade from rarity 4, which the quest names purple to red.
 		if (targetRarity == 5)
@@ -100,15 +100,15 @@ public class TradeUpContract
 
 	private float GetFloatVal(float targetMinWear, float targetMaxWear)
 	{
-		float num = 0f;
+		float wearSum = 0f;
 		for (int i = 0; i < items.Count; i++)
 		{
-			num += items[i].floatVal;
+			wearSum += items[i].floatVal;
 		}
 		// The average is always over 10, whatever the count, and the result is then mapped into
 		// the wear range. For example, with an average of 0.2 and range 0.06 to 0.8, the result is
 		// 0.74 * 0.2 + 0.06 = 0.208.
-		float num2 = num / 10f;
-		return (targetMaxWear - targetMinWear) * num2 + targetMinWear;
+		float averageWear = wearSum / 10f;
+		return (targetMaxWear - targetMinWear) * averageWear + targetMinWear;
 	}
 }
