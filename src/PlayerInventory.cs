@@ -123,11 +123,11 @@ public class PlayerInventory
         // The array is attached before it is filled; the entries added in the loop still end up in
         // the saved object because the same array is written to.
         obj.Add("cases", jsonCases);
-        foreach (var O in cases)
+        foreach (var pair in cases)
         {
             JSONObject c = new JSONObject();
-            c.Add("id", new JSONNumber(O.Key));
-            c.Add("cnt", new JSONNumber(O.Value));
+            c.Add("id", new JSONNumber(pair.Key));
+            c.Add("cnt", new JSONNumber(pair.Value));
             jsonCases.Add(c);
         }
 
@@ -141,13 +141,13 @@ public class PlayerInventory
         }
         obj.Add("rarfil", jsonRatFilter);
         obj.Add("weapons", jsonWeapons);
-        foreach (var O in weapons)
+        foreach (var w in weapons)
         {
             // A weapon always gets "fl", and Load treats any entry with "fl" as a weapon; a
             // sticker entry must never carry "fl".
-            if (O is WeaponItem)
+            if (w is WeaponItem)
             {
-                WeaponItem item = (WeaponItem)O;
+                WeaponItem item = (WeaponItem)w;
                 JSONObject c = new JSONObject();
                 c.Add("id", item.id);
                 c.Add("fl", item.floatVal);
@@ -174,12 +174,12 @@ public class PlayerInventory
                 }
                 jsonWeapons.Add(c);
             }
-            else if (O is StickerItem)
+            else if (w is StickerItem)
             {
                 JSONObject d = new JSONObject();
-                d.Add("id", O.id);
-                d.Add("cnt", O.timeCounter);
-                d.Add("cat", O.category);
+                d.Add("id", w.id);
+                d.Add("cnt", w.timeCounter);
+                d.Add("cat", w.category);
                 jsonWeapons.Add(d);
             }
         }
@@ -222,9 +222,8 @@ public class PlayerInventory
         {
             rarityFilter.Add(Node["rarfil"][i].AsInt);
         }
-        // Reuses casesCount to hold the weapons array length.
-        casesCount = Node["weapons"].AsArray.Count;
-        for (int i = 0; i < casesCount; ++i)
+        int weaponsCount = Node["weapons"].AsArray.Count;
+        for (int i = 0; i < weaponsCount; ++i)
         {
             // An entry is a weapon exactly when it has "fl"; anything else is read as a sticker.
             if (Node["weapons"][i]["fl"] != null)
@@ -238,7 +237,7 @@ public class PlayerInventory
                 item.category = Node["weapons"][i]["cat"].AsInt;
                 if (Node["weapons"][i]["ph"] != null)
                 {
-                    item.phaseIdx = (int)Node["weapons"][i]["ph"].AsInt;
+                    item.phaseIdx = Node["weapons"][i]["ph"].AsInt;
                 }
                 if (Node["weapons"][i]["stc"] != null) {
                     int stickerCount = Node["weapons"][i]["stc"].AsArray.Count;
@@ -473,7 +472,7 @@ public class PlayerInventory
         else if (filterType == PinTemplateQuest.PinTemplateQuestRestriction.Type.MinValue)
         {
             // MinValue compares the base price only, without sticker price.
-            double value = (double)filterValue;
+            double value = filterValue;
             for (int i = 0; i < items.Count; i++)
             {
                 if (items[i].price >= value)
