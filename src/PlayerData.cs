@@ -349,9 +349,9 @@ public class PlayerData : Singleton<PlayerData>
 		data.Add("offer", PlayerOffer.Save());
 		upgrades.Save();
 
-		JSONObject statS = new JSONObject();
-		statS.Add("version", STATS_VERSION);
-		statS.Add("stats", stats.Save());
+		JSONObject statsData = new JSONObject();
+		statsData.Add("version", STATS_VERSION);
+		statsData.Add("stats", stats.Save());
 
 		// If the stored path is not writable or its folder is gone, the path is reset to the default
 		// under persistentDataPath and the write is tried once more. A second failure is not caught.
@@ -367,12 +367,12 @@ public class PlayerData : Singleton<PlayerData>
 
 		try
 		{
-			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statS.ToString(), "SAVE_KEY_PLACEHOLDER"));
+			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statsData.ToString(), "SAVE_KEY_PLACEHOLDER"));
 		}
 		catch (System.Exception e) when (e is System.UnauthorizedAccessException || e is DirectoryNotFoundException)
 		{
 			ObscuredPrefs.SetString(KEY_DATAPATH_STATS, Application.persistentDataPath + "/stats.gd");
-			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statS.ToString(), "SAVE_KEY_PLACEHOLDER"));
+			File.WriteAllText(ObscuredPrefs.GetString(KEY_DATAPATH_STATS), StringDecryptor.EncryptString(statsData.ToString(), "SAVE_KEY_PLACEHOLDER"));
 		}
 	}
 
@@ -398,7 +398,7 @@ public class PlayerData : Singleton<PlayerData>
 		data.Add("daily", dailyReward.Save());
 		data.Add("avatar", playerAvatar.Save());
 
-		string promo_code = ObscuredPrefs.GetString("prm_cde2", string.Empty);
+		string promo_code = ObscuredPrefs.GetString(PromoCodeUI.KEY_PROMO, string.Empty);
 		if (promo_code != string.Empty)
 		{
 			data.Add("promo", promo_code);
@@ -511,7 +511,7 @@ public class PlayerData : Singleton<PlayerData>
 		}
 		if (data["promo"] != null)
 		{
-			ObscuredPrefs.SetString("prm_cde2", (string)data["promo"]);
+			ObscuredPrefs.SetString(PromoCodeUI.KEY_PROMO, (string)data["promo"]);
 		}
 
 		// Stats are replaced only when their version also arrived, because PlayerStats needs the
