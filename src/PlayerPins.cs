@@ -38,8 +38,8 @@ public class PlayerPins {
             return;
         }
 
-        var resultCount = Node["pns"].AsArray.Count;
-        for (int i = 0; i < resultCount; ++i) {
+        var pinCount = Node["pns"].AsArray.Count;
+        for (int i = 0; i < pinCount; ++i) {
             var key = Node["pns"][i]["p"].AsInt;
             // Dictionary.Add throws if the same pin id is saved twice.
             pins.Add(key, new List<int>());

@@ -117,10 +117,10 @@ public class TutorialManager : MonoBehaviour{
         // Step indices 1, 5 and 6 of CaseOpen are tied to the order of that tutorial's asset
         // steps. Reordering them breaks these custom steps.
         if (currentTutorial.type == TutorialType.CaseOpen && currentTutorialStep == 1) {
-            Transform targetGo = currentTutorial.steps[currentTutorialStep].arrowData.targetObject.transform.GetChild(0).Find("Button");
+            Transform target = currentTutorial.steps[currentTutorialStep].arrowData.targetObject.transform.GetChild(0).Find("Button");
             // Overwrites the serialized target with the resolved child, so a later run resolves
             // from that child instead.
-            currentTutorial.steps[currentTutorialStep].arrowData.targetObject = targetGo.gameObject;
+            currentTutorial.steps[currentTutorialStep].arrowData.targetObject = target.gameObject;
             StartTutorialClick();
         }else if (currentTutorial.type == TutorialType.CaseOpen && currentTutorialStep == 5) {
             StartCoroutine(TutorialCaseOpenClickItem());
@@ -133,8 +133,8 @@ public class TutorialManager : MonoBehaviour{
         // Waits one frame so the target's child exists before it is looked up.
         yield return null;
 
-        Transform targetGo = currentTutorial.steps[currentTutorialStep].arrowData.targetObject.transform.GetChild(0);
-        currentTutorial.steps[currentTutorialStep].arrowData.targetObject = targetGo.gameObject;
+        Transform target = currentTutorial.steps[currentTutorialStep].arrowData.targetObject.transform.GetChild(0);
+        currentTutorial.steps[currentTutorialStep].arrowData.targetObject = target.gameObject;
         StartTutorialClick();
     }
 

@@ -154,12 +154,12 @@ public static class WeaponGenerator {
             }
         }
 
-        float template = 100f / indexes.Count;
+        float share = 100f / indexes.Count;
         float rand = UnityEngine.Random.Range(0f, 100f);
         float sum = 0;
         for (int i = 0; i < indexes.Count; i++)
         {
-            sum += template;
+            sum += share;
             // Falls through to 0 only if rounding leaves sum just below rand near 100.
             if (rand <= sum)
             {
