@@ -35,7 +35,7 @@ public class Test : MonoBehaviour {
             s = x * x + v * v;
         } while (s >= 1);
 
-        factor = Mathf.Sqrt(-2 * Mathf.Log((float)s) / (float)s);
+        factor = Mathf.Sqrt(-2 * Mathf.Log(s) / s);
         return x * factor;
     }
 
