@@ -228,8 +228,7 @@ namespace UnityEngine
         internal override void CopyPlacement(Transform from)
         {
             base.CopyPlacement(from);
-            RectTransform r = (RectTransform)from;
-            sizeDelta = r.sizeDelta;
+            sizeDelta = ((RectTransform)from).sizeDelta;
         }
     }
 }
