@@ -80,8 +80,8 @@ public class CaseDetailDialog : Dialog, ITemplateContainer {
                 // Selling returns half the case's price, taking the souvenir price at index 1 or
                 // the normal price at index 0.
                 singlePrice = (caseTemp.price[souvenir ? 1 : 0] / 2);
-                this.textSell.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.SellOne.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(this.singlePrice));
-                this.textSellAll.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.SellAll.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(this.singlePrice * this.count));
+                this.textSell.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.SellOne.Format"), Util.GetFormattedMoney(this.singlePrice));
+                this.textSellAll.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.SellAll.Format"), Util.GetFormattedMoney(this.singlePrice * this.count));
             } else {
                 this.goButtonSell.SetActive(false);
                 this.goButtonSellAll.SetActive(false);

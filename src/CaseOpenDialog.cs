@@ -80,12 +80,12 @@ public class CaseOpenDialog : Dialog
         this.text.text = caseOpen.GetCaseName();
         this.imgIcon.sprite = caseOpen.GetCaseSprite();
         this.imgIcon.SetNativeSize();
-        this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Roll", true, 0, true, false, null, null);
+        this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Roll");
         this.textButton.color = Util.COLOR_BUTTON_GREEN;
         this.imgButton.sprite = Singleton<ResourcesManager>.Instance.GetBaseButtonGreen();
         // The fast button always quotes totalCount, the whole stack, not the currently chosen
         // count.
-        this.textButtonFast.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Fast", true, 0, true, false, null, null), totalCount);
+        this.textButtonFast.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Fast"), totalCount);
         this.scroll.verticalNormalizedPosition = 1f;
         for (int i = 0; i < this.currOpen; i++)
         {
@@ -118,7 +118,7 @@ public class CaseOpenDialog : Dialog
         if (this.rollCount == this.currOpen)
         {
             this.currState = CaseOpenDialog.State.postroll;
-            this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Confirm", true, 0, true, false, null, null);
+            this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Confirm");
             this.textButton.color = Util.COLOR_BUTTON_GREEN;
             this.imgButton.sprite = Singleton<ResourcesManager>.Instance.GetBaseButtonGreen();
         }
@@ -262,7 +262,7 @@ public class CaseOpenDialog : Dialog
         if (this.currState == CaseOpenDialog.State.preroll)
         {
             this.currState = CaseOpenDialog.State.roll;
-            this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Wait", true, 0, true, false, null, null);
+            this.textButton.text = I2.Loc.LocalizationManager.GetTranslation("Dialog.CaseOpen.Wait");
             this.textButton.color = Util.COLOR_BUTTON_RED;
             this.imgButton.sprite = Singleton<ResourcesManager>.Instance.GetBaseButtonRed();
             // Reset here so OnRollFinished counts only reels from this roll.

@@ -164,9 +164,9 @@ public class CaseOpenResultDialog : Dialog
                     this.imgStickers[i].enabled = false;
                 }
             }
-            this.textStickerSlots.text = ((stickerSlots != 0) ? string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.StickerTitle", true, 0, true, false, null, null), appliedStickers, stickerSlots) : string.Empty);
-            this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoWeap", true, 0, true, false, null, null);
-            this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Weapon", true, 0, true, false, null, null), I2.Loc.LocalizationManager.GetTranslation("Rarity." + weaponItem.rarity, true, 0, true, false, null, null)) + "\n";
+            this.textStickerSlots.text = ((stickerSlots != 0) ? string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.StickerTitle"), appliedStickers, stickerSlots) : string.Empty);
+            this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoWeap");
+            this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Weapon"), I2.Loc.LocalizationManager.GetTranslation("Rarity." + weaponItem.rarity)) + "\n";
             if (weaponItem.stickerPrice > 0.0)
             {
                 this.textInfoVal.text += string.Concat(new string[]
@@ -177,14 +177,14 @@ public class CaseOpenResultDialog : Dialog
                     " + ",
                     Util.GetFormattedMoney(weaponItem.stickerPrice),
                     " ( ",
-                    I2.Loc.LocalizationManager.GetTranslation("InvFiter.Stickers", true, 0, true, false, null, null),
+                    I2.Loc.LocalizationManager.GetTranslation("InvFiter.Stickers"),
                     " )"
                 });
-                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price + weaponItem.stickerPrice));
+                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format"), Util.GetFormattedMoney(item.price + weaponItem.stickerPrice));
             }
             else
             {
-                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price));
+                this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format"), Util.GetFormattedMoney(item.price));
                 this.textInfoVal.text += string.Concat(new string[]
                 {
                     weaponItem.floatVal.ToString("N8"),
@@ -211,10 +211,10 @@ public class CaseOpenResultDialog : Dialog
             this.goStickers.SetActive(false);
             this.goNoStickers.SetActive(true);
             this.textStickerSlots.text = string.Empty;
-            this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoStick", true, 0, true, false, null, null);
-            this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Sticker", true, 0, true, false, null, null), I2.Loc.LocalizationManager.GetTranslation("Rarity." + stickerItem.rarity, true, 0, true, false, null, null));
+            this.textInfo.text = I2.Loc.LocalizationManager.GetTranslation("CaseDetail.InfoStick");
+            this.textInfoVal.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("CaseDetail.Sticker"), I2.Loc.LocalizationManager.GetTranslation("Rarity." + stickerItem.rarity));
             this.textInfoVal.text = this.textInfoVal.text + "\n" + Util.GetFormattedMoney(stickerItem.price);
-            this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format", true, 0, true, false, null, null), Util.GetFormattedMoney(item.price));
+            this.textSellBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.Sell.Format"), Util.GetFormattedMoney(item.price));
         }
         if (GamesConfig.IsGamblingUnlocked())
         {
@@ -222,11 +222,11 @@ public class CaseOpenResultDialog : Dialog
             if (item is WeaponItem)
             {
                 // Chips are price times 100, rounded to the nearest chip, e.g. 1.239 becomes 124.
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round((item.price + ((WeaponItem)item).stickerPrice) * GamesConfig.CHIPS_BUY_MULTI)));
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)System.Math.Round((item.price + ((WeaponItem)item).stickerPrice) * GamesConfig.CHIPS_BUY_MULTI)));
             }
             else
             {
-                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format", true, 0, true, false, null, null), Util.GetFormattedCoins((int)System.Math.Round(item.price * GamesConfig.CHIPS_BUY_MULTI)));
+                this.textChipsBtn.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)System.Math.Round(item.price * GamesConfig.CHIPS_BUY_MULTI)));
             }
         }
         else

@@ -362,7 +362,7 @@ public class DatabaseManager : Singleton<DatabaseManager>
 			}
 			else if (!statrak && !souvenir)
 			{
-				// Plain prices are checked only when neither found is set; otherwise a non-matching
+				// Plain prices are checked only when neither flag is set; otherwise a non-matching
 				// weapon is redrawn.
 				for (int i = 0; i < this.weaponTemplates[id].prices.Length; i++)
 				{

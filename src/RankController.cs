@@ -136,13 +136,13 @@ public class RankController : MonoBehaviour
 		if (this.currentLevel >= 17)
 		{
 			// Levels from 17 on share one label with a counter: 17 shows 1, 18 shows 2.
-			this.textRank.text = LocalizationManager.GetTranslation("Rank.17", true, 0, true, false, null, null).ToUpper() + " " + (this.currentLevel - 16);
+			this.textRank.text = LocalizationManager.GetTranslation("Rank.17").ToUpper() + " " + (this.currentLevel - 16);
 			this.imgProgressBar.color = Util.COLOR_RANK_GOLD;
 			this.imgRankIcon.color = Util.COLOR_RANK_GOLD;
 		}
 		else
 		{
-			this.textRank.text = LocalizationManager.GetTranslation("Rank." + this.currentLevel, true, 0, true, false, null, null).ToUpper();
+			this.textRank.text = LocalizationManager.GetTranslation("Rank." + this.currentLevel).ToUpper();
 			this.imgProgressBar.color = Util.COLOR_RANK_BLUE;
 			this.imgRankIcon.color = Util.COLOR_RANK_BLUE;
 		}

@@ -300,7 +300,7 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		{
 			buttonGroup.SetButton(Util.COLOR_BUTTON_GREEN, 1);
 			// Chips are money times 100, rounded to the nearest chip. For example, 3.257 gives 326.
-			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)Math.Round(total * 100.0))), 1);
+			buttonGroup.SetText(string.Format(LocalizationManager.GetTranslation("Button.ToChips.Format"), Util.GetFormattedCoins((int)Math.Round(total * GamesConfig.CHIPS_BUY_MULTI))), 1);
 		}
 	}
 
@@ -410,7 +410,7 @@ public class SkinsSubScreen : SubScreen, IWeaponContainer, IButtonGroupHandler
 		}
 		else if (btnIdx == 1)
 		{
-			Singleton<PlayerData>.Instance.ChangeCoins((int)Math.Round(total * 100.0));
+			Singleton<PlayerData>.Instance.ChangeCoins((int)Math.Round(total * GamesConfig.CHIPS_BUY_MULTI));
 		}
 		// Items are paid for before they are removed, because the total is read from
 		// selectedItems, which is cleared right after.
